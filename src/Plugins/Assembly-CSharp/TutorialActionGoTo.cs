@@ -1,0 +1,14 @@
+using UnityEngine;
+using Mimenia.SDK;
+using Mimenia.SDK.Tutorial;
+public class TutorialActionGoTo : TutorialAction
+{
+	public new const string Name = "Misc/GoTo";
+
+	public TutorialStage Target;
+
+	protected override void Begin()
+	{
+		Owner.StateChange(Target);
+	}
+}

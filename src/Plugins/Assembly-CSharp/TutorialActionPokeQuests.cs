@@ -1,0 +1,15 @@
+using Mimenia.SDK;
+using Mimenia.SDK.Tutorial;
+public class TutorialActionPokeQuests : TutorialAction
+{
+	public new const string Name = "Misc/PokeQuests";
+
+	protected override void Begin()
+	{
+		foreach (CBQuestManager.QuestList allQuest in Player.Current.Quests.AllQuests)
+		{
+			allQuest.Begin(false);
+		}
+		Complete();
+	}
+}

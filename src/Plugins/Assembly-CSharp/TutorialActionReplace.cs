@@ -1,0 +1,24 @@
+using UnityEngine;
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.Tutorial;
+public class TutorialActionReplace : TutorialAction
+{
+	public new const string Name = "Entities/Replace";
+
+	public EntityData ReplaceType;
+
+	protected override void Begin()
+	{
+		for (int i = Owner.Targets.Count - 1; i >= 0; i--)
+		{
+			Mimenia.SDK.Entities.EntityBase entityBase = Owner.Targets[i];
+			ushort id = entityBase.ID;
+			Vector3 viewObjectPosition = entityBase.ViewObjectPosition;
+			EntitiesController controller = entityBase.Controller;
+			entityBase.Destroy(false, true);
+			Owner.Targets[i] = Mimenia.SDK.Entities.EntityBase.Create(ReplaceType, viewObjectPosition, id, controller);
+		}
+		Complete();
+	}
+}

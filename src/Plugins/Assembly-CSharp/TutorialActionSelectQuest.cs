@@ -1,0 +1,4 @@
+using Mimenia.SDK.Tutorial;
+public class TutorialActionSelectQuest : TutorialAction
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public class Bubble : MonoBehaviour {
+	// functions
+	public virtual void SetRotation(float _angleDegrees)
+{
+    }
+}

@@ -1,0 +1,16 @@
+using Mimenia.SDK.Tutorial;
+using Mimenia.SDK.Entities;
+
+public class TutorialActionChangeState : TutorialAction {
+    public const string Name = "Entities/ChangeState";
+
+    public EntityState NewState;
+
+    protected override void Begin() {
+        foreach (var target in Owner.Targets) {
+            target.CurrentEntityState = NewState;
+        }
+        
+        Complete();
+    }
+}

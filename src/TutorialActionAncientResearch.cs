@@ -1,0 +1,29 @@
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.Tutorial;
+
+public class TutorialActionAncientResearch : TutorialAction
+{
+    public const string Name = "Ancient/AncientResearch";
+
+    [DatabaseEntryFilter("Ancient")]
+    public EntityData Ancient;
+
+    protected override void Begin()
+    {
+        var ancient = (EntityAncient) Mimenia.SDK.Player.Current.Entities.GetEntity(Ancient);
+
+        if (!ancient.HaveRewards)
+        {
+            Complete();
+            return;
+        }
+
+        EntityAncient.OnEntityResearched += EntityAncientOnOnEntityResearched;
+    }
+
+    void EntityAncientOnOnEntityResearched(EntityBase _obj)
+    {
+        Complete();
+        EntityAncient.OnEntityResearched -= EntityAncientOnOnEntityResearched;
+    }
+}

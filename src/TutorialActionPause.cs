@@ -1,0 +1,14 @@
+using Mimenia.SDK.Tutorial;
+
+public class TutorialActionPause : TutorialAction
+{
+    protected override void Begin()
+    {
+        
+    }
+
+    protected override void End()
+    {
+        
+    }
+}
