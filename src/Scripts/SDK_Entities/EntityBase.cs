@@ -475,7 +475,7 @@ namespace Mimenia.SDK.Entities
 			ViewObjectDestructor();
 			ViewObject = null;
 		}
-		protected virtual void ViewObjectDestructor() { Destroy(ViewObject.gameObject); }
+		protected virtual void ViewObjectDestructor() { UnityEngine.Object.Destroy(ViewObject.gameObject); }
 		protected virtual void OnViewDisable() { }
 
 		public List<iComponentData> GetData() { return componentData; }
@@ -495,6 +495,10 @@ namespace Mimenia.SDK.Entities
 		{
 			var compData = componentData.Find(_t => _t.GetSettings is TSettings);
 			return (TSettings)(compData != null ? compData.GetSettings : null);
+		}
+		public EntityBase GetNextByCategory(bool _sameJob, int _jobId)
+		{
+			return Controller.GetEntities(EntityData.Category).Find(_e => _e != this && (!_sameJob || _e.GetData<ComponentJobQueueData>().GetCurrentJob() != null && _e.GetData<ComponentJobQueueData>().GetCurrentJob().ID == _jobId));
 		}
 	}
 }

@@ -2,6 +2,7 @@ using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
+using Mimenia.SDK.Tutorial;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,3 +1,4 @@
+using Mimenia.SDK;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Plugins;
 using Mimenia.SDK.Quests;

@@ -1,0 +1,41 @@
+using System.IO;
+using Mimenia.SDK;
+using Mimenia.SDK.BannerRouter;
+using Mimenia.SDK.IAP;
+using UnityEngine;
+
+/// <summary>
+/// The game's scene, as Unity would hold it: the Player with its PlayerStored components, the camera, the main interface,
+/// GUIManager with its windows and the scene's singletons. The start and the tests build the game through it.
+/// </summary>
+public static class GameScene
+{
+    public static Player Build(params string[] _prefabs)
+    {
+        EngineLoop.Reset();
+        Player player = Object.Instantiate(Resources.Load<GameObject>("Player")).GetComponent<Player>();
+        Object.Instantiate(Resources.Load<GameObject>("GUI/GameCamera"));
+        Object.Instantiate(Resources.Load<GameObject>("GUI/UIMainInterface"));
+        Object.Instantiate(Resources.Load<GameObject>("GUI/GUIManager"));
+        new GameObject("SpecialOffers").AddComponent<SpecialOffers>();
+        new GameObject("BannerRouter").AddComponent<BannerRouter>();
+        player.Load();
+        foreach (string prefab in _prefabs)
+            Spawn(prefab);
+        EngineLoop.Frame(0f);
+        return player;
+    }
+
+    /// <summary>Instantiates a prefab file: a path under Resources, or a .json file anywhere.</summary>
+    public static GameObject Spawn(string _prefab)
+    {
+        string path = _prefab.EndsWith(".json") ? Path.GetFullPath(_prefab.Substring(0, _prefab.Length - 5)) : _prefab;
+        GameObject prefab = Resources.Load<GameObject>(path);
+        if (prefab == null)
+        {
+            Debug.LogError("No prefab at " + _prefab);
+            return null;
+        }
+        return Object.Instantiate(prefab);
+    }
+}

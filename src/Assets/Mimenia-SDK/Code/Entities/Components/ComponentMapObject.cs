@@ -1,0 +1,105 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Mimenia.SDK.GUI;
+using UnityEngine;
+
+namespace Mimenia.SDK.Entities
+{
+    /// <summary>
+    /// Map placement and selection component of an entity kind.
+    /// </summary>
+    public class ComponentMapObject : ComponentBase
+    {
+        public ComponentMapObjectSettings Settings = new ComponentMapObjectSettings();
+
+        public override iComponentData MakeData(EntityBase _entity) { return new ComponentMapObjectData(_entity, Settings); }
+        public override iComponentSettings GetSettings { get { return Settings; } }
+    }
+
+    /// <summary>
+    /// Footprint on the map, the window a tap opens (a window class with a static Show(EntityBase) or Show()),
+    /// and whether a tap first claims finished products.
+    /// </summary>
+    [Serializable]
+    public class ComponentMapObjectSettings : iComponentSettings
+    {
+        public Vector3 MapSize = Vector3.one;
+        public string Window;
+        public bool ClaimOnTap;
+    }
+
+    /// <summary>
+    /// Selection of an entity on the map: first handlers may keep the click from going on, second handlers
+    /// are told, then the entity's window opens.
+    /// </summary>
+    public class ComponentMapObjectData : ComponentData
+    {
+        public event Func<bool, bool> OnSelectFirst;
+        public event Action<bool> OnSelectSecond;
+
+        public ComponentMapObjectSettings Settings { get; private set; }
+        public bool IsDynamic { get; set; }
+        public MapObject mapObject { get; private set; }
+        public Vector3 MapSize { get { return Settings.MapSize; } }
+
+        public ComponentMapObjectData(EntityBase _entity, ComponentMapObjectSettings _settings) : base(_entity, _settings)
+        {
+            Settings = _settings;
+        }
+
+        public override int GetPriority() { return 10; }
+
+        public override void OnViewEnable(EntityView _view)
+        {
+            mapObject = _view.GetComponent<MapObject>() ?? _view.gameObject.AddComponent<MapObject>();
+            mapObject.data = this;
+        }
+
+        public override void OnViewDisable() { mapObject = null; }
+
+        public override string NameShort() { return "mo"; }
+
+        /// <summary>
+        /// Selects the entity as if it was tapped.
+        /// </summary>
+        public void OnObjectSelect()
+        {
+            bool open = true;
+            if (OnSelectFirst != null)
+            {
+                foreach (Func<bool, bool> handler in OnSelectFirst.GetInvocationList())
+                {
+                    open = handler(open);
+                }
+            }
+            if (OnSelectSecond != null) OnSelectSecond(open);
+            if (!open) return;
+
+            var jobs = Entity.GetData<ComponentJobQueueData>();
+            if (Settings.ClaimOnTap && jobs != null && jobs.GotDrop())
+            {
+                jobs.ClaimDropAll(true);
+                return;
+            }
+            if (!string.IsNullOrEmpty(Settings.Window)) OpenWindow(Type.GetType(Settings.Window));
+        }
+
+        void OpenWindow(Type _window)
+        {
+            var show = _window.GetMethod("Show", new[] { typeof(EntityBase) });
+            if (show != null)
+            {
+                show.Invoke(null, new object[] { Entity });
+                return;
+            }
+            show = _window.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(_m => _m.Name == "Show" && _m.GetParameters().All(_p => _p.IsOptional));
+            if (show != null)
+            {
+                show.Invoke(null, show.GetParameters().Select(_p => _p.DefaultValue).ToArray());
+                return;
+            }
+            GUIManager.Instanse.GetWindow(_window).Open();
+        }
+    }
+}

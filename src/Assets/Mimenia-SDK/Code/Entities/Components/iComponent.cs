@@ -1,0 +1,76 @@
+using Prime31;
+using UnityEngine;
+
+namespace Mimenia.SDK.Entities
+{
+    /// <summary>
+    /// A component asset of an entity kind: makes the runtime data of one entity.
+    /// </summary>
+    public interface iComponent
+    {
+        iComponentData MakeData(EntityBase _entity);
+    }
+
+    public interface iComponentSettings
+    {
+    }
+
+    /// <summary>
+    /// Runtime data of one component on one entity.
+    /// </summary>
+    public interface iComponentData
+    {
+        void OnStateChanged(byte _state);
+        int GetPriority();
+        void OnViewEnable(EntityView _view);
+        void OnViewDisable();
+        void Destroy();
+        JsonObject Serialize();
+        void Deserialize(JsonObject _data);
+        string NameShort();
+        iComponentSettings GetSettings { get; }
+    }
+
+    /// <summary>
+    /// Base of the component assets: holds the settings the data is made with.
+    /// </summary>
+    public abstract class ComponentBase : ScriptableObject, iComponent
+    {
+        public abstract iComponentData MakeData(EntityBase _entity);
+        public virtual iComponentSettings GetSettings { get { return null; } }
+    }
+
+    /// <summary>
+    /// Base of the component data classes: every call does nothing unless overridden.
+    /// </summary>
+    public abstract class ComponentData : iComponentData
+    {
+        public EntityBase Entity { get; private set; }
+        readonly iComponentSettings settings;
+
+        protected ComponentData() { }
+
+        protected ComponentData(EntityBase _entity, iComponentSettings _settings)
+        {
+            Entity = _entity;
+            settings = _settings;
+        }
+
+        public iComponentSettings GetSettings { get { return settings; } }
+        public virtual void OnStateChanged(byte _state) { }
+        public virtual int GetPriority() { return 0; }
+        public virtual void OnViewEnable(EntityView _view) { }
+        public virtual void OnViewDisable() { }
+        public virtual void Destroy() { }
+        public virtual JsonObject Serialize() { return null; }
+        public virtual void Deserialize(JsonObject _data) { }
+        public virtual string NameShort() { return GetType().Name; }
+    }
+
+    /// <summary>
+    /// Runtime data of a conveyor (the game derives its own ComponentConveyorData from it).
+    /// </summary>
+    public class ComponentConveyorData : ComponentData
+    {
+    }
+}

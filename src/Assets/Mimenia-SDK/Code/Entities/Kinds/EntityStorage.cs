@@ -1,0 +1,8 @@
+using Mimenia.SDK.Entities;
+
+/// <summary>
+/// The player's storage building (barn).
+/// </summary>
+public class EntityStorage : EntityBase
+{
+}

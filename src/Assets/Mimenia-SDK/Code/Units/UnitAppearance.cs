@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The visual part of a unit: its Animator walks ("Walk" flag) or idles.
+/// </summary>
+public class UnitAppearance : MonoBehaviour
+{
+    public List<string> IdleAnimationStates = new List<string>();
+
+    static readonly int Walk = Animator.StringToHash("Walk");
+
+    Animator Animator { get { return GetComponentInChildren<Animator>(); } }
+
+    public void OnMove(Vector3 _position, float _speed)
+    {
+        if (Animator != null) Animator.SetBool(Walk, true);
+    }
+
+    public void OnStop()
+    {
+        if (Animator != null) Animator.SetBool(Walk, false);
+    }
+
+    /// <summary>
+    /// Length in seconds of the animation playing now.
+    /// </summary>
+    public float CurrentAnimationTime()
+    {
+        return Animator != null ? Animator.GetCurrentAnimatorStateInfo(0).length : 0f;
+    }
+}

@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Mimenia.SDK.Entities;
+using Prime31;
+using UnityEngine;
+
+namespace Mimenia.SDK
+{
+    /// <summary>A JSON-serializable object.</summary>
+    public interface ISerializable<T>
+    {
+        T Serialize();
+        void Deserialize(T data);
+    }
+
+    /// <summary>
+    /// Base of the saved player-data components on the Player's GameObject. The Player saves each under GetNameShort():
+    /// by default the subclass's constant NameShort (NameFull for GetNameFull).
+    /// </summary>
+    public abstract class PlayerStored : MonoBehaviour, ISerializable<JsonObject>
+    {
+        const BindingFlags ConstFlags = BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+
+        public Player Player { get { return GetComponent<Player>(); } }
+
+        public virtual bool CanSave() { return true; }
+
+        public virtual string GetNameShort() { return GetType().GetStaticFieldValue<string>("NameShort", ConstFlags) ?? GetType().Name; }
+
+        public virtual string GetNameFull() { return GetType().GetStaticFieldValue<string>("NameFull", ConstFlags) ?? GetType().Name; }
+
+        public abstract JsonObject Serialize();
+
+        /// <summary>_data is null for a new player.</summary>
+        public abstract void Deserialize(JsonObject _data);
+
+        public virtual void BeforeDeserialize() { }
+    }
+
+    /// <summary>Extra named sections of the player save, for code that is not a PlayerStored component.</summary>
+    public static class PlayerData
+    {
+        internal class Section
+        {
+            public string key;
+            public Func<Player, object> save;
+            public Action<Player, object> load;
+        }
+
+        internal static readonly List<Section> sections = new List<Section>();
+
+        /// <summary>save may return null (nothing stored); load gets null when the section is missing.
+        /// A subscriber that comes after the player has loaded gets its section at once.</summary>
+        public static void SerializationSubscribe<T>(string key, Func<Player, T> save, Action<Player, T> load)
+        {
+            sections.RemoveAll(s => s.key == key);
+            Section section = new Section
+            {
+                key = key,
+                save = p => save(p),
+                load = (p, o) => load(p, o is T ? (T)o : default(T)),
+            };
+            sections.Add(section);
+            if (Player.Current != null && Player.Current.IsLoaded)
+                section.load(Player.Current, Player.Current.GetLoadedSection(key));
+        }
+    }
+
+    /// <summary>Experience and level: the levels table (exp needed for each level) is in the item database.</summary>
+    public static class PlayerExperience
+    {
+        public static int GetLevel(int _exp)
+        {
+            int[] levels = ItemDatabase.instance.levels;
+            int level = 0;
+            while (level < levels.Length && levels[level] <= _exp)
+                level++;
+            return Math.Max(1, level);
+        }
+
+        public static int ExpForLevel(int _level)
+        {
+            int[] levels = ItemDatabase.instance.levels;
+            return levels[Mathf.Clamp(_level - 1, 0, levels.Length - 1)];
+        }
+
+        /// <summary>Runs after every change of the exp item: raises the level-up events.</summary>
+        public static void check()
+        {
+            if (Player.Current != null) Player.Current.CheckLevel();
+        }
+    }
+
+    public static class _PlayerExperience
+    {
+        /// <summary>Exp still needed to reach _level (the next level when omitted).</summary>
+        public static int ExpNeedToLevel(this Player _player, int _level = -1)
+        {
+            if (_level <= 0) _level = _player.level + 1;
+            return Math.Max(0, PlayerExperience.ExpForLevel(_level) - _player.Items.ItemCount(ItemDatabase.instance.expId));
+        }
+    }
+
+    /// <summary>The player's clicker (tap-object) progress: clicks per clicker group.</summary>
+    public class PlayerClickers : PlayerStored
+    {
+        public const string NameShort = "clk", NameFull = "Clickers";
+
+        readonly Dictionary<int, int> clicks = new Dictionary<int, int>();
+
+        public void SetClicks(ClickerManager.ClickerGroup _group)
+        {
+            clicks[_group.ID] = _group.Clicks;
+        }
+
+        public override JsonObject Serialize()
+        {
+            JsonObject data = new JsonObject();
+            foreach (var p in clicks)
+                data.Add(p.Key.ToString(), p.Value);
+            return data;
+        }
+
+        public override void Deserialize(JsonObject _data)
+        {
+            clicks.Clear();
+            if (_data != null)
+                foreach (var p in _data)
+                    clicks[int.Parse(p.Key)] = p.Value.Cast(0);
+        }
+    }
+
+    /// <summary>Gem price for skipping a wait: one gem for each started 10 minutes.</summary>
+    public static class GamePricing
+    {
+        const int SecondsPerGem = 600;
+
+        public static int SpeedUpPrice(long _secondsLeft)
+        {
+            return _secondsLeft <= 0 ? 0 : (int)((_secondsLeft + SecondsPerGem - 1) / SecondsPerGem);
+        }
+
+        public static int SpeedUpPrice(Quests.QuestType _type, long _endTime)
+        {
+            return SpeedUpPrice(_endTime - Tools.Clocks.time);
+        }
+
+        public static int SpeedUpPrice(EntityJob _job)
+        {
+            return _job == null ? 0 : SpeedUpPrice(_job.Timer);
+        }
+    }
+
+    /// <summary>A second route to the item definitions.</summary>
+    public static class DataManager
+    {
+        public static ItemDatabase items { get { return ItemDatabase.instance; } }
+    }
+
+    /// <summary>The money tree's animation state.</summary>
+    public enum MoneyTreeState
+    {
+        Empty,
+        Growing,
+        Ripe,
+    }
+
+    /// <summary>A cached reference that does not keep its target alive. A destroyed Unity object reads as null,
+    /// and is then replaced by a live object of the same type when the scene has one.</summary>
+    public class WeakReference<T> where T : class
+    {
+        readonly System.WeakReference<T> target;
+
+        public WeakReference(T _target)
+        {
+            target = new System.WeakReference<T>(_target);
+        }
+
+        public static implicit operator WeakReference<T>(T _target)
+        {
+            return _target == null ? null : new WeakReference<T>(_target);
+        }
+
+        public static implicit operator T(WeakReference<T> _reference)
+        {
+            T result;
+            if (_reference == null || !_reference.target.TryGetTarget(out result))
+                return null;
+            UnityEngine.Object unityObject = result as UnityEngine.Object;
+            if (!ReferenceEquals(unityObject, null) && unityObject == null)
+            {
+                UnityEngine.Object[] live = UnityEngine.Object.FindObjectsOfType(typeof(T));
+                result = live.Length > 0 ? live[0] as T : null;
+                _reference.target.SetTarget(result);
+            }
+            return result;
+        }
+    }
+}

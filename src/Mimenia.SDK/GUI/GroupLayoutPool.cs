@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Mimenia.SDK.GUI
+{
+    /// <summary>
+    /// Pool of child elements made from a template (an inactive child) under a layout group.
+    /// </summary>
+    public class GroupLayoutPool : MonoBehaviour
+    {
+        [SerializeField]
+        GameObject template;
+
+        readonly List<Transform> elements = new List<Transform>();
+
+        /// <summary>
+        /// Element #index; past the last one it is made when create is set, else null.
+        /// </summary>
+        public Transform getElement(int index, bool create = false, bool activate = false)
+        {
+            if (index >= elements.Count && !create)
+                return null;
+
+            while (elements.Count <= index)
+            {
+                var element = Instantiate(template).transform;
+                element.SetParent(transform, false);
+                elements.Add(element);
+            }
+
+            if (activate)
+                elements[index].gameObject.SetActive(true);
+            return elements[index];
+        }
+
+        public void Clear()
+        {
+            foreach (var element in elements)
+                element.gameObject.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public enum MaterialType
+{
+    Grayscale
+}
+
+/// <summary>
+/// Shared UI materials, one per type.
+/// </summary>
+public static class Materials
+{
+    static readonly Dictionary<MaterialType, Material> loaded = new Dictionary<MaterialType, Material>();
+
+    public static Material Get(MaterialType type)
+    {
+        Material material;
+        if (!loaded.TryGetValue(type, out material))
+        {
+            material = new Material();
+            material.name = type.ToString();
+            loaded[type] = material;
+        }
+        return material;
+    }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// The quest notification ("parrot") of the HUD; tutorials can switch it off.
+/// </summary>
+public class UIQuestNotification : MonoBehaviour
+{
+    static UIQuestNotification instance;
+
+    static bool isEnabled = true;
+
+    public static bool IsEnabled
+    {
+        set { isEnabled = value; }
+    }
+
+    public static bool IsVisible
+    {
+        get { return isEnabled && instance != null && instance.isActiveAndEnabled; }
+    }
+
+    void Awake()
+    {
+        instance = this;
+    }
+}

@@ -1,0 +1,181 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Mimenia.SDK.Entities;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Mimenia.SDK.GUI
+{
+    /// <summary>
+    /// Base of every game window. The window's GameObject is active only while the window is open.
+    /// Opening a window that is not a popup closes the other open windows that are neither popups nor ManualCloseOnly.
+    /// </summary>
+    public class WindowBase : MonoBehaviour
+    {
+        [Flags]
+        public enum WindowSettings
+        {
+            None = 0,
+            Popup = 1,
+            Secondary = 2,
+            ManualCloseOnly = 4
+        }
+
+        public WindowSettings Settings;
+
+        [SerializeField]
+        protected Animator animator;
+
+        protected internal static List<WindowBase> Opened = new List<WindowBase>();
+
+        protected const float AnimationTime = 0.3f;
+
+        protected bool isLoading;
+
+        protected bool isClosing;
+
+        public bool IsOpened { get; private set; }
+
+        public event Action OnThisClosed;
+
+        public event Func<bool> CanOpen;
+
+        protected virtual void Awake()
+        {
+        }
+
+        public virtual void Init()
+        {
+        }
+
+        public virtual void Open()
+        {
+            if (IsOpened)
+                return;
+
+            if (CanOpen != null)
+            {
+                foreach (Func<bool> canOpen in CanOpen.GetInvocationList())
+                {
+                    if (!canOpen())
+                        return;
+                }
+            }
+
+            if ((Settings & WindowSettings.Popup) == 0)
+            {
+                foreach (var window in Opened.ToArray())
+                {
+                    if (window != this && (window.Settings & (WindowSettings.Popup | WindowSettings.ManualCloseOnly)) == 0)
+                        window.Close();
+                }
+            }
+
+            gameObject.SetActive(true);
+            BeforeShow();
+            ShowShadow();
+            OnShow();
+
+            // OnShow may have closed the window again
+            if (gameObject.activeSelf)
+                MarkOpened();
+        }
+
+        public virtual void Open(EntityBase entity)
+        {
+            Open();
+        }
+
+        public virtual void Close()
+        {
+            if (isClosing || (!IsOpened && !gameObject.activeSelf))
+                return;
+
+            isClosing = true;
+            WindowBackground.Show(false, this);
+            OnHide();
+            AnimatorFinish();
+        }
+
+        public virtual void ShowShadow()
+        {
+            if (!_WindowssHelper.IsHideDarkBack(Settings))
+                WindowBackground.Show(true, this);
+        }
+
+        public virtual void OnShow()
+        {
+        }
+
+        public virtual void OnHide()
+        {
+        }
+
+        /// <summary>
+        /// End of the window animation: a closing window finishes closing.
+        /// </summary>
+        public virtual void AnimatorFinish()
+        {
+            if (isClosing)
+                BeforeClose();
+        }
+
+        protected virtual void BeforeClose()
+        {
+            MarkClosed();
+            isClosing = false;
+            gameObject.SetActive(false);
+        }
+
+        protected void BeforeShow()
+        {
+            isClosing = false;
+            transform.SetAsLastSibling();
+        }
+
+        protected void MarkOpened()
+        {
+            if (IsOpened)
+                return;
+
+            IsOpened = true;
+            Opened.Add(this);
+            GUIManager.RaiseWindowOpened(this);
+        }
+
+        protected void MarkClosed()
+        {
+            if (!IsOpened)
+                return;
+
+            IsOpened = false;
+            Opened.Remove(this);
+            if (OnThisClosed != null)
+                OnThisClosed();
+            GUIManager.RaiseWindowClosed(this);
+        }
+
+        protected static T GetElement<T>() where T : WindowBase
+        {
+            return GUIManager.Instanse.GetWindow<T>();
+        }
+
+        /// <summary>
+        /// Puts the icon just before the value inside the rendered text (after the text has been laid out).
+        /// </summary>
+        protected IEnumerator PlaceBeforeText(Text text, string value, Transform icon)
+        {
+            yield return null;
+
+            int index = text.text.IndexOf(value, StringComparison.Ordinal);
+            if (index < 0)
+                yield break;
+
+            const float charWidth = 14f;
+            Vector3 position = icon.localPosition;
+            position.x = text.transform.localPosition.x + (index - text.text.Length * 0.5f) * charWidth - charWidth;
+            icon.localPosition = position;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.Tutorial;
+using UnityEngine;
+
+/// <summary>
+/// A running tutorial or branch: its stages, targets and events.
+/// </summary>
+public interface ITutorialStageController
+{
+    ITutorialStageController Root { get; }
+
+    List<EntityBase> Targets { get; }
+
+    List<GameObject> UITargets { get; }
+
+    TutorialStage currentStage { get; }
+
+    List<Func<bool>> Conditions { get; }
+
+    bool IsWeak { get; set; }
+
+    event Action<ITutorialStageController> OnStartEvent;
+
+    event Action<ITutorialStageController> OnStopEvent;
+
+    void StateChange(TutorialStage stage);
+
+    void TryContinue();
+
+    void RefreshLinks();
+}
+
+/// <summary>
+/// A stage of a tutorial.
+/// </summary>
+public interface ITutorialStage
+{
+}

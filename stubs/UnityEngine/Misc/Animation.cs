@@ -1,0 +1,112 @@
+// Stand-in for Unity's engine (UnityEngine.Animator, Animation): not Unity; nothing moves, the current state and parameters
+// are recorded so code (and tests) can read them back. With no controller to consult, every state exists.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        public int shortNameHash { get; internal set; }
+
+        // No clip runs: every state is over at once.
+        public float length
+        {
+            get { return 0f; }
+        }
+
+        public bool IsName(string name)
+        {
+            return Animator.StringToHash(name) == shortNameHash;
+        }
+    }
+
+    public class Animator : Behaviour
+    {
+        private int currentState;
+        private readonly Dictionary<int, bool> parameters = new Dictionary<int, bool>();
+
+        // FNV-1a: a stable hash of the name (Unity uses another one; only equality matters).
+        public static int StringToHash(string name)
+        {
+            uint hash = 2166136261;
+            foreach (char c in name)
+            {
+                hash = (hash ^ c) * 16777619;
+            }
+            return (int)hash;
+        }
+
+        public void Play(int stateNameHash)
+        {
+            currentState = stateNameHash;
+        }
+
+        public void Play(string stateName)
+        {
+            currentState = StringToHash(stateName);
+        }
+
+        public void CrossFade(string stateName, float normalizedTransitionDuration)
+        {
+            currentState = StringToHash(stateName);
+        }
+
+        public bool HasState(int layerIndex, int stateID)
+        {
+            return true;
+        }
+
+        public void SetBool(int id, bool value)
+        {
+            parameters[id] = value;
+        }
+
+        public void SetTrigger(int id)
+        {
+            parameters[id] = true;
+        }
+
+        public void SetTrigger(string name)
+        {
+            SetTrigger(StringToHash(name));
+        }
+
+        public bool GetBool(int id)
+        {
+            bool value;
+            return parameters.TryGetValue(id, out value) && value;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo { shortNameHash = currentState };
+        }
+    }
+
+    public sealed class Animation : Behaviour
+    {
+        private string current;
+
+        public bool Play()
+        {
+            current = "";
+            return true;
+        }
+
+        public bool Play(string animation)
+        {
+            current = animation;
+            return true;
+        }
+
+        public void CrossFade(string animation, float fadeLength)
+        {
+            current = animation;
+        }
+
+        public bool IsPlaying(string name)
+        {
+            return current == name;
+        }
+    }
+}
