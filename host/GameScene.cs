@@ -19,9 +19,9 @@ public static class GameScene
         Object.Instantiate(Resources.Load<GameObject>("GUI/GUIManager"));
         new GameObject("SpecialOffers").AddComponent<SpecialOffers>();
         new GameObject("BannerRouter").AddComponent<BannerRouter>();
-        player.Load();
         foreach (string prefab in _prefabs)
             Spawn(prefab);
+        player.Load();
         EngineLoop.Frame(0f);
         return player;
     }
