@@ -229,7 +229,8 @@ public class GameCamera : MonoBehaviour
             return;
         }
 
-        if (mapObject != null)
+        // The tapped object gets the tap: a view's own MapObject, or the OnTap of a tappable part of it (a crate, a bubble).
+        if (mapObject != null && mapObject.transform == clickedTransform)
             mapObject.OnTap();
         else
             clickedTransform.SendMessage("OnTap");

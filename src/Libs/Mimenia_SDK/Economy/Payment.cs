@@ -41,12 +41,12 @@ public static class Payment
             onFail.Execute();
         }
         else if (_buyShortage)
-            PurchaseShortage(list, tag, onSuccess, onFail, gameObject);
+            PurchaseShortage(list, tag, () => Pay(list, tag, onSuccess, onFail, gameObject), onFail, gameObject);
         else
             onFail.Execute();
     }
 
-    /// <summary>Buys the items the player lacks for gems, then pays the whole price.</summary>
+    /// <summary>Buys the items of the price that the player lacks for gems and gives them, then runs onSuccess (the caller pays).</summary>
     public static void PurchaseShortage(List<Item> price, StatisticTag tag, Action onSuccess, Action onFail, GameObject gameObject)
     {
         PlayerItems items = Player.Current.Items;
@@ -62,10 +62,7 @@ public static class Payment
             }
             items.AddItems(lacking, gameObject, tag, ProcessMethod.NoCheck, DisplayType.Hidden);
         }
-        if (items.RemoveItems(price, gameObject, tag))
-            onSuccess.Execute();
-        else
-            onFail.Execute();
+        onSuccess.Execute();
     }
 
     static int GemPrice(IEnumerable<Item> _items)

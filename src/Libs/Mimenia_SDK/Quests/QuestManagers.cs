@@ -266,8 +266,8 @@ namespace Mimenia.SDK.Quests
             base.complete(quest);
             if (quests.TrueForAll(q => q.state == QuestState.Complete))
             {
-                onFullLoad.Execute();
                 SendCurrent();
+                onFullLoad.Execute();
             }
         }
 

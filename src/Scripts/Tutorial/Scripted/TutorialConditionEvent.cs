@@ -40,7 +40,6 @@ namespace Mimenia.SDK.Tutorial
 			}
 
 			del = Delegates.Make(ev, Invoked);
-			del = new System.Action(Invoked);
 			if (Type == EventType.Static)
 			{
 				InvokeTargets.Add(null);

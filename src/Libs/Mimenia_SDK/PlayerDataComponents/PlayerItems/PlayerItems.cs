@@ -447,8 +447,8 @@ namespace Mimenia.SDK.Items
                     switch (pMethod)
                     {
                         case ProcessMethod.Truncate:
-                            pCount = it.maxCapacity - (int) it.Count;
-                            if (newCount > 0)
+                            pCount = it.maxCapacity - StorageItemsCount();
+                            if (pCount > 0)
                                 it += pCount;
                             else
                                 return false;

@@ -30,8 +30,8 @@ namespace Mimenia.SDK.Entities
     }
 
     /// <summary>
-    /// Selection of an entity on the map: first handlers may keep the click from going on, second handlers
-    /// are told, then the entity's window opens.
+    /// Selection of an entity on the map: first handlers may keep the click from going on, then the entity's
+    /// window opens and second handlers are told.
     /// </summary>
     public class ComponentMapObjectData : ComponentData
     {
@@ -73,16 +73,15 @@ namespace Mimenia.SDK.Entities
                     open = handler(open);
                 }
             }
-            if (OnSelectSecond != null) OnSelectSecond(open);
-            if (!open) return;
-
-            var jobs = Entity.GetData<ComponentJobQueueData>();
-            if (Settings.ClaimOnTap && jobs != null && jobs.GotDrop())
+            if (open)
             {
-                jobs.ClaimDropAll(true);
-                return;
+                var jobs = Entity.GetData<ComponentJobQueueData>();
+                if (Settings.ClaimOnTap && jobs != null && jobs.GotDrop())
+                    jobs.ClaimDropAll(true);
+                else if (!string.IsNullOrEmpty(Settings.Window))
+                    OpenWindow(Type.GetType(Settings.Window));
             }
-            if (!string.IsNullOrEmpty(Settings.Window)) OpenWindow(Type.GetType(Settings.Window));
+            if (OnSelectSecond != null) OnSelectSecond(open);
         }
 
         void OpenWindow(Type _window)

@@ -1,0 +1,218 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using Mimenia.SDK;
+using Mimenia.SDK.BannerRouter;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.IAP;
+using Mimenia.SDK.Items;
+using Mimenia.SDK.Plugins;
+using Mimenia.SDK.Quests;
+using Mimenia.SDK.Road;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class SystemJobsTests
+{
+    static T Window<T>() where T : WindowBase { return GUIManager.Instanse.GetWindow<T>(); }
+
+    static GameObject Child(Component _c, string _name) { return _c.GetComponentsInChildren<Transform>(true).First(_t => _t.name == _name).gameObject; }
+
+    static GameObject Ground(float _x, float _z) { var go = new GameObject("Ground"); go.transform.position = new Vector3(_x, 0f, _z); return go; }
+
+    /// <summary>Runs the action and returns what it logged as errors or exceptions.</summary>
+    static string Errors(Action _action)
+    {
+        var log = new StringWriter();
+        var old = Console.Error;
+        Console.SetError(log);
+        try { _action(); } finally { Console.SetError(old); }
+        return log.ToString();
+    }
+
+    // Job 28
+    [Fact]
+    public void PlayerItemsAddRemoveRaiseEventsAndFullStorageAsksForUpgrade()
+    {
+        var items = TestGame.Start().Items;
+        var seen = new System.Collections.Generic.List<string>();
+        items.ItemUpdatedEventEnd += (_id, _count, _o, _type, _first) => seen.Add(_id + ":" + _count + ":" + _first);
+        Assert.True(items.AddItem(103, 2, null, StatisticTag.NONE));
+        Assert.True(items.RemoveItem(103, 1, null, StatisticTag.NONE));
+        Assert.Equal(new[] { "103:2:True", "103:-1:False" }, seen);
+        Assert.Equal(1, items.itemCount("egg"));
+        Assert.Equal(9, items.StorageItemsCount());
+        Assert.False(items.AddItem(101, items.Size, null, StatisticTag.NONE));
+        Assert.Equal(6, items.ItemCount(101));
+        Assert.True(Window<UIExtendStorageInterface>().IsOpened);
+    }
+
+    // Job 29
+    [Fact]
+    public void SpecialOfferStartsOnLevelUpAndBuyIsUnpaid()
+    {
+        var player = TestGame.Start();
+        ((SpecialOffers)UnityEngine.Object.FindObjectsOfType(typeof(SpecialOffers))[0]).offers.Add(new OfferType { _tag = "gems_offer", _baseTag = "gems_large", LevelStart = 2 });
+        player.Items.AddItem(ItemDatabase.instance.expId, 10, null, StatisticTag.NONE);
+        EngineLoop.Run(26f, 0.5f);
+        var button = UIMainInterface.MainInterface.SpecialOfferButton;
+        Assert.True(button.gameObject.activeSelf);
+        EngineInput.Click(button.gameObject);
+        var window = Window<UISuperOfferInterface>();
+        Assert.True(window.IsOpened);
+        Assert.Equal("-40%", Child(window, "salePercent").GetComponent<UnityEngine.UI.Text>().text);
+        int gems = player.Items.Gems.Count;
+        EngineInput.Click(Child(window, "buyNowButton"));
+        Assert.False(window.IsOpened);
+        Assert.Equal(gems, (int)player.Items.Gems.Count);
+    }
+
+    // Job 30
+    [Fact]
+    public void BannerRouterPostsEventsAndLoadsBanners()
+    {
+        var posts = new System.Collections.Generic.List<string>();
+        using (var server = new HttpListener())
+        {
+            server.Prefixes.Add(BannerRouterConfig.serverURL);
+            server.Start();
+            new Thread(() =>
+            {
+                while (server.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = server.GetContext(); } catch { return; }
+                    string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                    if (context.Request.HttpMethod == "POST") lock (posts) posts.Add(WebUtility.UrlDecode(body));
+                    byte[] answer = Encoding.UTF8.GetBytes(context.Request.HttpMethod == "POST"
+                        ? "name\tchecksum\tlink\tart\tperc\nSale\tb1\thttp://shop/sale\t" + BannerRouterConfig.serverURL + "b1.png\t100"
+                        : "png");
+                    context.Response.OutputStream.Write(answer, 0, answer.Length);
+                    context.Response.Close();
+                }
+            }).Start();
+            TestGame.Start();
+            for (int i = 0; i < 200 && (BannerRouter.banners == null || BannerRouter.banners.Count == 0); i++)
+            {
+                EngineLoop.Frame(0.1f);
+                Thread.Sleep(10);
+            }
+            Assert.Contains(posts, p => p.Contains("event=1|"));
+            Assert.Equal("http://shop/sale", BannerRouter.banners.Single().link);
+            Assert.Contains("b1", PlayerPrefs.GetString("twist"));
+            BannerRouter.click(BannerRouter.banners[0]);
+            for (int i = 0; i < 100 && !posts.Any(p => p.Contains("event=3|b1")); i++) Thread.Sleep(10);
+            Assert.Contains(posts, p => p.Contains("event=3|b1"));
+            server.Stop();
+        }
+    }
+
+    // Job 31
+    [Fact]
+    public void BoatCrateTapPaysItemAndCompletesQuest()
+    {
+        var player = TestGame.Start();
+        EngineLoop.Frame(0.1f);
+        DeskShipController.Instance.BoatBoxInit();
+        var box = DeskShipController.Instance.GetComponentsInChildren<BoatBoxes>().First();
+        var quest = player.BoatQuests.ActiveQuests[0];
+        var task = quest.tasks[0];
+        player.Items.AddItem(task.itemID, task.itemCount, null, StatisticTag.NONE, ProcessMethod.NoCheck);
+        int had = player.Items.ItemCount(task.itemID);
+        EngineInput.Click(box.gameObject);
+        Assert.Equal(QuestState.Complete, quest.state);
+        Assert.Equal(had - task.itemCount, player.Items.ItemCount(task.itemID));
+    }
+
+    // Job 32
+    [Fact]
+    public void RoadEditModeAddsConfirmsAndCancelsPoints()
+    {
+        var player = TestGame.Start();
+        EngineLoop.Frame(0.1f);
+        var builder = player.Entities.GetEntity<EntityRoadBuilder>();
+        var road = TheRoad.Instance;
+        int coins = player.Items.Coins.Count;
+        EngineInput.Click(builder.ViewGameObject);
+        Assert.True(road.EditMode);
+        EngineInput.Click(Ground(0.5f, 0.5f));
+        EngineLoop.Frame(0.1f);
+        EngineInput.Click(Ground(3.5f, 0.5f));
+        EngineLoop.Frame(0.1f);
+        Assert.Equal(4, road.Points.Count);
+        var window = Window<UIRoadEditInterface>();
+        Assert.Equal("4", window.PaymentText.text);
+        EngineInput.Click(window.ConfirmButton.gameObject);
+        Assert.False(road.EditMode);
+        Assert.Equal(coins - 4, (int)player.Items.Coins.Count);
+        EngineInput.Click(builder.ViewGameObject);
+        EngineInput.Click(Ground(3.5f, 2.5f));
+        EngineLoop.Frame(0.1f);
+        Assert.Equal(6, road.Points.Count);
+        EngineInput.Click(window.CancelButton.gameObject);
+        Assert.Equal(4, road.Points.Count);
+        Assert.Equal(coins - 4, (int)player.Items.Coins.Count);
+    }
+
+    // Job 33
+    [Fact]
+    public void TownUnitWalksNavigatorPath()
+    {
+        TestGame.Start();
+        var go = new GameObject("Walker");
+        var unit = go.AddComponent<TownUnit>();
+        unit.MoveAroundWithNavigator = true;
+        unit.Speed = 2f;
+        bool stopped = false;
+        unit.OnStop += _u => stopped = true;
+        Assert.True(unit.Move(new Vector3(4f, 0f, 3f)));
+        EngineLoop.Run(1f);
+        Assert.True(unit.IsMoving);
+        EngineLoop.Run(4f);
+        Assert.True(stopped);
+        Assert.True((go.transform.position - new Vector3(4f, 0f, 3f)).magnitude < 0.01f);
+    }
+
+    // Job 34
+    [Fact]
+    public void CreatedAnimalShowsViewJoinsYardAndIsSaved()
+    {
+        var player = TestGame.Start();
+        var chicken = (EntityAnimal)EntityBase.Create(EntityDatabase.instance[12], new Vector3(-6f, 0f, 0f));
+        Assert.NotNull(chicken.ViewObjectCreate());
+        EngineLoop.Frame(0.1f);
+        Assert.Same(chicken, chicken.ViewGameObject.GetComponent<EntityView>().Entity);
+        Assert.NotNull(chicken.Yard);
+        string errors = Errors(() => { EngineInput.Click(chicken.ViewGameObject); EngineLoop.Run(1f); });
+        Assert.DoesNotContain("Exception", errors);
+        Assert.True(chicken.ViewGameObject.GetComponent<Animator>().GetBool(Animator.StringToHash("Click")));
+        var position = chicken.ViewObjectPosition;
+        player.Save(true, false);
+        var loaded = GameScene.Build().Entities.GetEntityByID(chicken.ID);
+        Assert.Equal(12, loaded.EntityData.id);
+        Assert.Equal(position, loaded.ViewObjectPosition);
+    }
+
+    // Job 35
+    [Fact]
+    public void BubbleOverEntityScalesHidesAndForwardsTap()
+    {
+        var player = TestGame.Start();
+        EngineLoop.Frame(0.1f);
+        var storage = player.Entities.GetEntity<EntityStorage>();
+        Bubbles.ShowIcon(storage.BubbleNode, null, 0f, null);
+        EngineLoop.Frame(0.1f);
+        var group = storage.BubbleNode.GetComponentInChildren<BubbleGroup>();
+        Assert.Equal(1.5f, group.transform.localScale.x, 3);
+        EngineInput.Click(group.GetBubbles<BubbleButton>()[0].gameObject);
+        Assert.True(Window<UIStorageInterface>().IsOpened);
+        UIEventManager.SetMainUIHidden(true);
+        Assert.False(storage.BubbleNode.gameObject.activeSelf);
+        UIEventManager.SetMainUIHidden(false);
+    }
+}
