@@ -72,6 +72,10 @@ public class GameCamera : MonoBehaviour
 
     bool moving;
 
+    bool pressed;
+
+    bool worldDrag;
+
     public float zoom { get; private set; }
 
     public new Camera camera
@@ -106,6 +110,29 @@ public class GameCamera : MonoBehaviour
     void OnDestroy()
     {
         EngineInput.OnPointerClick -= PointerClick;
+    }
+
+    /// <summary>
+    /// A held pointer that went down over the world (not the UI) is a drag: its listeners may claim it each frame, else
+    /// the camera would pan; its release ends it.
+    /// </summary>
+    void Update()
+    {
+        if (Input.GetMouseButton(0))
+        {
+            if (!pressed)
+                worldDrag = EngineInput.PointerObject == null || EngineInput.PointerObject.GetComponentInParent<Canvas>() == null;
+            pressed = true;
+            Transform dragged = null;
+            if (worldDrag && onTryObjectDrag != null)
+                onTryObjectDrag(ref dragged);
+        }
+        else if (pressed)
+        {
+            pressed = false;
+            if (worldDrag && onDragEnd != null)
+                onDragEnd();
+        }
     }
 
     void LateUpdate()

@@ -39,8 +39,9 @@ namespace UnityEngine.EventSystems
             Release(data, go);
         }
 
-        // Pointer down on `from`, begin drag, the pointer moves onto `to` (drag, and one frame passes with the button held
-        // there, for code that polls the pointer), then release: drop onto `to` and end drag.
+        // Pointer down on `from` (one frame passes with the button held there), begin drag, the pointer moves onto `to`
+        // (drag, and one frame passes with the button held there, for code that polls the pointer), then release: drop onto
+        // `to` and end drag.
         public static void Drag(GameObject from, GameObject to)
         {
             if (from == null || !from.activeInHierarchy)
@@ -53,6 +54,7 @@ namespace UnityEngine.EventSystems
             data.pointerPress = GetEventHandler<IPointerDownHandler>(from) ?? GetEventHandler<IPointerClickHandler>(from);
             data.pointerDrag = GetEventHandler<IDragHandler>(from);
             Press(data);
+            EngineLoop.Frame(0f);
             if (data.pointerDrag != null)
             {
                 Execute<IBeginDragHandler>(data.pointerDrag, handler => handler.OnBeginDrag(data));
