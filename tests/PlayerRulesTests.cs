@@ -10,6 +10,7 @@ using Mimenia.SDK.Quests;
 using Mimenia.SDK.Tutorial;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class PlayerRulesTests
 {

@@ -16,13 +16,10 @@ using Mimenia.SDK.Road;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static TestGame;
 
 public class SystemJobsTests
 {
-    static T Window<T>() where T : WindowBase { return GUIManager.Instanse.GetWindow<T>(); }
-
-    static GameObject Child(Component _c, string _name) { return _c.GetComponentsInChildren<Transform>(true).First(_t => _t.name == _name).gameObject; }
-
     static GameObject Ground(float _x, float _z) { var go = new GameObject("Ground"); go.transform.position = new Vector3(_x, 0f, _z); return go; }
 
     /// <summary>Runs the action and returns what it logged as errors or exceptions.</summary>

@@ -1,7 +1,13 @@
 using System;
 using System.IO;
+using System.Linq;
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
+using Mimenia.SDK.Plugins;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -19,4 +25,24 @@ static class TestGame
         if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
         return GameScene.Build(_prefabs);
     }
+
+    public static T Window<T>() where T : WindowBase { return GUIManager.Instanse.GetWindow<T>(); }
+
+    /// <summary>The shallowest object of that name under the root, inactive ones too.</summary>
+    public static GameObject Child(Component _root, string _name)
+    {
+        return _root.GetComponentsInChildren<Transform>(true).Where(_t => _t.name == _name).OrderBy(Depth).First().gameObject;
+    }
+
+    static int Depth(Transform _t) { return _t == null ? 0 : 1 + Depth(_t.parent); }
+
+    public static string Label(Component _root, string _name) { return Child(_root, _name).GetComponent<Text>().text; }
+
+    public static void Click(GameObject _go) { EngineInput.Click(_go); EngineLoop.Frame(0.1f); }
+
+    public static void Click(Component _root, string _name) { Click(Child(_root, _name)); }
+
+    public static int Count(int _id) { return Player.Current.Items.ItemCount(_id); }
+
+    public static void Give(int _id, int _count) { Player.Current.Items.AddItem(_id, _count, null, StatisticTag.NONE, ProcessMethod.NoCheck); }
 }

@@ -14,6 +14,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static TestGame;
 
 public class TutorialJobsTests : IDisposable
 {
@@ -28,12 +29,9 @@ public class TutorialJobsTests : IDisposable
     }
 
     static Player P { get { return Player.Current; } }
-    static int Count(int id) { return P.Items.ItemCount(id); }
     static ushort Id(int n) { return (ushort)(EntityID.DefaultFlag | n); }
     static EntityBase Entity(int n) { return P.Entities.GetEntityByID(Id(n)); }
     static bool Opened<T>() where T : WindowBase { return GUIManager.IsWindowOpened<T>(); }
-    static void Click(GameObject go) { EngineInput.Click(go); EngineLoop.Frame(0.1f); }
-    static void Give(int id, int count) { P.Items.AddItem(id, count, null, StatisticTag.TUTORIAL, ProcessMethod.NoCheck); }
 
     static EntityBase Spawn(int data, float x, float z)
     {

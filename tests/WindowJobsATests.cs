@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class WindowJobsATests : IDisposable
 {
@@ -34,22 +35,9 @@ public class WindowJobsATests : IDisposable
         Assert.Equal("", errors.ToString());
     }
 
-    static T Window<T>() where T : WindowBase { return GUIManager.Instanse.GetWindow<T>(); }
-
-    static GameObject Child(Component _root, string _name)
-    {
-        return _root.GetComponentsInChildren<Transform>(true).Where(_t => _t.name == _name).OrderBy(Depth).First().gameObject;
-    }
-
-    static int Depth(Transform _t) { return _t == null ? 0 : 1 + Depth(_t.parent); }
-
-    static string Label(Component _root, string _name) { return Child(_root, _name).GetComponent<Text>().text; }
-
     static GameObject Element(UIFeedBase _window, int _index) { return _window.getRecieptItems.getElement(_index).gameObject; }
 
     EntityBase Entity(string _name) { return player.Entities.GetEntities<EntityBase>().First(_e => _e.EntityData.name == _name); }
-
-    int Count(int _id) { return player.Items.ItemCount(_id); }
 
     ComponentJobQueueData Jobs(string _name) { return Entity(_name).GetData<ComponentJobQueueData>(); }
 

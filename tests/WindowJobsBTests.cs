@@ -7,34 +7,18 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class WindowJobsBTests
 {
-    static T W<T>() where T : WindowBase { return GUIManager.Instanse.GetWindow<T>(); }
-
-    static GameObject Child(Component root, string name)
-    {
-        return root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
-    }
-
-    static string Txt(Component root, string name) { return Child(root, name).GetComponent<Text>().text; }
-
-    static void Click(GameObject go) { EngineInput.Click(go); EngineLoop.Frame(0.1f); }
-
-    static void Click(Component root, string name) { Click(Child(root, name)); }
-
     static T[] Rows<T>(Component root) where T : Component { return root.GetComponentsInChildren<T>(); }
-
-    static int Count(int id) { return Player.Current.Items.ItemCount(id); }
-
-    static void Give(int id, int count) { Player.Current.Items.AddItem(id, count, null, StatisticTag.NONE, ProcessMethod.NoCheck); }
 
     static UIAborigeneShip ShipWithWheat(int count)
     {
         TestGame.Start();
         Give(3, 100);
-        W<UIAborigeneShip>().AddItem(new Item(101, count), 0);
-        return W<UIAborigeneShip>();
+        Window<UIAborigeneShip>().AddItem(new Item(101, count), 0);
+        return Window<UIAborigeneShip>();
     }
 
     [Fact] // 14
@@ -43,11 +27,11 @@ public class WindowJobsBTests
         TestGame.Start();
         UIHintInterface.ShowSowing(106, null);
         EngineLoop.Run(0.5f);
-        Click(Rows<ItemPrefab>(W<UIHintInterface>())[0].gameObject);
-        var hint = W<UIItemHint>();
+        Click(Rows<ItemPrefab>(Window<UIHintInterface>())[0].gameObject);
+        var hint = Window<UIItemHint>();
         Assert.True(hint.IsOpened);
-        Assert.Equal("Wheat", Txt(hint, "titleText"));
-        Assert.Equal("Grows on a field.", Txt(hint, "descriptionText"));
+        Assert.Equal("Wheat", Label(hint, "titleText"));
+        Assert.Equal("Grows on a field.", Label(hint, "descriptionText"));
         Click(hint, "ShowButton");
         EngineLoop.Run(3);
         Assert.False(hint.IsOpened);
@@ -61,32 +45,32 @@ public class WindowJobsBTests
         TestGame.Start();
         UIHintInterface.ShowSowing(106, null);
         EngineLoop.Run(0.5f);
-        var hint = W<UIHintInterface>();
-        Assert.Equal("Bread", Txt(hint, "titleText"));
-        Assert.Equal("3m 00s", Txt(hint, "timeText"));
-        Assert.Equal("0", Txt(hint, "currentCountText"));
-        Assert.Equal(new[] { "6/2" }, Rows<ItemPrefab>(hint).Select(r => Txt(r, "countText")));
+        var hint = Window<UIHintInterface>();
+        Assert.Equal("Bread", Label(hint, "titleText"));
+        Assert.Equal("3m 00s", Label(hint, "timeText"));
+        Assert.Equal("0", Label(hint, "currentCountText"));
+        Assert.Equal(new[] { "6/2" }, Rows<ItemPrefab>(hint).Select(r => Label(r, "countText")));
         Click(hint.gameObject);
         Assert.False(hint.IsOpened);
         UIHintInterface.ShowDescription(101, null);
         EngineLoop.Run(0.5f);
-        Assert.Equal("Made by: Field", Txt(hint, "descriptionText"));
+        Assert.Equal("Made by: Field", Label(hint, "descriptionText"));
     }
 
     [Fact] // 16
     public void WindowJobsB16_QuestHintShowsObjectiveItemAndBuilding()
     {
         TestGame.Start();
-        var hint = W<UIQuestHint>();
+        var hint = Window<UIQuestHint>();
         hint.Init(new QuestActions.Objective { Owner = new QuestLogicUseRecipe { Item = new Item(106, 1) }, Hint = "Bake bread" });
-        Assert.Equal("Bread", Txt(hint, "titleText"));
-        Assert.Equal("Bake bread", Txt(hint, "descriptionText"));
+        Assert.Equal("Bread", Label(hint, "titleText"));
+        Assert.Equal("Bake bread", Label(hint, "descriptionText"));
         Assert.Equal(EntityDatabase.instance[16].icon, Rows<UIItemsSprite>(hint)[0].myImage.sprite);
         Click(hint, "hintShadow");
         Assert.False(hint.IsOpened);
         hint.Init(16, true);
-        Assert.Equal("Bakery", Txt(hint, "titleText"));
-        Assert.Equal("Bakes bread and makes feed.", Txt(hint, "descriptionText"));
+        Assert.Equal("Bakery", Label(hint, "titleText"));
+        Assert.Equal("Bakes bread and makes feed.", Label(hint, "descriptionText"));
         Assert.Equal(3, Rows<UIItemsSprite>(hint).Length);
     }
 
@@ -96,16 +80,16 @@ public class WindowJobsBTests
         TestGame.Start();
         UIStorageInterface.Show(0);
         EngineLoop.Run(0.5f);
-        var storage = W<UIStorageInterface>();
-        Assert.Equal("8/60", Txt(storage.GetComponentInChildren<StorageProgressBar>(), "count"));
-        Assert.Equal(new[] { "6" }, Rows<StorageItem>(storage).Select(r => Txt(r, "count")));
+        var storage = Window<UIStorageInterface>();
+        Assert.Equal("8/60", Label(storage.GetComponentInChildren<StorageProgressBar>(), "count"));
+        Assert.Equal(new[] { "6" }, Rows<StorageItem>(storage).Select(r => Label(r, "count")));
         Click(Rows<TabItem>(storage)[1], "button");
         EngineLoop.Run(0.5f);
-        Assert.Equal(new[] { "2" }, Rows<StorageItem>(storage).Select(r => Txt(r, "count")));
+        Assert.Equal(new[] { "2" }, Rows<StorageItem>(storage).Select(r => Label(r, "count")));
         Click(Rows<StorageItem>(storage)[0].gameObject);
         Assert.False(storage.IsOpened);
-        Assert.True(W<UILoadGoods>().IsOpened);
-        Assert.Equal("2", Txt(W<UILoadGoods>(), "itemInStorageText"));
+        Assert.True(Window<UILoadGoods>().IsOpened);
+        Assert.Equal("2", Label(Window<UILoadGoods>(), "itemInStorageText"));
     }
 
     [Fact] // 18
@@ -115,13 +99,13 @@ public class WindowJobsBTests
         foreach (int id in new[] { 201, 202, 203 })
             Give(id, 1);
         UIExtendStorageInterface.Show();
-        var window = W<UIExtendStorageInterface>();
-        Assert.Equal("Increase storage to 80", Txt(window, "text"));
-        Assert.Equal(new[] { "1/1", "1/1", "1/1" }, Rows<BuyItemPrefab>(window).Select(r => Txt(r, "countText")));
+        var window = Window<UIExtendStorageInterface>();
+        Assert.Equal("Increase storage to 80", Label(window, "text"));
+        Assert.Equal(new[] { "1/1", "1/1", "1/1" }, Rows<BuyItemPrefab>(window).Select(r => Label(r, "countText")));
         Click(window, "extendButton");
         Assert.Equal(80, Player.Current.Items.Size);
         Assert.Equal(0, Count(201) + Count(202) + Count(203));
-        Assert.True(W<UIStorageInterface>().IsOpened);
+        Assert.True(Window<UIStorageInterface>().IsOpened);
     }
 
     [Fact] // 18, materials lacking: the shortage is bought for gems
@@ -129,11 +113,11 @@ public class WindowJobsBTests
     {
         TestGame.Start();
         UIExtendStorageInterface.Show();
-        Click(W<UIExtendStorageInterface>(), "extendButton");
+        Click(Window<UIExtendStorageInterface>(), "extendButton");
         Assert.Equal(80, Player.Current.Items.Size);
         Assert.Equal(2, Count(2));
         Assert.Equal(0, Count(201) + Count(202) + Count(203));
-        Assert.True(W<UIStorageInterface>().IsOpened);
+        Assert.True(Window<UIStorageInterface>().IsOpened);
     }
 
     [Fact] // 19
@@ -144,11 +128,11 @@ public class WindowJobsBTests
         boat.complete(boat.ActiveQuests[0]);
         boat.SendCurrent();
         UISpeedUpPortInterface.Show();
-        var window = W<UISpeedUpPortInterface>();
+        var window = Window<UISpeedUpPortInterface>();
         Assert.True(window.IsOpened);
         Assert.Equal(boat.BonusList.Select(i => i.Data.icon), Rows<ItemPrefab>(window).Select(r => Child(r, "image").GetComponent<Image>().sprite));
-        Assert.Equal("1h 00m", Txt(window, "timeText"));
-        Assert.Equal("6", Txt(window, "gemCount"));
+        Assert.Equal("1h 00m", Label(window, "timeText"));
+        Assert.Equal("6", Label(window, "gemCount"));
         Click(window, "extendButton");
         Assert.False(window.IsOpened);
         Assert.Equal(4, Count(2));
@@ -160,10 +144,10 @@ public class WindowJobsBTests
     {
         TestGame.Start();
         UISpeedUpPortInterface.Show();
-        var window = W<UISkipBoat>();
+        var window = Window<UISkipBoat>();
         Assert.True(window.IsOpened);
-        Assert.Equal("Crates loaded: 0/3", Txt(window, "rewardText"));
-        Assert.Equal("Send the boat now? It returns in 1h 00m", Txt(window, "timeText"));
+        Assert.Equal("Crates loaded: 0/3", Label(window, "rewardText"));
+        Assert.Equal("Send the boat now? It returns in 1h 00m", Label(window, "timeText"));
         Click(window, "cancelButton");
         Assert.False(window.IsOpened);
         Assert.False(Boat.instance.available);
@@ -183,10 +167,10 @@ public class WindowJobsBTests
         Assert.Equal(coins, Count(1));
         Assert.Equal(have, Count(good.id));
         Click(Rows<AborigeneBox>(ship)[0].gameObject);
-        Assert.True(W<UIStorageInterface>().IsOpened);
+        Assert.True(Window<UIStorageInterface>().IsOpened);
         ship.AddItem(new Item(101, 4), 0);
-        Assert.Equal("x4", Txt(Rows<AborigeneBox>(ship)[0], "itemCountText"));
-        Assert.Equal("7", Txt(Rows<AborigeneBox>(ship)[0], "priceText"));
+        Assert.Equal("x4", Label(Rows<AborigeneBox>(ship)[0], "itemCountText"));
+        Assert.Equal("7", Label(Rows<AborigeneBox>(ship)[0], "priceText"));
         int wheat = Count(101);
         Click(ship, "sendOrder");
         Assert.False(ship.IsOpened);
@@ -200,16 +184,16 @@ public class WindowJobsBTests
         TestGame.Start();
         Give(3, 100);
         UILoadGoods.Show(new Item(101, 6), 1, false);
-        var window = W<UILoadGoods>();
-        Assert.Equal("6", Txt(window, "itemInStorageText"));
-        Assert.Equal("2", Txt(window, "priceText"));
+        var window = Window<UILoadGoods>();
+        Assert.Equal("6", Label(window, "itemInStorageText"));
+        Assert.Equal("2", Label(window, "priceText"));
         Click(window, "upButton");
         Click(window, "upButton");
-        Assert.Equal("5", Txt(window, "priceText"));
+        Assert.Equal("5", Label(window, "priceText"));
         Click(window, "sendOrder");
-        var ship = W<UIAborigeneShip>();
+        var ship = Window<UIAborigeneShip>();
         Assert.True(ship.IsOpened);
-        Assert.Equal("x3", Txt(Rows<AborigeneBox>(ship)[1], "itemCountText"));
+        Assert.Equal("x3", Label(Rows<AborigeneBox>(ship)[1], "itemCountText"));
     }
 
     [Fact] // 23
@@ -218,7 +202,7 @@ public class WindowJobsBTests
         var ship = ShipWithWheat(2);
         Click(ship, "sendOrder");
         GUIManager.Instanse.OpenWindow<UIAborigeneShip>();
-        var window = W<UISpeedUpAborigebe>();
+        var window = Window<UISpeedUpAborigebe>();
         Assert.True(window.IsOpened);
         Assert.Equal("The trading ship is away", window.TitleText.text);
         Assert.Equal("11m 00s", window.TimerText.text);
@@ -241,16 +225,16 @@ public class WindowJobsBTests
         Give(101, 20);
         var window = GUIManager.Instanse.OpenWindow<UIAchievementInterface>();
         EngineLoop.Run(1);
-        Assert.Equal("0/6", Txt(window, "doneCount"));
+        Assert.Equal("0/6", Label(window, "doneCount"));
         var farmer = Rows<AchievementLine>(window)[1];
-        Assert.Equal("Farmer", Txt(farmer, "achievementTitle"));
-        Assert.Equal("0/10", Txt(Rows<AchievementLine>(window)[0], "scoreCount"));
+        Assert.Equal("Farmer", Label(farmer, "achievementTitle"));
+        Assert.Equal("0/10", Label(Rows<AchievementLine>(window)[0], "scoreCount"));
         int coins = Count(1);
         Click(farmer, "takeRewardButton");
         EngineLoop.Run(1);
         Assert.Equal(coins + 20, Count(1));
-        Assert.Equal("1/6", Txt(window, "doneCount"));
-        Assert.Equal("20/100", Txt(farmer, "scoreCount"));
+        Assert.Equal("1/6", Label(window, "doneCount"));
+        Assert.Equal("20/100", Label(farmer, "scoreCount"));
     }
 
     [Fact] // 25
@@ -260,14 +244,14 @@ public class WindowJobsBTests
         Polo.state = PoloState.roll;
         Polo.awardItem = null;
         UIRoulette.Show();
-        var wheel = W<UIRoulette>();
-        Assert.Equal("Spin", Txt(wheel, "extraBtnText"));
+        var wheel = Window<UIRoulette>();
+        Assert.Equal("Spin", Label(wheel, "extraBtnText"));
         Click(wheel, "rollButton");
         EngineLoop.Run(15);
         Assert.Equal(PoloState.getprize, Polo.state);
         var prize = UIRouletteSector.LastCollided.myItem;
         Assert.Same(prize, Polo.awardItem);
-        Assert.Equal("Take the prize", Txt(wheel, "extraBtnText"));
+        Assert.Equal("Take the prize", Label(wheel, "extraBtnText"));
         int have = Count(prize.id);
         Click(wheel, "rollButton2");
         Assert.False(wheel.IsOpened);
@@ -284,11 +268,11 @@ public class WindowJobsBTests
         button.TextTime = new GameObject("TextTime").AddComponent<Text>();
         button.Active = true;
         Click(button.gameObject);
-        var window = W<UIMoneyTree>();
+        var window = Window<UIMoneyTree>();
         Assert.True(window.IsOpened);
-        Assert.Equal("1d 00h", Txt(window, "textTime"));
+        Assert.Equal("1d 00h", Label(window, "textTime"));
         Assert.Equal("1d 00h", button.TextTime.text);
-        Assert.Equal("10", Txt(window, "textRewards"));
+        Assert.Equal("10", Label(window, "textRewards"));
         EngineLoop.Run(86400, 600);
         Assert.False(window.IsOpened);
         Assert.False(button.gameObject.activeSelf);

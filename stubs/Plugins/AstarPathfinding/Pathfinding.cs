@@ -23,11 +23,8 @@ namespace Pathfinding
     {
         All = -1,
         None = 0,
-        StrictNodePath = 1,
-        NodePath = 2,
         StrictVectorPath = 4,
-        VectorPath = 8,
-        Original = 16
+        VectorPath = 8
     }
 
     // A path post-processing step; the Seeker on the same GameObject runs every enabled one on each path it delivers.

@@ -39,20 +39,6 @@ namespace UnityEngine
             return new Quaternion(ax * s, ay * s, az * s, (float)Math.Cos(half));
         }
 
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                Vector3 right = this * Vector3.right;
-                Vector3 up = this * Vector3.up;
-                Vector3 forward = this * Vector3.forward;
-                float ex = (float)Math.Asin(Mathf.Clamp(-forward.y, -1f, 1f)) * Mathf.Rad2Deg;
-                float ey = (float)Math.Atan2(forward.x, forward.z) * Mathf.Rad2Deg;
-                float ez = (float)Math.Atan2(right.y, up.y) * Mathf.Rad2Deg;
-                return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
-            }
-        }
-
         public static Quaternion Inverse(Quaternion rotation)
         {
             float n = rotation.x * rotation.x + rotation.y * rotation.y + rotation.z * rotation.z + rotation.w * rotation.w;

@@ -1,14 +1,9 @@
-// Stand-in for Unity's engine (UnityEngine.Random): not Unity; a seedable System.Random.
+// Stand-in for Unity's engine (UnityEngine.Random): not Unity; System.Random.
 namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random generator = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
+        private static readonly System.Random generator = new System.Random();
 
         // min inclusive, max exclusive (min when max <= min), as in Unity.
         public static int Range(int min, int max)

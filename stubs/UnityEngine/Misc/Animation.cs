@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine.Animator, Animation): not Unity; nothing moves, the current state and parameters
+// Stand-in for Unity's engine (UnityEngine.Animator, Animation): not Unity; nothing moves, the parameters
 // are recorded so code (and tests) can read them back. With no controller to consult, every state exists.
 using System.Collections.Generic;
 
@@ -6,23 +6,15 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        public int shortNameHash { get; internal set; }
-
         // No clip runs: every state is over at once.
         public float length
         {
             get { return 0f; }
         }
-
-        public bool IsName(string name)
-        {
-            return Animator.StringToHash(name) == shortNameHash;
-        }
     }
 
     public class Animator : Behaviour
     {
-        private int currentState;
         private readonly Dictionary<int, bool> parameters = new Dictionary<int, bool>();
 
         // FNV-1a: a stable hash of the name (Unity uses another one; only equality matters).
@@ -38,17 +30,10 @@ namespace UnityEngine
 
         public void Play(int stateNameHash)
         {
-            currentState = stateNameHash;
-        }
-
-        public void Play(string stateName)
-        {
-            currentState = StringToHash(stateName);
         }
 
         public void CrossFade(string stateName, float normalizedTransitionDuration)
         {
-            currentState = StringToHash(stateName);
         }
 
         public bool HasState(int layerIndex, int stateID)
@@ -79,7 +64,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { shortNameHash = currentState };
+            return new AnimatorStateInfo();
         }
     }
 

@@ -11,12 +11,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private bool m_Interactable = true;
 
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
-
         public virtual bool IsInteractable()
         {
             return m_Interactable;
