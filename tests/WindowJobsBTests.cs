@@ -263,10 +263,7 @@ public class WindowJobsBTests
     {
         TestGame.Start();
         EngineLoop.Frame(0.1f);
-        var button = new GameObject("MoneyTreeButton").AddComponent<UIMoneyTreeButton>();
-        button.transform.SetParent(UIMainInterface.MainInterface.transform);
-        button.TextTime = new GameObject("TextTime").AddComponent<Text>();
-        button.Active = true;
+        var button = UIMainInterface.MainInterface.GetComponentInChildren<UIMoneyTreeButton>();
         Click(button.gameObject);
         var window = Window<UIMoneyTree>();
         Assert.True(window.IsOpened);

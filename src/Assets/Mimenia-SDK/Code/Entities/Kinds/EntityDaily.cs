@@ -4,6 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The money tree: grows its reward ("reward" item id, "count") every "time" seconds; a tap collects it and it grows again.
+/// While it grows, the HUD's money tree button counts down.
 /// </summary>
 public class EntityDaily : EntityBase
 {
@@ -32,6 +33,7 @@ public class EntityDaily : EntityBase
         if (jobs.GotJob()) return;
         jobs.AddJob((int)FilterValues.GetValue(EntityData, "reward", 1), (int)FilterValues.GetValue(EntityData, "count", 10), (int)FilterValues.GetValue(EntityData, "time", 86400));
         PlayGrowAnim(MoneyTreeState.Growing);
+        foreach (var button in Resources.FindObjectsOfTypeAll<UIMoneyTreeButton>()) button.Active = true;
     }
 
     /// <summary>
