@@ -53,9 +53,11 @@ public static class Program
         return go;
     }
 
-    // The screen: the main interface and each open window, with the texts and buttons under them.
+    // The screen: the map's objects, the main interface and each open window, with the texts and buttons under them.
     static void Look()
     {
+        foreach (MapObject mapObject in UnityEngine.Object.FindObjectsOfType<MapObject>())
+            Console.WriteLine("[map] " + PathOf(mapObject.transform));
         foreach (UIMainInterface main in UnityEngine.Object.FindObjectsOfType<UIMainInterface>())
             Print(main.transform);
         foreach (WindowBase window in UnityEngine.Object.FindObjectsOfType<WindowBase>())

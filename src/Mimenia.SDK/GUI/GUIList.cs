@@ -39,6 +39,7 @@ namespace Mimenia.SDK.GUI
                 var row = Instantiate(template);
                 row.transform.SetParent(transform, false);
                 row.index = rows.Count;
+                row.name = template.name + rows.Count;
                 rows.Add(row);
             }
 

@@ -25,6 +25,7 @@ namespace Mimenia.SDK.GUI
             {
                 var element = Instantiate(template).transform;
                 element.SetParent(transform, false);
+                element.name = template.name + elements.Count;
                 elements.Add(element);
             }
 

@@ -30,9 +30,11 @@ public class EntityDaily : EntityBase
 
     void Grow()
     {
-        if (jobs.GotJob()) return;
-        jobs.AddJob((int)FilterValues.GetValue(EntityData, "reward", 1), (int)FilterValues.GetValue(EntityData, "count", 10), (int)FilterValues.GetValue(EntityData, "time", 86400));
-        PlayGrowAnim(MoneyTreeState.Growing);
+        if (!jobs.GotJob())
+        {
+            jobs.AddJob((int)FilterValues.GetValue(EntityData, "reward", 1), (int)FilterValues.GetValue(EntityData, "count", 10), (int)FilterValues.GetValue(EntityData, "time", 86400));
+            PlayGrowAnim(MoneyTreeState.Growing);
+        }
         foreach (var button in Resources.FindObjectsOfTypeAll<UIMoneyTreeButton>()) button.Active = true;
     }
 
