@@ -1,3 +1,4 @@
+// Holds a stand-in: IAPWrapper for the platform billing service (every purchase answers unpaid; only a test's own call may credit one).
 using System.Collections.Generic;
 using Prime31;
 using UnityEngine;

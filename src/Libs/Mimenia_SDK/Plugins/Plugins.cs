@@ -1,3 +1,4 @@
+// Holds stand-ins: Statistics for the analytics service (records nothing), and Polo's advertising banner (the ad network shows none).
 using Mimenia.SDK.Items;
 using UnityEngine;
 

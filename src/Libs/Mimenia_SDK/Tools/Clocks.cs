@@ -1,3 +1,4 @@
+// Holds a stand-in: NativeTools stands in for the native platform plugin (no device identifiers; URLs go to Application.OpenURL).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
