@@ -105,6 +105,8 @@ public class TutorialJobsTests : IDisposable
         Add<TutorialPrefabJobStart>(s => s.Item = wheat);
         Target(TutorialActionSetTarget.SortType.ByID, site.ID).DropUnfinished = false;
         Add<TutorialPrefabSpeedup>();
+        Target(TutorialActionSetTarget.SortType.ByID, Id(6));
+        Add<TutorialPrefabJobCollect>();
         Begin();
         Assert.IsType<TutorialPrefabJobStart>(tut.Stage);
 
@@ -118,11 +120,17 @@ public class TutorialJobsTests : IDisposable
 
         Click(site.ViewGameObject);
         Assert.NotNull(UISpeedUpButton.Current);
+        Assert.Contains(Object.FindObjectsOfType<FloatingElement>(), f => f.GetTarget(t => t == UISpeedUpButton.Current.transform) != null);
         Click(UISpeedUpButton.Current.gameObject);
         Assert.Equal(9, Count(2));
+        field.GetData<ComponentJobQueueData>().DoCurrentJob();
         Click(site.ViewGameObject);
-        Assert.False(tut.IsPlaying());
         Assert.Equal(16, P.Entities.GetEntityByID(site.ID).EntityData.id);
+        Assert.IsType<TutorialPrefabJobCollect>(tut.Stage);
+
+        Click(field.ViewGameObject);
+        EngineInput.Drag(UIFeedBase.GetItemObject(null), field.ViewGameObject);
+        Assert.False(tut.IsPlaying());
     }
 
     // Job 38: camera and input stages
@@ -189,9 +197,10 @@ public class TutorialJobsTests : IDisposable
         Assert.False(Opened<UIStorageInterface>());
         Assert.False(UITutorialInterface.IsOpen());
         Assert.True(UIEventManager.IsUIHidden);
-        Assert.False(UIQuestNotification.IsVisible);
 
         tut.Stop();
+        UIEventManager.SetMainUIHidden(false);
+        Assert.False(UIQuestNotification.IsVisible);
         Assert.True(GUIManager.Instanse.OpenWindow<UIStorageInterface>().IsOpened);
     }
 
@@ -306,6 +315,7 @@ public class TutorialJobsTests : IDisposable
         Add<TutorialActionArrow>();
         Add<TutorialActionShowBubble>();
         Add<TutorialActionPlayAnim>(s => { s.UsageMode = TutorialActionPlayAnim.Mode.Trigger; s.AnimationName = "Peck"; });
+        Add<TutorialActionSetUITarget>(s => s.Data = new[] { marker });
         Vector3 to = chicken.ViewObjectTransform.position + Vector3.right;
         Add<TutorialActionMove>(s => s.Target = to);
         Add<TutorialActionSetTargetDynamic>(s => s.ApplyArrow = true);
@@ -314,6 +324,7 @@ public class TutorialJobsTests : IDisposable
         Add<TutorialActionClearTarget>();
         Begin();
         Assert.Equal(new[] { chicken }, tut.Targets);
+        Assert.Equal(new[] { marker }, tut.UITargets);
         Assert.Equal(chicken.ViewObjectTransform, Object.FindObjectsOfType<FloatingElement>().Single().GetTarget(t => true));
         Assert.NotNull(GameObject.Find("Marker(Clone)"));
         Assert.NotNull(chicken.ViewObjectTransform.GetComponentInChildren<BubbleGroup>());
@@ -358,7 +369,9 @@ public class TutorialJobsTests : IDisposable
         Assert.True(File.Exists(player.SavePath));
         File.Delete(player.SavePath);
 
-        EngineLoop.Run(1.5f);
+        EngineLoop.Run(0.5f);
+        Assert.IsType<TutorialActionWait>(tut.Stage);
+        EngineLoop.Run(1f);
         Assert.Contains("\"tests\":1", File.ReadAllText(player.SavePath).Replace(" ", ""));
         Assert.IsType<TutorialActionPause>(tut.Stage);
         Assert.Equal(1, runs);
@@ -412,6 +425,7 @@ public class TutorialJobsTests : IDisposable
         other.RefreshLinks();
         other.Begin();
         Assert.IsType<TutorialConditionClickUI>(tut.Stage);
+        P.BoardQuests.ActiveQuests.RemoveAll(q => q.ready);
         Click(button.gameObject);
         Assert.IsType<TutorialActionPause>(tut.Stage);
         Assert.Contains(P.BoardQuests.ActiveQuests, q => q.ready);

@@ -77,12 +77,12 @@ public class WindowJobsBTests
     [Fact] // 17
     public void WindowJobsB17_StorageListsCategoriesAndPicksItemForShipBox()
     {
-        TestGame.Start();
+        ShipWithWheat(2);
         UIStorageInterface.Show(0);
         EngineLoop.Run(0.5f);
         var storage = Window<UIStorageInterface>();
         Assert.Equal("8/60", Label(storage.GetComponentInChildren<StorageProgressBar>(), "count"));
-        Assert.Equal(new[] { "6" }, Rows<StorageItem>(storage).Select(r => Label(r, "count")));
+        Assert.Equal(new[] { "4" }, Rows<StorageItem>(storage).Select(r => Label(r, "count")));
         Click(Rows<TabItem>(storage)[1], "button");
         EngineLoop.Run(0.5f);
         Assert.Equal(new[] { "2" }, Rows<StorageItem>(storage).Select(r => Label(r, "count")));
@@ -142,11 +142,12 @@ public class WindowJobsBTests
     [Fact] // 20
     public void WindowJobsB20_SkipBoatSendsBoatNow()
     {
-        TestGame.Start();
+        var boat = TestGame.Start().BoatQuests;
+        boat.complete(boat.ActiveQuests[0]);
         UISpeedUpPortInterface.Show();
         var window = Window<UISkipBoat>();
         Assert.True(window.IsOpened);
-        Assert.Equal("Crates loaded: 0/3", Label(window, "rewardText"));
+        Assert.Equal("Crates loaded: 1/3", Label(window, "rewardText"));
         Assert.Equal("Send the boat now? It returns in 1h 00m", Label(window, "timeText"));
         Click(window, "cancelButton");
         Assert.False(window.IsOpened);
