@@ -32,6 +32,16 @@ public class SystemJobsTests
         return log.ToString();
     }
 
+    /// <summary>Runs the action and returns what it logged.</summary>
+    static string Logged(Action _action)
+    {
+        var log = new StringWriter();
+        var old = Console.Out;
+        Console.SetOut(log);
+        try { _action(); } finally { Console.SetOut(old); }
+        return log.ToString();
+    }
+
     // Job 28
     [Fact]
     public void PlayerItemsAddRemoveRaiseEventsAndFullStorageAsksForUpgrade()
@@ -64,7 +74,8 @@ public class SystemJobsTests
         Assert.True(window.IsOpened);
         Assert.Equal("-40%", Child(window, "salePercent").GetComponent<UnityEngine.UI.Text>().text);
         int gems = player.Items.Gems.Count;
-        EngineInput.Click(Child(window, "buyNowButton"));
+        string logged = Logged(() => EngineInput.Click(Child(window, "buyNowButton")));
+        Assert.Contains("purchase of " + BankBundles.getByTag("gems_offer").sku, logged);
         Assert.False(window.IsOpened);
         Assert.Equal(gems, (int)player.Items.Gems.Count);
     }
@@ -162,7 +173,9 @@ public class SystemJobsTests
     [Fact]
     public void TownUnitWalksNavigatorPath()
     {
-        TestGame.Start();
+        var chicken = TestGame.Start().Entities.GetEntities<EntityAnimal>()[0];
+        var penned = chicken.ViewObjectPosition;
+        chicken.GetData<ComponentJobQueueData>().AddJob(ItemDatabase.instance[103]);
         var go = new GameObject("Walker");
         var unit = go.AddComponent<TownUnit>();
         unit.MoveAroundWithNavigator = true;
@@ -175,6 +188,7 @@ public class SystemJobsTests
         EngineLoop.Run(4f);
         Assert.True(stopped);
         Assert.True((go.transform.position - new Vector3(4f, 0f, 3f)).magnitude < 0.01f);
+        Assert.NotEqual(penned, chicken.ViewObjectPosition);
     }
 
     // Job 34
@@ -191,10 +205,14 @@ public class SystemJobsTests
         Assert.DoesNotContain("Exception", errors);
         Assert.True(chicken.ViewGameObject.GetComponent<Animator>().GetBool(Animator.StringToHash("Click")));
         var position = chicken.ViewObjectPosition;
+        var bakery = player.Entities.GetEntities<EntityBase>().First(_e => _e.EntityData.name == "bakery");
+        bakery.ViewObjectPosition = new Vector3(-10f, 0f, 5f);
         player.Save(true, false);
-        var loaded = GameScene.Build().Entities.GetEntityByID(chicken.ID);
+        var entities = GameScene.Build().Entities;
+        var loaded = entities.GetEntityByID(chicken.ID);
         Assert.Equal(12, loaded.EntityData.id);
         Assert.Equal(position, loaded.ViewObjectPosition);
+        Assert.Equal(new Vector3(-10f, 0f, 5f), entities.GetEntityByID(bakery.ID).ViewObjectPosition);
     }
 
     // Job 35

@@ -127,6 +127,10 @@ public class WindowJobsATests : IDisposable
         var orders = Window<UIOrdersInterface>();
         orders.Open();
         EngineLoop.Run(1f);
+        var rejected = UIOrdersInterface.Selected;
+        EngineInput.Click(Child(orders, "deleteButton"));
+        EngineLoop.Run(1f);
+        Assert.DoesNotContain(rejected, player.BoardQuests.ActiveQuests);
         var quest = player.BoardQuests.ActiveQuests[1];
         EngineInput.Click(Child(orders.GetComponentsInChildren<UIOrderItem>()[1], "button"));
         EngineLoop.Run(1f);
