@@ -11,11 +11,6 @@ namespace UnityEngine
         public float m20, m21, m22, m23;
         public float m30, m31, m32, m33;
 
-        public Vector3 MultiplyPoint3x4(Vector3 point)
-        {
-            return MultiplyVector(point) + new Vector3(m03, m13, m23);
-        }
-
         public Vector3 MultiplyVector(Vector3 vector)
         {
             return new Vector3(

@@ -41,7 +41,6 @@ namespace UnityEngine
     public struct JointMotor2D
     {
         public float motorSpeed { get; set; }
-        public float maxMotorTorque { get; set; }
     }
 
     [RequireComponent(typeof(Rigidbody2D))]
@@ -50,7 +49,7 @@ namespace UnityEngine
         public bool useMotor { get; set; }
 
         // No scene gives the motor its speed, so it turns two rounds a second.
-        public JointMotor2D motor { get; set; } = new JointMotor2D { motorSpeed = 720f, maxMotorTorque = 10000f };
+        public JointMotor2D motor { get; set; } = new JointMotor2D { motorSpeed = 720f };
     }
 
     public class Collision2D
