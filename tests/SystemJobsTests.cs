@@ -22,23 +22,13 @@ public class SystemJobsTests
 {
     static GameObject Ground(float _x, float _z) { var go = new GameObject("Ground"); go.transform.position = new Vector3(_x, 0f, _z); return go; }
 
-    /// <summary>Runs the action and returns what it logged as errors or exceptions.</summary>
-    static string Errors(Action _action)
+    /// <summary>Runs the action and returns what it wrote to the console: its log, or its errors.</summary>
+    static string ConsoleOutput(Action _action, bool _errors)
     {
         var log = new StringWriter();
-        var old = Console.Error;
-        Console.SetError(log);
-        try { _action(); } finally { Console.SetError(old); }
-        return log.ToString();
-    }
-
-    /// <summary>Runs the action and returns what it logged.</summary>
-    static string Logged(Action _action)
-    {
-        var log = new StringWriter();
-        var old = Console.Out;
-        Console.SetOut(log);
-        try { _action(); } finally { Console.SetOut(old); }
+        var old = _errors ? Console.Error : Console.Out;
+        if (_errors) Console.SetError(log); else Console.SetOut(log);
+        try { _action(); } finally { if (_errors) Console.SetError(old); else Console.SetOut(old); }
         return log.ToString();
     }
 
@@ -74,7 +64,7 @@ public class SystemJobsTests
         Assert.True(window.IsOpened);
         Assert.Equal("-40%", Child(window, "salePercent").GetComponent<UnityEngine.UI.Text>().text);
         int gems = player.Items.Gems.Count;
-        string logged = Logged(() => EngineInput.Click(Child(window, "buyNowButton")));
+        string logged = ConsoleOutput(() => EngineInput.Click(Child(window, "buyNowButton")), false);
         Assert.Contains("purchase of " + BankBundles.getByTag("gems_offer").sku, logged);
         Assert.False(window.IsOpened);
         Assert.Equal(gems, (int)player.Items.Gems.Count);
@@ -201,7 +191,7 @@ public class SystemJobsTests
         EngineLoop.Frame(0.1f);
         Assert.Same(chicken, chicken.ViewGameObject.GetComponent<EntityView>().Entity);
         Assert.NotNull(chicken.Yard);
-        string errors = Errors(() => { EngineInput.Click(chicken.ViewGameObject); EngineLoop.Run(1f); });
+        string errors = ConsoleOutput(() => { EngineInput.Click(chicken.ViewGameObject); EngineLoop.Run(1f); }, true);
         Assert.DoesNotContain("Exception", errors);
         Assert.True(chicken.ViewGameObject.GetComponent<Animator>().GetBool(Animator.StringToHash("Click")));
         var position = chicken.ViewObjectPosition;
