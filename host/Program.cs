@@ -14,6 +14,9 @@ public static class Program
 {
     const float Step = 0.1f;
 
+    // a click or a drag lets a window's animation end (WindowBase.AnimationTime)
+    const float AnimationTime = 0.3f;
+
     public static void Main(string[] _args)
     {
         GameScene.Build(_args);
@@ -26,11 +29,11 @@ public static class Program
             {
                 case "click":
                     if (words.Length > 1) EngineInput.Click(Find(words[1]));
-                    EngineLoop.Frame(Step);
+                    EngineLoop.Run(AnimationTime, Step);
                     break;
                 case "drag":
                     if (words.Length > 2) EngineInput.Drag(Find(words[1]), Find(words[2]));
-                    EngineLoop.Frame(Step);
+                    EngineLoop.Run(AnimationTime, Step);
                     break;
                 case "wait":
                     EngineLoop.Run(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : Step, Step);

@@ -64,7 +64,7 @@ public class SystemJobsTests
         Assert.True(window.IsOpened);
         Assert.Equal("-40%", Child(window, "salePercent").GetComponent<UnityEngine.UI.Text>().text);
         int gems = player.Items.Gems.Count;
-        string logged = ConsoleOutput(() => EngineInput.Click(Child(window, "buyNowButton")), false);
+        string logged = ConsoleOutput(() => Click(Child(window, "buyNowButton")), false);
         Assert.Contains("purchase of " + BankBundles.getByTag("gems_offer").sku, logged);
         Assert.False(window.IsOpened);
         Assert.Equal(gems, (int)player.Items.Gems.Count);
@@ -145,7 +145,7 @@ public class SystemJobsTests
         Assert.Equal(4, road.Points.Count);
         var window = Window<UIRoadEditInterface>();
         Assert.Equal("4", window.PaymentText.text);
-        EngineInput.Click(window.ConfirmButton.gameObject);
+        Click(window.ConfirmButton.gameObject);
         Assert.False(road.EditMode);
         Assert.Equal(coins - 4, (int)player.Items.Coins.Count);
         EngineInput.Click(builder.ViewGameObject);

@@ -20,7 +20,11 @@ static class TestGame
     public static Player Start(params string[] _prefabs)
     {
         // The previous test's windows close as in the game, so they leave the static GUI events.
-        if (GUIManager.Instanse != null) GUIManager.Instanse.CloseAllWindows();
+        if (GUIManager.Instanse != null)
+        {
+            GUIManager.Instanse.CloseAllWindows();
+            EngineLoop.Frame(0f);
+        }
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Folder);
         if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
         return GameScene.Build(_prefabs);
@@ -41,6 +45,8 @@ static class TestGame
     public static void Click(GameObject _go) { EngineInput.Click(_go); EngineLoop.Frame(0.1f); }
 
     public static void Click(Component _root, string _name) { Click(Child(_root, _name)); }
+
+    public static void Drag(GameObject _from, GameObject _to) { EngineInput.Drag(_from, _to); EngineLoop.Frame(0.1f); }
 
     public static int Count(int _id) { return Player.Current.Items.ItemCount(_id); }
 

@@ -52,10 +52,11 @@ public class WindowJobsATests : IDisposable
         var buttons = dialog.Buttons.GetComponentsInChildren<UIDialogButton>();
         Assert.Equal("Need wheat?", dialog.DialogText.text);
         Assert.Equal(new[] { "Yes", "Later" }, buttons.Select(_b => _b.Text.text));
-        EngineInput.Click(buttons[0].Button.gameObject);
+        Click(buttons[0].Button.gameObject);
         Assert.Equal((1, 0, false), (yes, later, dialog.IsOpened));
         UIDialog.Show("Farmer", "Bye", new UIDialog.ButtonInfo("Later", () => later++, UIDialog.ButtonType.Red, true));
         dialog.Close();
+        EngineLoop.Frame(0.1f);
         Assert.Equal((1, 1, false), (yes, later, dialog.IsOpened));
     }
 
@@ -72,6 +73,25 @@ public class WindowJobsATests : IDisposable
         EngineInput.Click(UITutorialInterface.NextButton.gameObject);
         EngineLoop.Run(0.3f);
         Assert.Equal((1, false), (next, UITutorialInterface.IsOpen()));
+
+        // three waiting dialogs in a row: each shows in turn, the tutorial ends only after the third Next
+        var tutorial = new GameObject("Tutorial").AddComponent<Mimenia.SDK.Tutorial.Tutorial>();
+        foreach (string text in new[] { "one", "two", "three" })
+        {
+            var dialog = tutorial.gameObject.AddComponent<Mimenia.SDK.Tutorial.TutorialStageDialog>();
+            dialog.Text = new StringLocale(text);
+            tutorial.Stages.Add(dialog);
+        }
+        tutorial.RefreshLinks();
+        tutorial.Begin();
+        foreach (string text in new[] { "one", "two", "three" })
+        {
+            Assert.True(tutorial.IsPlaying());
+            Assert.Equal((true, text), (UITutorialInterface.IsOpen(), Label(window, "text")));
+            EngineInput.Click(UITutorialInterface.NextButton.gameObject);
+            EngineLoop.Run(0.3f);
+        }
+        Assert.False(tutorial.IsPlaying());
     }
 
     // Job 3: yes/no confirmation
@@ -83,11 +103,11 @@ public class WindowJobsATests : IDisposable
         confirm.Open();
         confirm.Init(() => yes++, () => no++, "Plane_busy");
         Assert.Equal("The plane is busy", confirm.Question.text);
-        EngineInput.Click(confirm.CancelButton.gameObject);
+        Click(confirm.CancelButton.gameObject);
         Assert.Equal((0, 1, false), (yes, no, confirm.IsOpened));
         confirm.Open();
         confirm.Init(() => yes++, () => no++, "Plane_busy");
-        EngineInput.Click(confirm.ConfirmButton.gameObject);
+        Click(confirm.ConfirmButton.gameObject);
         Assert.Equal((1, 1, false), (yes, no, confirm.IsOpened));
     }
 
@@ -99,7 +119,7 @@ public class WindowJobsATests : IDisposable
         UIVoteInterface.Show(() => voted++);
         var vote = Window<UIVoteInterface>();
         Assert.True(vote.IsOpened);
-        EngineInput.Click(Child(vote, "voteButton"));
+        Click(vote, "voteButton");
         Assert.Equal((1, false), (voted, vote.IsOpened));
         Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.mimenia.farm", output.ToString());
     }
@@ -116,6 +136,7 @@ public class WindowJobsATests : IDisposable
                 EngineInput.Click(button.gameObject);
             Assert.True(window.IsOpened);
             window.Close();
+            EngineLoop.Frame(0.1f);
             Assert.False(window.IsOpened);
         }
     }
@@ -172,7 +193,7 @@ public class WindowJobsATests : IDisposable
         Jobs("field").DoCurrentJob();
         UISowingInterface.Show(Entity("field"));
         var menu = Window<UISowingInterface>();
-        EngineInput.Drag(Element(menu, 0), Entity("field").ViewGameObject);
+        Drag(Element(menu, 0), Entity("field").ViewGameObject);
         Assert.Equal((8, false, false), (Count(101), Jobs("field").GotDrop(), menu.IsOpened));
     }
 
@@ -184,7 +205,7 @@ public class WindowJobsATests : IDisposable
         var menu = Window<UISowingInterface>();
         Assert.False(Element(menu, 0).activeSelf);
         Assert.Equal("lv2", Label(Element(menu, 2).transform, "needLevelText"));
-        EngineInput.Drag(Element(menu, 1), Entity("field").ViewGameObject);
+        Drag(Element(menu, 1), Entity("field").ViewGameObject);
         Assert.Equal((5, 101, false), (Count(101), Jobs("field").GetCurrentJob().ID, menu.IsOpened));
     }
 
@@ -214,7 +235,7 @@ public class WindowJobsATests : IDisposable
         Assert.True(tree.IsDead);
         UIPlantsInterface.Show(tree);
         var menu = Window<UIPlantsInterface>();
-        EngineInput.Drag(Element(menu, 1), tree.ViewGameObject);
+        Drag(Element(menu, 1), tree.ViewGameObject);
         Assert.Equal((false, true, 7), (tree.IsDead, Jobs("apple_tree").GotJob(), Count(2)));
         Assert.False(menu.IsOpened);
     }
@@ -233,7 +254,7 @@ public class WindowJobsATests : IDisposable
         menu.Open();
         menu.Init(Entity("bakery"));
         Assert.Equal(4, menu.GetComponentsInChildren<SowItemPrefab>().Length);
-        EngineInput.Drag(Element(menu, 2), stand.gameObject);
+        Drag(Element(menu, 2), stand.gameObject);
         Assert.Equal((true, 106, false), (stand.Banner.activeSelf, stand.speedMultiplier, menu.IsOpened));
     }
 

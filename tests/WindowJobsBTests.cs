@@ -272,6 +272,7 @@ public class WindowJobsBTests
         Assert.Equal("1d 00h", button.TextTime.text);
         Assert.Equal("10", Label(window, "textRewards"));
         EngineLoop.Run(86400, 600);
+        EngineLoop.Frame(0.1f);
         Assert.False(window.IsOpened);
         Assert.False(button.gameObject.activeSelf);
     }

@@ -51,7 +51,7 @@ namespace Mimenia.SDK.GUI
 
         public virtual void Open()
         {
-            if (IsOpened)
+            if (IsOpened && !isClosing)
                 return;
 
             if (CanOpen != null)
@@ -95,6 +95,13 @@ namespace Mimenia.SDK.GUI
             isClosing = true;
             WindowBackground.Show(false, this);
             OnHide();
+            // the close animation ends on a later frame
+            GUIManager.Instanse.StartCoroutine(FinishClosing());
+        }
+
+        IEnumerator FinishClosing()
+        {
+            yield return null;
             AnimatorFinish();
         }
 
@@ -123,9 +130,9 @@ namespace Mimenia.SDK.GUI
 
         protected virtual void BeforeClose()
         {
-            MarkClosed();
             isClosing = false;
             gameObject.SetActive(false);
+            MarkClosed();
         }
 
         protected void BeforeShow()
