@@ -4,10 +4,6 @@ using Mimenia.SDK.BannerRouter;
 using Mimenia.SDK.IAP;
 using UnityEngine;
 
-/// <summary>
-/// The game's scene, as Unity would hold it: the Player with its PlayerStored components, the camera, the main interface,
-/// GUIManager with its windows and the scene's singletons. The start and the tests build the game through it.
-/// </summary>
 public static class GameScene
 {
     public static Player Build(params string[] _prefabs)
@@ -26,7 +22,6 @@ public static class GameScene
         return player;
     }
 
-    /// <summary>Instantiates a prefab file: a path under Resources, or a .json file anywhere.</summary>
     public static GameObject Spawn(string _prefab)
     {
         string path = _prefab.EndsWith(".json") ? Path.GetFullPath(_prefab.Substring(0, _prefab.Length - 5)) : _prefab;

@@ -6,10 +6,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-/// <summary>
-/// The start: does Unity's part. Builds the scene, loads the player, spawns the prefab files named on the command line,
-/// then reads the host's input, one command a line: click PATH, drag PATH PATH, wait SECONDS, look.
-/// </summary>
 public static class Program
 {
     const float Step = 0.1f;

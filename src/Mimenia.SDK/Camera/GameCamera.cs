@@ -4,10 +4,6 @@ using Mimenia.SDK.Entities;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-/// <summary>
-/// The game camera: the point it looks at (its position), follow/move/zoom, clicks on the map and on the UI
-/// (fed by the engine's pointer clicks), and the input restrictions that tutorials set, keyed by their owner.
-/// </summary>
 public class GameCamera : MonoBehaviour
 {
     [Flags]
@@ -112,10 +108,6 @@ public class GameCamera : MonoBehaviour
         EngineInput.OnPointerClick -= PointerClick;
     }
 
-    /// <summary>
-    /// A held pointer that went down over the world (not the UI) is a drag: its listeners may claim it each frame, else
-    /// the camera would pan; its release ends it.
-    /// </summary>
     void Update()
     {
         if (Input.GetMouseButton(0))
@@ -200,9 +192,6 @@ public class GameCamera : MonoBehaviour
 
     #region Pointer
 
-    /// <summary>
-    /// The pointer is at a world point (the engine input puts it on the object under it): its place on the ground.
-    /// </summary>
     public Vector3 ScreenPointToNavCoord()
     {
         return ScreenPointToNavCoord(Input.mousePosition);
@@ -308,9 +297,6 @@ public class GameCamera : MonoBehaviour
         UpdateRestrictions();
     }
 
-    /// <summary>
-    /// Recomputes the restrictions in force and the allowed targets (the owners' target lists may have changed).
-    /// </summary>
     public static void UpdateRestrictions()
     {
         Restrictions blocked = Restrictions.None;
@@ -342,8 +328,5 @@ public class GameCamera : MonoBehaviour
 
 public static class PauseRestrictions
 {
-    /// <summary>
-    /// The restrictions that mean the map is paused (a window or a tutorial holds the game).
-    /// </summary>
     public const GameCamera.Restrictions Window = GameCamera.Restrictions.Map;
 }

@@ -5,10 +5,6 @@ using UnityEngine.UI;
 
 namespace Mimenia.SDK.GUI
 {
-    /// <summary>
-    /// Item icon of a feed or craft panel that the player drags onto world objects.
-    /// Raises UIEventManager.onReciepeDragStart when the drag begins and onReciepeDragEnd/onReciepeAfterDragEnd when it ends.
-    /// </summary>
     public class DragItemPrefab : GUIItem, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField]
@@ -111,9 +107,6 @@ namespace Mimenia.SDK.GUI
                 image.transform.position = Input.mousePosition;
         }
 
-        /// <summary>
-        /// Puts the icon back and ends the drag (eventData may be null when a window ends it).
-        /// </summary>
         public virtual void OnEndDrag(PointerEventData eventData)
         {
             image.transform.SetParent(myTransform);

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Base of every GUIList row.
-/// </summary>
 public class GUIItem : MonoBehaviour
 {
     public int index { get; internal set; }

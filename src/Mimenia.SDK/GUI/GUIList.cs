@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK.GUI
 {
-    /// <summary>
-    /// List of GUIItem rows made from a template (an inactive child); each row knows its index.
-    /// </summary>
     public class GUIList : MonoBehaviour
     {
         [SerializeField]

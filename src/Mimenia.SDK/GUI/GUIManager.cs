@@ -6,10 +6,6 @@ using UnityEngine.UI;
 
 namespace Mimenia.SDK.GUI
 {
-    /// <summary>
-    /// Owns the UI canvas and every window. At start-up it makes each window listed in <see cref="windows"/> (prefab paths under Resources)
-    /// under the canvas, lets its Awake run, calls Init and leaves it inactive until it is opened.
-    /// </summary>
     public class GUIManager : MonoBehaviour
     {
         class QueuedCall
@@ -103,10 +99,6 @@ namespace Mimenia.SDK.GUI
             return window;
         }
 
-        /// <summary>
-        /// Runs the callback once no window (popups aside when ignored), drag or tutorial restriction (when not ignored) is active;
-        /// queued callbacks run one after another.
-        /// </summary>
         public void CallInQueue(Action callback, bool ignoreDrag = true, bool ignorePopup = true, bool ignoreRestrictions = true)
         {
             queue.Add(new QueuedCall { Callback = callback, IgnoreDrag = ignoreDrag, IgnorePopup = ignorePopup, IgnoreRestrictions = ignoreRestrictions });
@@ -141,9 +133,6 @@ namespace Mimenia.SDK.GUI
             return false;
         }
 
-        /// <summary>
-        /// Closes every open window except the ManualCloseOnly ones; popups only when includePopups is set.
-        /// </summary>
         public void CloseAllWindows(bool includePopups = true)
         {
             foreach (var window in WindowBase.Opened.ToArray())

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK.GUI
 {
-    /// <summary>
-    /// Pool of child elements made from a template (an inactive child) under a layout group.
-    /// </summary>
     public class GroupLayoutPool : MonoBehaviour
     {
         [SerializeField]
@@ -13,9 +10,6 @@ namespace Mimenia.SDK.GUI
 
         readonly List<Transform> elements = new List<Transform>();
 
-        /// <summary>
-        /// Element #index; past the last one it is made when create is set, else null.
-        /// </summary>
         public Transform getElement(int index, bool create = false, bool activate = false)
         {
             if (index >= elements.Count && !create)

@@ -1,8 +1,5 @@
 namespace Mimenia.SDK.GUI
 {
-    /// <summary>
-    /// Kind of item hint: what the item is, or what uses it.
-    /// </summary>
     public enum HintType
     {
         Info,

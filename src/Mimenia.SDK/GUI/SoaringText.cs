@@ -2,9 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Floating toast message ("available from level N", "plane busy").
-/// </summary>
 public class SoaringText : MonoBehaviour
 {
     public static SoaringText instance;

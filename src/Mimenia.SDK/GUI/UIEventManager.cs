@@ -1,8 +1,5 @@
 using System;
 
-/// <summary>
-/// UI-wide event hub: recipe drag and main-UI visibility.
-/// </summary>
 public static class UIEventManager
 {
     public static Action<int> onReciepeDragStart;

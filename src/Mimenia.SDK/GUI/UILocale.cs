@@ -3,9 +3,6 @@ using UnityEngine.UI;
 
 namespace Mimenia.SDK.GUI
 {
-    /// <summary>
-    /// Shows a localized string on its Text.
-    /// </summary>
     [RequireComponent(typeof(Text))]
     public class UILocale : MonoBehaviour
     {

@@ -2,9 +2,6 @@ using Mimenia.SDK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Main HUD: its canvas and the special-offer button; hidden while the main UI is hidden.
-/// </summary>
 public class UIMainInterface : MonoBehaviour
 {
     public static UIMainInterface MainInterface;

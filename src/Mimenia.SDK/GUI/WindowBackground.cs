@@ -3,9 +3,6 @@ using UnityEngine.UI;
 
 namespace Mimenia.SDK.GUI
 {
-    /// <summary>
-    /// The dark or transparent full-screen backdrop behind the window that owns it.
-    /// </summary>
     public class WindowBackground : MonoBehaviour
     {
         static WindowBackground instance;
@@ -57,9 +54,6 @@ namespace Mimenia.SDK.GUI
 
     public static class _WindowssHelper
     {
-        /// <summary>
-        /// Popups and secondary windows leave the backdrop as it is.
-        /// </summary>
         public static bool IsHideDarkBack(WindowBase.WindowSettings settings)
         {
             return (settings & (WindowBase.WindowSettings.Popup | WindowBase.WindowSettings.Secondary)) != 0;

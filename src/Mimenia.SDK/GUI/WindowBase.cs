@@ -7,10 +7,6 @@ using UnityEngine.UI;
 
 namespace Mimenia.SDK.GUI
 {
-    /// <summary>
-    /// Base of every game window. The window's GameObject is active only while the window is open.
-    /// Opening a window that is not a popup closes the other open windows that are neither popups nor ManualCloseOnly.
-    /// </summary>
     public class WindowBase : MonoBehaviour
     {
         [Flags]
@@ -119,9 +115,6 @@ namespace Mimenia.SDK.GUI
         {
         }
 
-        /// <summary>
-        /// End of the window animation: a closing window finishes closing.
-        /// </summary>
         public virtual void AnimatorFinish()
         {
             if (isClosing)
@@ -168,9 +161,6 @@ namespace Mimenia.SDK.GUI
             return GUIManager.Instanse.GetWindow<T>();
         }
 
-        /// <summary>
-        /// Puts the icon just before the value inside the rendered text (after the text has been laid out).
-        /// </summary>
         protected IEnumerator PlaceBeforeText(Text text, string value, Transform icon)
         {
             yield return null;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// String tables: the strings of the current language, read from Resources/Localization/&lt;language&gt; ("key=value" lines).
-/// </summary>
 public static class Language
 {
     static Dictionary<string, string> strings;
@@ -13,17 +10,11 @@ public static class Language
         get { return "English"; }
     }
 
-    /// <summary>
-    /// Right-to-left languages need their lines re-wrapped; English does not.
-    /// </summary>
     public static bool ReverseWrap
     {
         get { return false; }
     }
 
-    /// <summary>
-    /// The text of the key, or the key itself when the table has none.
-    /// </summary>
     public static string Get(string key)
     {
         if (strings == null)

@@ -1,8 +1,5 @@
 using System;
 
-/// <summary>
-/// A localization key set in the inspector; it converts to its localized text.
-/// </summary>
 [Serializable]
 public class StringLocale
 {

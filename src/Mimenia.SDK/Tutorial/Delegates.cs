@@ -5,9 +5,6 @@ using System.Reflection;
 
 public static class Delegates
 {
-    /// <summary>
-    /// A delegate of the event's handler type that calls the handler, whatever the arguments.
-    /// </summary>
     public static Delegate Make(EventInfo ev, Action handler)
     {
         var invoke = ev.EventHandlerType.GetMethod("Invoke");

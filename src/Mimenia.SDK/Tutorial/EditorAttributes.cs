@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Inspector: shows the field only when another field's value, as text, equals the value.
-/// </summary>
 public class ConditionVisibleAttribute : PropertyAttribute
 {
     public ConditionVisibleAttribute(string fieldName, string value)
@@ -11,9 +8,6 @@ public class ConditionVisibleAttribute : PropertyAttribute
     }
 }
 
-/// <summary>
-/// Inspector: picks a database entry, optionally of one category.
-/// </summary>
 public class DatabaseEntryFilterAttribute : PropertyAttribute
 {
     public DatabaseEntryFilterAttribute()
@@ -25,9 +19,6 @@ public class DatabaseEntryFilterAttribute : PropertyAttribute
     }
 }
 
-/// <summary>
-/// Inspector: limits a TypeSerialized to subclasses of the base type.
-/// </summary>
 public class TypeSerialisedFilterAttribute : PropertyAttribute
 {
     public TypeSerialisedFilterAttribute(Type baseType, bool flag = true)
@@ -35,9 +26,6 @@ public class TypeSerialisedFilterAttribute : PropertyAttribute
     }
 }
 
-/// <summary>
-/// Inspector: picks a world position in the scene view.
-/// </summary>
 public class VectorPositionerAttribute : PropertyAttribute
 {
 }

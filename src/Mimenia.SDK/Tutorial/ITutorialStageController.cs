@@ -4,9 +4,6 @@ using Mimenia.SDK.Entities;
 using Mimenia.SDK.Tutorial;
 using UnityEngine;
 
-/// <summary>
-/// A running tutorial or branch: its stages, targets and events.
-/// </summary>
 public interface ITutorialStageController
 {
     ITutorialStageController Root { get; }
@@ -32,9 +29,6 @@ public interface ITutorialStageController
     void RefreshLinks();
 }
 
-/// <summary>
-/// A stage of a tutorial.
-/// </summary>
 public interface ITutorialStage
 {
 }

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK
 {
-    /// <summary>
-    /// Name compared by value and hashed by it (names of dynamic tutorial targets).
-    /// </summary>
     [Serializable]
     public class StringHashed
     {

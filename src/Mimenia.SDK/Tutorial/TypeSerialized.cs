@@ -1,8 +1,5 @@
 using System;
 
-/// <summary>
-/// A System.Type kept by its full name, so the inspector and prefab files can hold it.
-/// </summary>
 [Serializable]
 public class TypeSerialized
 {

@@ -5,13 +5,8 @@ using Mimenia.SDK.Items;
 using Mimenia.SDK.Plugins;
 using UnityEngine;
 
-/// <summary>
-/// Pays a price in items from the current player, then runs onSuccess. When items are lacking: with _buyShortage the shortage
-/// is bought for gems (PurchaseShortage); lacking gems open the gem bank; otherwise onFail runs.
-/// </summary>
 public static class Payment
 {
-    /// <summary>Gem price of one coin's worth of goods bought in a shortage: 10 coins a gem.</summary>
     const int CoinsPerGem = 10;
 
     public static void Pay(Item price, StatisticTag tag, Action onSuccess, Action onFail = null, GameObject gameObject = null, bool _buyShortage = false)
@@ -46,7 +41,6 @@ public static class Payment
             onFail.Execute();
     }
 
-    /// <summary>Buys the items of the price that the player lacks for gems and gives them, then runs onSuccess (the caller pays).</summary>
     public static void PurchaseShortage(List<Item> price, StatisticTag tag, Action onSuccess, Action onFail, GameObject gameObject)
     {
         PlayerItems items = Player.Current.Items;

@@ -8,16 +8,10 @@ using UnityEngine;
 
 namespace Mimenia.SDK
 {
-    /// <summary>
-    /// The aborigine trading ship (a PlayerStored on the Player's GameObject). The player sells up to 4 export boxes: the items are
-    /// taken, the ship is away GetWaitTime(export) seconds and brings back coins (Reward), collected box by box (GetReward).
-    /// Import goods (Items) are bought for coins; they are restocked at RestockHours or re-rolled (GenerateItems).
-    /// </summary>
     public class Trader : PlayerStored
     {
         public const string NameShort = "trd", NameFull = "Trader";
 
-        /// <summary>An import good.</summary>
         public class ItemFlagged : Item
         {
             public bool IsBought;
@@ -31,11 +25,9 @@ namespace Mimenia.SDK
 
         public event Action OnAvailable;
 
-        /// <summary>The player level needed to trade.</summary>
         public int Level = 5;
         public int[] RestockHours = { 0, 6, 12, 18 };
         public int goodsCount = 3;
-        /// <summary>The most of one item a box holds.</summary>
         public int maxBoxCount = 10;
         public int baseWaitTime = 600;
         public int waitTimePerItem = 30;
@@ -52,7 +44,6 @@ namespace Mimenia.SDK
 
         public bool IsAvailable { get { return availableTime <= Clocks.time; } }
 
-        /// <summary>When the ship is back, on the clock of DateTime.Now.</summary>
         public DateTime NextAvailable { get { return DateTime.Now.AddSeconds(availableTime - Clocks.time); } }
 
         void Update()
@@ -70,7 +61,6 @@ namespace Mimenia.SDK
             }
         }
 
-        /// <summary>The latest of the restock hours that has passed.</summary>
         long LastRestockTime()
         {
             DateTime now = Clocks.Now;
@@ -97,7 +87,6 @@ namespace Mimenia.SDK
             return IsAvailable && export.Count > 0;
         }
 
-        /// <summary>Takes the export items and sends the ship away; false when it cannot go or the player lacks the items.</summary>
         public bool Sell(List<Item> export, bool _free)
         {
             if (!CanDepart(export) || !Player.Items.RemoveItems(export, gameObject, StatisticTag.NONE)) return false;
@@ -108,14 +97,12 @@ namespace Mimenia.SDK
             return true;
         }
 
-        /// <summary>Collects one box of the reward.</summary>
         public void GetReward(Item coins)
         {
             if (!reward.Remove(coins)) return;
             Player.Items.AddItem(coins, gameObject, StatisticTag.NONE, ProcessMethod.NoCheck);
         }
 
-        /// <summary>New import goods: random stored items of the player's level.</summary>
         public void GenerateItems()
         {
             int level = Player.level;
@@ -132,14 +119,12 @@ namespace Mimenia.SDK
             }
         }
 
-        /// <summary>Coins for the item: 90 % of its base price, at least one coin per piece.</summary>
         public Item GetSellPrice(Item item)
         {
             int coins = Mathf.Max(1, Mathf.RoundToInt(item.Data.basicPrice * 0.9f * item.Count), item.Count);
             return new Item(ItemDatabase.instance.basicCurrencyId, coins);
         }
 
-        /// <summary>Coins for an import good: 150 % of its base price.</summary>
         public Item GetBuyPrice(Item item)
         {
             return new Item(ItemDatabase.instance.basicCurrencyId, Mathf.Max(1, Mathf.RoundToInt(item.Data.basicPrice * 1.5f * item.Count)));
@@ -150,7 +135,6 @@ namespace Mimenia.SDK
             return maxBoxCount;
         }
 
-        /// <summary>Buys an import good for coins; false when it is bought already, there is no room or not enough coins.</summary>
         public bool Buy(ItemFlagged item, bool _free, GameObject source)
         {
             PlayerItems items = Player.Items;
@@ -161,7 +145,6 @@ namespace Mimenia.SDK
             return true;
         }
 
-        /// <summary>The ship is back now.</summary>
         public void SpeedUp()
         {
             availableTime = Clocks.time;

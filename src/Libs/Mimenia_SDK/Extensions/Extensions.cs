@@ -6,9 +6,6 @@ using System.Reflection;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-/// <summary>
-/// The SDK's general helpers (delegates, collections, JSON values, Unity types).
-/// </summary>
 public static class Extensions
 {
     public enum ProducerType
@@ -43,7 +40,6 @@ public static class Extensions
         if (_action != null) _action(_arg1, _arg2, _arg3, _arg4);
     }
 
-    /// <summary>Runs the action on the next frame.</summary>
     public static void CallTimeout(this MonoBehaviour _owner, Action _action)
     {
         _owner.StartCoroutine(CallNextFrame(_action));
@@ -140,7 +136,6 @@ public static class Extensions
 
     #region Values
 
-    /// <summary>One JSON value (long, double, bool, string) as T; the default when it is null or does not convert.</summary>
     public static T Cast<T>(this object _value, T _default)
     {
         if (_value is T) return (T)_value;
@@ -178,7 +173,6 @@ public static class Extensions
         return _box.transform.TransformPoint(local);
     }
 
-    /// <summary>The sprite's rectangle in its texture, in 0..1, shrunk by _inset pixels.</summary>
     public static Rect UVs(this Sprite _sprite, Vector2 _inset)
     {
         Texture2D texture = _sprite.texture;

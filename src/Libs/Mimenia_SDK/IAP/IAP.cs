@@ -5,22 +5,16 @@ using UnityEngine;
 
 namespace Mimenia.SDK.IAP
 {
-    /// <summary>One store bundle: the item it grants (id, amount), its store tag and sku, its shown price and its price value.</summary>
     public class VirtualGood
     {
         public string tag;
         public string sku;
         public int id;
         public int amount;
-        /// <summary>The price as shown.</summary>
         public string price;
         public float _price;
     }
 
-    /// <summary>
-    /// The catalogue of store bundles (Resources/Databases/Bank.json: { "bundles": [ { "tag", "sku", "id", "amount", "price", "value" } ] })
-    /// and the sum of the player's purchases (kept in PlayerPrefs).
-    /// </summary>
     public static class BankBundles
     {
         public const string ResourcePath = "Databases/Bank";
@@ -51,7 +45,6 @@ namespace Mimenia.SDK.IAP
             }
         }
 
-        /// <summary>The sum of the values of all purchases, rounded.</summary>
         public static int BuySum { get { return PlayerPrefs.GetInt(BuySumKey, 0); } }
 
         public static VirtualGood getByTag(string tag)
@@ -73,10 +66,6 @@ namespace Mimenia.SDK.IAP
         }
     }
 
-    /// <summary>
-    /// Starts a store purchase. Stand-in for the platform billing service: every purchase answers unpaid, nothing is credited.
-    /// A paid purchase is credited only by the store's confirmation, PlayerItems.purchase(sku), which only a test calls.
-    /// </summary>
     public static class IAPWrapper
     {
         public static void Purchase(string tag)

@@ -6,7 +6,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Items
 {
-    /// <summary>Item category; the storage tabs filter by it.</summary>
     public enum ItemCategory
     {
         None,
@@ -18,7 +17,6 @@ namespace Mimenia.SDK.Items
         Material,
     }
 
-    /// <summary>What AddItem does when the storage would overflow.</summary>
     public enum ProcessMethod
     {
         Reject,
@@ -27,7 +25,6 @@ namespace Mimenia.SDK.Items
         ExecuteStepByStep,
     }
 
-    /// <summary>How a change of the player's items is shown; Hidden: no effect.</summary>
     public enum DisplayType
     {
         Normal,
@@ -39,10 +36,6 @@ namespace Mimenia.SDK.Items
     public delegate void PlayerItemsHandlerVisual(int id, int count, GameObject source, DisplayType type, bool isFirstItem);
     public delegate void PlayerItemsHandlerVisualGlobal(Player player, int id, int count, GameObject source, DisplayType type, bool isFirstItem);
 
-    /// <summary>
-    /// A stack: an item id and a count, both kept in ProtectedValue. The operators + and - change this stack's count in place.
-    /// Two stacks are equal (==) when they hold the same item id.
-    /// </summary>
     [Serializable]
     public class Item
     {
@@ -81,10 +74,8 @@ namespace Mimenia.SDK.Items
 
         public ItemCategory Category { get { return Data != null ? Data.category : ItemCategory.None; } }
 
-        /// <summary>Takes no storage space (currencies, experience).</summary>
         public bool IsWeightless { get { return Data == null || Data.weightless; } }
 
-        /// <summary>The storage capacity for this item; 0: no limit.</summary>
         public int maxCapacity { get { return IsWeightless || Player.Current == null ? 0 : Player.Current.Items.Size; } }
 
         public Item Clone()
@@ -148,7 +139,6 @@ namespace Mimenia.SDK.Items
         }
     }
 
-    /// <summary>A production recipe: the product Item, its Components, the Time in seconds and the player Level needed.</summary>
     [Serializable]
     public class ItemCraftData : IComparable<ItemCraftData>
     {

@@ -6,13 +6,11 @@ using Mimenia.SDK.Items;
 using Prime31;
 using UnityEngine;
 
-/// <summary>Base of the SDK's database entries: assets with an int id.</summary>
 public class DatabaseEntry : ScriptableObject
 {
     public int id;
 }
 
-/// <summary>Item description kinds for the hint texts.</summary>
 public class ItemDescription
 {
     public enum Type
@@ -23,19 +21,14 @@ public class ItemDescription
     }
 }
 
-/// <summary>An item definition, read from the item database file.</summary>
 public class ItemData : DatabaseEntry
 {
     public Sprite icon;
     public ItemCategory category;
     public int Level;
-    /// <summary>Base price in coins.</summary>
     public int basicPrice;
-    /// <summary>Bit flags of the item's groups.</summary>
     public int TagMask;
-    /// <summary>Takes no storage space (currencies, experience).</summary>
     public bool weightless;
-    /// <summary>How the item is produced; null when it is not.</summary>
     public ItemCraftData recipe;
 
     public string GetDecription(ItemDescription.Type _type)
@@ -54,13 +47,11 @@ public class ItemData : DatabaseEntry
     public ItemCraftData GetRecipe(EntityData _producer) { return recipe; }
     public ItemCraftData GetRecipe(ComponentJobQueueData _queue) { return recipe; }
 
-    /// <summary>Moves the camera to a building that produces this item.</summary>
     public void ShowProducerDefault(Extensions.ProducerType _type)
     {
         ShowEntity(EntityDatabase.instance.GetProducer(id));
     }
 
-    /// <summary>Moves the camera to a building that makes something out of this item.</summary>
     public void ShowUserDefault()
     {
         foreach (ItemData product in ItemDatabase.instance.All)
@@ -102,11 +93,6 @@ public class ItemData : DatabaseEntry
     }
 }
 
-/// <summary>
-/// Every item definition, by id, and the ids of the special items. Read on first use from Resources/Databases/Items.json:
-/// { "basicCurrency": id, "bankCurrency": id, "exp": id, "secondaryCurrency": id, "levels": [exp needed for level 1, 2, ...],
-///   "items": [ { "id", "name", "category", "level", "price", "tags", "weightless", "recipe": { "count", "time", "level", "components": [ { "id", "count" } ] } } ] }
-/// </summary>
 public class ItemDatabase
 {
     public const string ResourcePath = "Databases/Items";
@@ -118,15 +104,11 @@ public class ItemDatabase
         get { return _instance ?? (_instance = new ItemDatabase(Resources.Load<TextAsset>(ResourcePath).text)); }
     }
 
-    /// <summary>Coins.</summary>
     public int basicCurrencyId;
-    /// <summary>Gems.</summary>
     public int bankCurrencyId;
     public int expId;
     public ItemData secondaryCurrency;
-    /// <summary>The highest item id.</summary>
     public int maxID;
-    /// <summary>levels[i]: the experience needed for level i + 1.</summary>
     public int[] levels;
 
     readonly Dictionary<int, ItemData> items = new Dictionary<int, ItemData>();
@@ -150,7 +132,6 @@ public class ItemDatabase
             levels[i] = levelList[i].Cast(0);
     }
 
-    /// <summary>The definition, or null for an unknown id.</summary>
     public ItemData this[int _id]
     {
         get
@@ -163,7 +144,6 @@ public class ItemDatabase
 
     public IEnumerable<ItemData> All { get { return items.Values; } }
 
-    /// <summary>A JSON list of { "id", "count" } as Items.</summary>
     public static List<Item> ReadItems(JsonArray _list)
     {
         List<Item> result = new List<Item>();

@@ -12,7 +12,6 @@ namespace Mimenia.SDK.Networking
         PICTURE,
     }
 
-    /// <summary>The keys of a LoadedFile's extra values.</summary>
     public enum FileParam
     {
         TEXT,
@@ -20,14 +19,11 @@ namespace Mimenia.SDK.Networking
         TIME,
     }
 
-    /// <summary>A remote file (a picture or a settings text) kept by a FileLoader.</summary>
     public class LoadedFile
     {
         public string name, check, link, url;
-        /// <summary>The text content.</summary>
         public string asString;
         public FileType type;
-        /// <summary>Still listed in the last config.</summary>
         public bool fileActual;
         public bool loaded;
         public Texture2D texture;
@@ -78,7 +74,6 @@ namespace Mimenia.SDK.Networking
         }
     }
 
-    /// <summary>Downloads a set of files with the owner's coroutines and keeps the list (the downloaded contents stay in memory).</summary>
     public class FileLoader
     {
         readonly string key;
@@ -94,7 +89,6 @@ namespace Mimenia.SDK.Networking
             this.serverAddress = serverAddress;
         }
 
-        /// <summary>The file of that name and type; created when missing.</summary>
         public LoadedFile getFile(string name, FileType type)
         {
             LoadedFile file = files.Find(f => f.name == name && f.type == type);
@@ -112,13 +106,11 @@ namespace Mimenia.SDK.Networking
                 file.fileActual = value;
         }
 
-        /// <summary>Drops the pictures that the last config no longer lists.</summary>
         public void DelNonActual()
         {
             files.RemoveAll(f => f.type == FileType.PICTURE && !f.fileActual);
         }
 
-        /// <summary>Downloads the files not loaded yet; onUpdate(true) once all are done.</summary>
         public void UpdateFiles(Action<bool> onUpdate)
         {
             owner.StartCoroutine(Download(onUpdate));
@@ -140,7 +132,6 @@ namespace Mimenia.SDK.Networking
             onUpdate.Execute(true);
         }
 
-        /// <summary>The list as JSON text.</summary>
         public string Serialize()
         {
             JsonArray list = new JsonArray(files.Count);
@@ -162,7 +153,6 @@ namespace Mimenia.SDK.Networking
 
 namespace Mimenia.SDK.BannerRouter
 {
-    /// <summary>Events reported to the banner server as their number.</summary>
     public enum RouterEvent : byte
     {
         NONE,
@@ -173,13 +163,11 @@ namespace Mimenia.SDK.BannerRouter
         REMOTE_CONFIG,
     }
 
-    /// <summary>The banner server's base URL: a setting, by default this machine's loopback.</summary>
     public static class BannerRouterConfig
     {
         public static string serverURL = "http://127.0.0.1:8080/";
     }
 
-    /// <summary>The clickable banner picture: shows a LoadedFile and opens its link on click.</summary>
     public class BannerButton : MonoBehaviour
     {
         public UnityEngine.UI.Image image;

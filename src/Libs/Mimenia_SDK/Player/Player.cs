@@ -10,39 +10,28 @@ using UnityEngine;
 
 namespace Mimenia.SDK
 {
-    /// <summary>
-    /// The player profile. Its GameObject carries the saved data components (PlayerStored: PlayerItems, Tutorials, quest managers...).
-    /// Load() reads the save file (a new player when there is none), Save() writes it: one JSON object with each PlayerStored
-    /// under its short name plus the sections registered through PlayerData.SerializationSubscribe.
-    /// </summary>
     public class Player : MonoBehaviour
     {
         public delegate void CanSaveHandler(ref bool _canSave);
 
-        /// <summary>(player, isFirstLoad): the first load of this player in the session.</summary>
         public static event Action<Player, bool> OnBeforeLoad;
         public static event Action<Player, bool> OnLoaded;
         public static event Action<Player, bool> OnAfterLoaded;
         public static event Action<Player> OnLevelUp;
         public static event Action<Player> OnLevelUpAnimation;
-        /// <summary>A handler may set the flag to false: nothing is saved then.</summary>
         public static event CanSaveHandler CanSave;
 
         static string saveFolder;
 
-        /// <summary>The folder of the save files; Application.persistentDataPath unless set.</summary>
         public static string SaveFolder
         {
             get { return string.IsNullOrEmpty(saveFolder) ? Application.persistentDataPath : saveFolder; }
             set { saveFolder = value; }
         }
 
-        /// <summary>The save file's name (without ".json") inside SaveFolder.</summary>
         public string SaveName = "player";
 
-        /// <summary>The player being shown.</summary>
         public static Player Current { get; private set; }
-        /// <summary>The player the user acts as.</summary>
         public static Player Active { get; private set; }
 
         bool isLoaded;
@@ -66,9 +55,7 @@ namespace Mimenia.SDK
         public PlayerClickers Clickers { get { return GetComponent<PlayerClickers>(); } }
         public EntitiesController Entities { get { return GetComponent<EntitiesController>(); } }
 
-        /// <summary>A new day began since the last session.</summary>
         public bool IsDateChanged { get; private set; }
-        /// <summary>A new day began during this session.</summary>
         public bool IsDateChangedNow { get { return isLoaded && Today != startDay; } }
 
         static long Today { get { return Clocks.time / 86400; } }
@@ -126,7 +113,6 @@ namespace Mimenia.SDK
             return JSONHelper.Get<object>(loadedData, _key, null);
         }
 
-        /// <summary>Writes the save file. _force: save even while a CanSave handler vetoes it.</summary>
         public void Save(bool _force, bool _async)
         {
             bool canSave = isLoaded;

@@ -7,17 +7,12 @@ using UnityEngine;
 
 namespace Mimenia.SDK
 {
-    /// <summary>A JSON-serializable object.</summary>
     public interface ISerializable<T>
     {
         T Serialize();
         void Deserialize(T data);
     }
 
-    /// <summary>
-    /// Base of the saved player-data components on the Player's GameObject. The Player saves each under GetNameShort():
-    /// by default the subclass's constant NameShort (NameFull for GetNameFull).
-    /// </summary>
     public abstract class PlayerStored : MonoBehaviour, ISerializable<JsonObject>
     {
         const BindingFlags ConstFlags = BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy;
@@ -32,13 +27,11 @@ namespace Mimenia.SDK
 
         public abstract JsonObject Serialize();
 
-        /// <summary>_data is null for a new player.</summary>
         public abstract void Deserialize(JsonObject _data);
 
         public virtual void BeforeDeserialize() { }
     }
 
-    /// <summary>Extra named sections of the player save, for code that is not a PlayerStored component.</summary>
     public static class PlayerData
     {
         internal class Section
@@ -50,8 +43,6 @@ namespace Mimenia.SDK
 
         internal static readonly List<Section> sections = new List<Section>();
 
-        /// <summary>save may return null (nothing stored); load gets null when the section is missing.
-        /// A subscriber that comes after the player has loaded gets its section at once.</summary>
         public static void SerializationSubscribe<T>(string key, Func<Player, T> save, Action<Player, T> load)
         {
             sections.RemoveAll(s => s.key == key);
@@ -67,7 +58,6 @@ namespace Mimenia.SDK
         }
     }
 
-    /// <summary>Experience and level: the levels table (exp needed for each level) is in the item database.</summary>
     public static class PlayerExperience
     {
         public static int GetLevel(int _exp)
@@ -85,7 +75,6 @@ namespace Mimenia.SDK
             return levels[Mathf.Clamp(_level - 1, 0, levels.Length - 1)];
         }
 
-        /// <summary>Runs after every change of the exp item: raises the level-up events.</summary>
         public static void check()
         {
             if (Player.Current != null) Player.Current.CheckLevel();
@@ -94,7 +83,6 @@ namespace Mimenia.SDK
 
     public static class _PlayerExperience
     {
-        /// <summary>Exp still needed to reach _level (the next level when omitted).</summary>
         public static int ExpNeedToLevel(this Player _player, int _level = -1)
         {
             if (_level <= 0) _level = _player.level + 1;
@@ -102,7 +90,6 @@ namespace Mimenia.SDK
         }
     }
 
-    /// <summary>The player's clicker (tap-object) progress: clicks per clicker group.</summary>
     public class PlayerClickers : PlayerStored
     {
         public const string NameShort = "clk", NameFull = "Clickers";
@@ -131,7 +118,6 @@ namespace Mimenia.SDK
         }
     }
 
-    /// <summary>Gem price for skipping a wait: one gem for each started 10 minutes.</summary>
     public static class GamePricing
     {
         const int SecondsPerGem = 600;
@@ -152,13 +138,11 @@ namespace Mimenia.SDK
         }
     }
 
-    /// <summary>A second route to the item definitions.</summary>
     public static class DataManager
     {
         public static ItemDatabase items { get { return ItemDatabase.instance; } }
     }
 
-    /// <summary>The money tree's animation state.</summary>
     public enum MoneyTreeState
     {
         Empty,
@@ -166,8 +150,6 @@ namespace Mimenia.SDK
         Ripe,
     }
 
-    /// <summary>A cached reference that does not keep its target alive. A destroyed Unity object reads as null,
-    /// and is then replaced by a live object of the same type when the scene has one.</summary>
     public class WeakReference<T> where T : class
     {
         readonly System.WeakReference<T> target;

@@ -4,7 +4,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Plugins
 {
-    /// <summary>The reason of an item change, for analytics.</summary>
     public enum StatisticTag
     {
         NONE = 0,
@@ -24,7 +23,6 @@ namespace Mimenia.SDK.Plugins
         AborigenTimeSpeedUp,
     }
 
-    /// <summary>Stand-in for the analytics service: records nothing.</summary>
     public static class Statistics
     {
         public static void VoteRequest()
@@ -36,7 +34,6 @@ namespace Mimenia.SDK.Plugins
         }
     }
 
-    /// <summary>The roulette state; the names are also locale keys ("roulete_" + state).</summary>
     public enum PoloState
     {
         roll,
@@ -44,10 +41,6 @@ namespace Mimenia.SDK.Plugins
         wait,
     }
 
-    /// <summary>
-    /// The fortune wheel: a roll sets the award (SetBonus), AddItems gives it multiplied, then the wheel waits for a new roll.
-    /// A new roll is offered through an advertising banner (ShowBanner); the ad network is a stand-in that shows none.
-    /// </summary>
     public static class Polo
     {
         public static PoloState state = PoloState.roll;

@@ -7,7 +7,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Quests
 {
-    /// <summary>One achievement tier: the progress it needs and its reward.</summary>
     [Serializable]
     public class AchievementLevel
     {
@@ -15,14 +14,9 @@ namespace Mimenia.SDK.Quests
         public Item reward;
     }
 
-    /// <summary>
-    /// A tiered achievement: every item of itemId the player gains counts as progress. level is the number of tiers claimed;
-    /// GetReward claims the current tier once progress reaches maxProgress.
-    /// </summary>
     [Serializable]
     public class Achievement
     {
-        /// <summary>Locale key; name + "_info" is the description.</summary>
         public string name;
         public Sprite icon;
         public int itemId;
@@ -41,7 +35,6 @@ namespace Mimenia.SDK.Quests
             level++;
         }
 
-        /// <summary>Unfinished achievements first, then by name.</summary>
         public static int compare(Achievement a, Achievement b)
         {
             int result = a.rewardDone.CompareTo(b.rewardDone);
@@ -49,7 +42,6 @@ namespace Mimenia.SDK.Quests
         }
     }
 
-    /// <summary>The player's achievements (defined in the Player's prefab) and the level at which their window opens.</summary>
     public class AchievementManager : PlayerStored
     {
         public const string NameShort = "ach", NameFull = "Achievements";

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using Prime31;
 
-/// <summary>One quest of an NPC quest line; the payload of CBQuestManager.OnQuestPending.</summary>
 [Serializable]
 public class QuestData
 {
     public string name;
 }
 
-/// <summary>The NPC quest lines (defined in the Player's prefab): a line that begins announces its current quest (OnQuestPending).</summary>
 public class CBQuestManager : Mimenia.SDK.PlayerStored
 {
     public const string NameShort = "cbq", NameFull = "Quests";
@@ -23,7 +21,6 @@ public class CBQuestManager : Mimenia.SDK.PlayerStored
         public List<QuestData> quests = new List<QuestData>();
         public int current;
 
-        /// <summary>Announces the line's current quest; _restart: from its first quest.</summary>
         public void Begin(bool _restart)
         {
             if (_restart) current = 0;

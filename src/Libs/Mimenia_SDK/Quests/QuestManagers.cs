@@ -8,16 +8,11 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Quests
 {
-    /// <summary>
-    /// Base of the quest managers (a PlayerStored on the Player's GameObject): keeps questCount active quests made from the
-    /// TaskDatabase templates of its type, and is ready once loaded.
-    /// </summary>
     public abstract class QuestManagerBasic : PlayerStored
     {
         public static event Action<QuestManagerBasic, QuestInfo> OnGlobalQuestComplete;
         public event Action OnReady;
 
-        /// <summary>The player level from which the manager's window opens.</summary>
         public int appearLevel = 1;
         public int questCount = 3;
 
@@ -42,7 +37,6 @@ namespace Mimenia.SDK.Quests
         {
         }
 
-        /// <summary>A random template of this type for the player's level; null when there is none.</summary>
         protected TaskData RandomTask()
         {
             int level = Player.level;
@@ -60,7 +54,6 @@ namespace Mimenia.SDK.Quests
             }
         }
 
-        /// <summary>The tasks have been paid by the caller: marks the quest complete.</summary>
         public virtual void complete(QuestInfo quest)
         {
             quest.state = QuestState.Complete;
@@ -97,10 +90,6 @@ namespace Mimenia.SDK.Quests
         }
     }
 
-    /// <summary>
-    /// The order board delivered by the plane. A completed or rejected order is replaced by a new one that waits GetTastRegenTime
-    /// seconds. A sent order's reward is pending until the plane arrives (OnTransportArrive), then handed out by DropPendingReward.
-    /// </summary>
     public class QuestManagerBoard : QuestManagerBasic
     {
         public const string NameShort = "qb", NameFull = "BoardQuests";
@@ -118,7 +107,6 @@ namespace Mimenia.SDK.Quests
 
         public float GetTastRegenTime { get { return regenTime; } }
 
-        /// <summary>The plane is free: no reward on the way or waiting.</summary>
         public override bool isReady { get { return loaded && pendingReward.Count == 0; } }
 
         public bool IsRewardReady { get { return rewardArrived && pendingReward.Count > 0; } }
@@ -146,7 +134,6 @@ namespace Mimenia.SDK.Quests
             base.complete(quest);
         }
 
-        /// <summary>Puts a new order in the quest's place, available after _delay seconds.</summary>
         void Replace(QuestInfo quest, long _delay)
         {
             int index = quests.IndexOf(quest);
@@ -169,7 +156,6 @@ namespace Mimenia.SDK.Quests
             OnGotReward.Execute();
         }
 
-        /// <summary>Hands out an arrived reward; true when there was one.</summary>
         public bool DropPendingReward()
         {
             if (!IsRewardReady) return false;
@@ -180,19 +166,16 @@ namespace Mimenia.SDK.Quests
             return true;
         }
 
-        /// <summary>The locale key of the quest's title.</summary>
         public string GetQuestName(QuestInfo quest)
         {
             return quest.name;
         }
 
-        /// <summary>Replaces a skippable order at once.</summary>
         public void tryReject(QuestInfo quest)
         {
             Replace(quest, 0);
         }
 
-        /// <summary>Replaces the order with one that waits the regeneration time.</summary>
         public void forceReject(QuestInfo quest)
         {
             Replace(quest, regenTime);
@@ -221,11 +204,6 @@ namespace Mimenia.SDK.Quests
         }
     }
 
-    /// <summary>
-    /// The port boat's orders (crates). Once every crate is loaded (onFullLoad), or on SendCurrent, the boat leaves with the
-    /// loaded crates' rewards (BonusList) and comes back at ReturnTime (absolute Clocks.time; &lt; 0: docked) with new orders.
-    /// The rewards are collected from the docked boat by GiveBonus.
-    /// </summary>
     public class QuestManagerBoat : QuestManagerBasic
     {
         public const string NameShort = "qs", NameFull = "BoatQuests";
@@ -233,7 +211,6 @@ namespace Mimenia.SDK.Quests
         public event Action OnGotReward;
         public event Action onFullLoad;
 
-        /// <summary>Seconds the boat is away.</summary>
         public int voyageTime = 3600;
 
         long returnTime = -1;
@@ -245,7 +222,6 @@ namespace Mimenia.SDK.Quests
 
         public List<Item> BonusList { get { return bonusList; } }
 
-        /// <summary>The seconds a voyage takes.</summary>
         public long GetReturnTime()
         {
             return voyageTime;
@@ -271,7 +247,6 @@ namespace Mimenia.SDK.Quests
             }
         }
 
-        /// <summary>The boat leaves now with the loaded crates' rewards.</summary>
         public void SendCurrent()
         {
             foreach (QuestInfo quest in quests)
@@ -281,13 +256,11 @@ namespace Mimenia.SDK.Quests
             returnTime = Clocks.time + voyageTime;
         }
 
-        /// <summary>The boat sails for the given seconds (the tutorial's short trip).</summary>
         public void Sail(long seconds)
         {
             returnTime = Clocks.time + seconds;
         }
 
-        /// <summary>The boat comes back now.</summary>
         public void SummonBoat(bool _paid)
         {
             if (returnTime >= 0) returnTime = Clocks.time;
@@ -298,7 +271,6 @@ namespace Mimenia.SDK.Quests
             return returnTime < 0 && bonusList.Count > 0;
         }
 
-        /// <summary>Gives the docked boat's rewards to the player; true when there were some.</summary>
         public bool GiveBonus()
         {
             if (!HaveAvaliableBonus()) return false;

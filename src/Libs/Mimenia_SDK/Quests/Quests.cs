@@ -12,14 +12,12 @@ namespace Mimenia.SDK.Quests
         Complete,
     }
 
-    /// <summary>Quest category: a manager's type and the TaskDatabase category.</summary>
     public enum QuestType
     {
         Highlighted,
         Boat,
     }
 
-    /// <summary>One required item of a quest.</summary>
     public class QuestTask : Item
     {
         public QuestTask(int _id, int _count) : base(_id, _count)
@@ -35,13 +33,8 @@ namespace Mimenia.SDK.Quests
     {
     }
 
-    /// <summary>
-    /// One active order: required items (tasks), rewards and state. time is an absolute Clocks.time:
-    /// the order waits while time is in the future, and is available when time &lt;= 0.
-    /// </summary>
     public class QuestInfo
     {
-        /// <summary>The locale key of the quest's title.</summary>
         public string name;
         public List<QuestTask> tasks = new List<QuestTask>();
         public List<Item> rewards = new List<Item>();
@@ -49,7 +42,6 @@ namespace Mimenia.SDK.Quests
         public long time;
         public bool IsSkipable;
 
-        /// <summary>The player has every task item.</summary>
         public bool ready
         {
             get { return tasks.TrueForAll(t => Player.Current.Items.ItemCount(t.itemID) >= t.itemCount); }
@@ -95,7 +87,6 @@ namespace Mimenia.SDK.Quests
         }
     }
 
-    /// <summary>A quest template.</summary>
     public class TaskData : DatabaseEntry
     {
         public QuestType category;
@@ -105,10 +96,6 @@ namespace Mimenia.SDK.Quests
         public List<Item> rewards = new List<Item>();
     }
 
-    /// <summary>
-    /// The quest templates, read on first use from Resources/Databases/Tasks.json:
-    /// { "tasks": [ { "id", "name", "category", "level", "skipable", "tasks": [ { "id", "count" } ], "rewards": [ { "id", "count" } ] } ] }
-    /// </summary>
     public class TaskDatabase
     {
         public const string ResourcePath = "Databases/Tasks";
@@ -139,7 +126,6 @@ namespace Mimenia.SDK.Quests
             }
         }
 
-        /// <summary>The templates of that category (TaskData entries).</summary>
         public List<DatabaseEntry> GetByCategory(QuestType type)
         {
             return entries.FindAll(t => t.category == type).ConvertAll(t => (DatabaseEntry)t);

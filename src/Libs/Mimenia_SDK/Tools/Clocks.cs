@@ -5,17 +5,12 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Tools
 {
-    /// <summary>
-    /// Game time in seconds (Unix time): the real time at start-up plus the frame loop's time,
-    /// so that every timer compared with Clocks.time advances with the frames.
-    /// </summary>
     public static class Clocks
     {
         static readonly long startTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
         public static long time { get { return startTime + (long)Time.time; } }
 
-        /// <summary>The local date and time of Clocks.time.</summary>
         public static DateTime Now { get { return DateTimeOffset.FromUnixTimeSeconds(time).LocalDateTime; } }
 
         public static string SecToTime(this long seconds)
@@ -38,7 +33,6 @@ namespace Mimenia.SDK.Tools
             return SecToTime((long)Math.Ceiling(seconds));
         }
 
-        /// <summary>The next of the given hours of the day (the first one after midnight).</summary>
         public static int GetClosestHour(IList<int> hours)
         {
             int now = Now.Hour;
@@ -59,9 +53,6 @@ namespace Mimenia.SDK.Tools
         }
     }
 
-    /// <summary>
-    /// Stand-in for the native platform plugin: no device identifiers (empty strings); URLs are handed to Application.OpenURL.
-    /// </summary>
     public static class NativeTools
     {
         public static string IMEI { get { return string.Empty; } }

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Bubbles (icons) over world objects: each target gets a BubbleNode anchor that holds BubbleGroups.
-/// </summary>
 public static class Bubbles
 {
     const string NodeName = "BubbleNode";

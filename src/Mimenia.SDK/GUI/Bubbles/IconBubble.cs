@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Bubble showing one icon; a tap runs its onClick.
-/// </summary>
 [RequireComponent(typeof(SpriteRenderer))]
 public class IconBubble : BubbleButton
 {

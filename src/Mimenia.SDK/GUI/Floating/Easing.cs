@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Easing functions (start, end, t in 0..1) for the tutorial hand.
-/// </summary>
 public static class Easing
 {
     public static float easeInOutBack(float start, float end, float value)

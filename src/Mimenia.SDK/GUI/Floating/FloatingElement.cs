@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// One tutorial arrow or hand: it stays on its target, or (a hand with several targets) moves from one to the next.
-/// </summary>
 public class FloatingElement : MonoBehaviour
 {
     readonly List<Transform> targets = new List<Transform>();

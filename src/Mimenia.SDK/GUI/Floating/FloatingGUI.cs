@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Tutorial arrows and "hand" gestures over world or UI targets, each owned by a tutorial.
-/// </summary>
 public static class FloatingGUI
 {
     static readonly Dictionary<FloatingElement, ITutorialStageController> owners = new Dictionary<FloatingElement, ITutorialStageController>();
@@ -27,9 +24,6 @@ public static class FloatingGUI
         Show(hand);
     }
 
-    /// <summary>
-    /// Adds a target to the owner's hand (a new hand when it has none).
-    /// </summary>
     public static void HandAppend(ITutorialStageController owner, Transform to, Func<float, float, float, float> ease = null)
     {
         FloatingElement hand = null;
@@ -62,9 +56,6 @@ public static class FloatingGUI
         }
     }
 
-    /// <summary>
-    /// Makes every element shown again (and forgets destroyed ones).
-    /// </summary>
     public static void SetActive()
     {
         foreach (var element in new List<FloatingElement>(owners.Keys))

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Scale tween through several keys in equal steps over its duration.
-/// </summary>
 public class TweenScaleMulti : MonoBehaviour
 {
     float duration;

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Turns a world sprite to face the game camera.
-/// </summary>
 public class Billboard : MonoBehaviour
 {
     void LateUpdate()

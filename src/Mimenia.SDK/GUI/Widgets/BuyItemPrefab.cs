@@ -6,9 +6,6 @@ using Mimenia.SDK.Plugins;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// An upgrade material of the storage-extend window: owned/needed count and a button that buys the shortage.
-/// </summary>
 public class BuyItemPrefab : MonoBehaviour
 {
     [SerializeField]

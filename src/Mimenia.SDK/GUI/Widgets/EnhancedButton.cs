@@ -1,9 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Button that can pulse to draw attention.
-/// </summary>
 public class EnhancedButton : MonoBehaviour
 {
     [SerializeField]

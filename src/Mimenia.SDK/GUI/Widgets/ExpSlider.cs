@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Progress bar: value 0..1 fills its image.
-/// </summary>
 [RequireComponent(typeof(Image))]
 public class ExpSlider : MonoBehaviour
 {

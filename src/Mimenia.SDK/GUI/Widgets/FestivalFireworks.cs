@@ -1,9 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Festival fireworks effect shown for a while.
-/// </summary>
 public class FestivalFireworks : MonoBehaviour
 {
     public static FestivalFireworks Instance;

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Reward icon with a "done" check mark.
-/// </summary>
 public class ItemChecked : MonoBehaviour
 {
     [SerializeField]

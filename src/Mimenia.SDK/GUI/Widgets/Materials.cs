@@ -6,9 +6,6 @@ public enum MaterialType
     Grayscale
 }
 
-/// <summary>
-/// Shared UI materials, one per type.
-/// </summary>
 public static class Materials
 {
     static readonly Dictionary<MaterialType, Material> loaded = new Dictionary<MaterialType, Material>();

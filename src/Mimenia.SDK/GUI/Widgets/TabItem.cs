@@ -2,9 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Storage category tab.
-/// </summary>
 public class TabItem : MonoBehaviour
 {
     [SerializeField]

@@ -6,9 +6,6 @@ using Mimenia.SDK.Plugins;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Animated experience counter of the HUD: counts up to the player's experience and reports the end of each animation.
-/// </summary>
 public class UICountSlider : MonoBehaviour
 {
     public static event Action<Item> OnAnimationEnd;

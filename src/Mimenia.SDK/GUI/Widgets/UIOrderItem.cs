@@ -4,9 +4,6 @@ using Mimenia.SDK.Items;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// One order of the orders board.
-/// </summary>
 public class UIOrderItem : GUIItem
 {
     [SerializeField]

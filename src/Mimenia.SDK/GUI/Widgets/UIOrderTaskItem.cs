@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Required item of an order: icon and owned/needed count (red when short).
-/// </summary>
 public class UIOrderTaskItem : GUIItem
 {
     [SerializeField]

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The quest notification ("parrot") of the HUD; tutorials can switch it off.
-/// </summary>
 public class UIQuestNotification : MonoBehaviour
 {
     static UIQuestNotification instance;

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Speed-up button over a busy building: Current while it is shown, OnShow/OnHide when it appears or goes.
-/// </summary>
 public class UISpeedUpButton : MonoBehaviour
 {
     public static UISpeedUpButton Current;

@@ -2,9 +2,6 @@ using Mimenia.SDK.GUI;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// "Quit game?" window, which can also show a banner.
-/// </summary>
 public class QuitWindow : WindowBase
 {
     [SerializeField]

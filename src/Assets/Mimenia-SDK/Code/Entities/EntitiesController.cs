@@ -5,17 +5,10 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// The player's entities on the map: registry, look-ups, deferred Start, the frame tick of their job queues,
-    /// and their part of the player's save ("ent"). Sits on the Player's GameObject, whose transform is the root of the views.
-    /// </summary>
     public class EntitiesController : PlayerStored
     {
         public const string NameShort = "ent", NameFull = "Entities";
 
-        /// <summary>
-        /// An entity the map starts with: its id (with the default flag), its kind and place.
-        /// </summary>
         [Serializable]
         public class EntityDefault
         {
@@ -46,9 +39,6 @@ namespace Mimenia.SDK.Entities
             starts.Remove(_entity);
         }
 
-        /// <summary>
-        /// The entity's Start runs on the next frame, when the entities created with it exist too.
-        /// </summary>
         public void RegisterStart(EntityBase _entity) { starts.Add(_entity); }
 
         public EntityBase GetEntityByID(ushort _id) { return entities.Find(_e => _e.ID == _id); }
@@ -67,9 +57,6 @@ namespace Mimenia.SDK.Entities
         public List<EntityBase> GetEntities(EntityData _data) { return entities.FindAll(_e => _e.EntityData == _data); }
         public List<EntityBase> GetEntities(EntityCategory _category) { return entities.FindAll(_e => _e.EntityData.Category == _category); }
 
-        /// <summary>
-        /// Entities of a category whose first product carries one of the item tags.
-        /// </summary>
         public List<EntityBase> GetEntities(EntityCategory _category, int _itemTagMask)
         {
             return entities.FindAll(_e =>
@@ -82,9 +69,6 @@ namespace Mimenia.SDK.Entities
         public EntityBase GetEntity(EntityData _data) { return entities.Find(_e => _e.EntityData == _data); }
         public T GetEntity<T>() where T : EntityBase { return (T)entities.Find(_e => _e is T); }
 
-        /// <summary>
-        /// Products waiting in the entities: they take room in the storage.
-        /// </summary>
         public int storageCount()
         {
             int count = 0;
@@ -122,9 +106,6 @@ namespace Mimenia.SDK.Entities
             return new JsonObject { { "e", list } };
         }
 
-        /// <summary>
-        /// Rebuilds the map: the default entities, then the saved ones (a saved entity with a default's id updates it), then their views.
-        /// </summary>
         public override void Deserialize(JsonObject _data)
         {
             foreach (var entity in entities.ToArray()) entity.Destroy(true);

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using Mimenia.SDK.Entities;
 using UnityEngine;
 
-/// <summary>
-/// Static description of an entity kind: id, name, icon, view prefab, category, behaviour class,
-/// component assets and tuning values. An asset (Resources/Entities/Data/<name>.json) listed by EntityDatabase.
-/// </summary>
 public class EntityData : ScriptableObject
 {
     [Serializable]
@@ -39,9 +35,6 @@ public class EntityData : ScriptableObject
     }
 }
 
-/// <summary>
-/// Tuning values of an entity kind ("size", "speed", ...).
-/// </summary>
 public static class FilterValues
 {
     public static float GetValue(EntityData _data, string _key, float _default)

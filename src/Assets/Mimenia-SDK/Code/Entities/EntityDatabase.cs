@@ -5,11 +5,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK
 {
-    /// <summary>
-    /// Every entity kind by id, and the entities a new map starts with; read from Resources/Databases/Entities.json,
-    /// which lists the EntityData assets. The kinds are loaded through Resources, so a prefab that names one ("prefab:Entities/Data/field")
-    /// gets the very same EntityData.
-    /// </summary>
     public class EntityDatabase
     {
         static EntityDatabase _instance;
@@ -46,9 +41,6 @@ namespace Mimenia.SDK
             }
         }
 
-        /// <summary>
-        /// The entity kind that makes an item, or null.
-        /// </summary>
         public EntityData GetProducer(int _itemId)
         {
             foreach (var id in paths.Keys)

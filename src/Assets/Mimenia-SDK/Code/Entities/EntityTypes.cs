@@ -2,9 +2,6 @@ using System;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// What kind of producer or map object an entity is.
-    /// </summary>
     public enum EntityCategory : byte
     {
         None = 0,
@@ -23,9 +20,6 @@ namespace Mimenia.SDK.Entities
         Builder,
     }
 
-    /// <summary>
-    /// State of an entity, set by its component data by priority.
-    /// </summary>
     public enum EntityState : byte
     {
         NONE = 0,
@@ -43,9 +37,6 @@ namespace Mimenia.SDK.Entities
     {
     }
 
-    /// <summary>
-    /// Entity ids: the high bit marks an entity placed on the map by default.
-    /// </summary>
     public static class EntityID
     {
         public const ushort DefaultFlag = 0x8000;
@@ -54,9 +45,6 @@ namespace Mimenia.SDK.Entities
         public static ushort GetID(ushort _id) { return (ushort)(_id & ~DefaultFlag); }
     }
 
-    /// <summary>
-    /// Null-safe invoke used by EntityBase (plain statics, not extensions: the global Extensions class has those).
-    /// </summary>
     public static class Extensions
     {
         public static void Execute<T>(Action<T> _action, T _arg)

@@ -3,10 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// A walking character on the map: walks to points (in its parent's space), around the areas of a UnitPath
-/// or a global area, keeps away from the other units, and drives its UnitAppearance.
-/// </summary>
 public abstract class Unit : MonoBehaviour
 {
     public UnitAppearance appearance;
@@ -35,9 +31,6 @@ public abstract class Unit : MonoBehaviour
         InitManual();
     }
 
-    /// <summary>
-    /// Set-up for a unit added by code.
-    /// </summary>
     public void InitManual()
     {
         Trans = transform;
@@ -81,9 +74,6 @@ public abstract class Unit : MonoBehaviour
         walk = StartCoroutine(Around(_path, _firstPoint ?? _path.GetFirst()));
     }
 
-    /// <summary>
-    /// Walks to a world point, then keeps wandering inside the area around it (none: stops there).
-    /// </summary>
     public void MoveAroundGlobal(Vector3 _center, Vector2 _areaSize)
     {
         if (_areaSize == Vector2.zero)
@@ -119,9 +109,6 @@ public abstract class Unit : MonoBehaviour
         if (onStop != null) onStop(this);
     }
 
-    /// <summary>
-    /// Pushes this unit out of the others it overlaps.
-    /// </summary>
     protected void DoLocalAvoidance()
     {
         foreach (var other in GetOthers())
@@ -172,9 +159,6 @@ public abstract class Unit : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// One frame of walking; true once there.
-    /// </summary>
     bool Step(Vector3 _point)
     {
         if ((Trans.localPosition - _point).sqrMagnitude <= 0.0001f) return true;

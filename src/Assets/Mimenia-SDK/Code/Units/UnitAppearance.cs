@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The visual part of a unit: its Animator walks ("Walk" flag) or idles.
-/// </summary>
 public class UnitAppearance : MonoBehaviour
 {
     public List<string> IdleAnimationStates = new List<string>();
@@ -22,9 +19,6 @@ public class UnitAppearance : MonoBehaviour
         if (Animator != null) Animator.SetBool(Walk, false);
     }
 
-    /// <summary>
-    /// Length in seconds of the animation playing now.
-    /// </summary>
     public float CurrentAnimationTime()
     {
         return Animator != null ? Animator.GetCurrentAnimatorStateInfo(0).length : 0f;

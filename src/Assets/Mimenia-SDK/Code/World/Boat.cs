@@ -4,19 +4,12 @@ using Mimenia.SDK;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 
-/// <summary>
-/// The port's boat: in port while the boat quests have no return time ahead (QuestManagerBoat.ReturnTime);
-/// raises onReturn when it comes back.
-/// </summary>
 public class Boat : MonoBehaviour
 {
     public static Boat instance;
 
     public event Action onReturn;
 
-    /// <summary>
-    /// Seconds of the short trip the tutorial sends the boat on.
-    /// </summary>
     public long TrainingTripTime = 10;
 
     bool wasAvailable = true;
@@ -47,9 +40,6 @@ public class Boat : MonoBehaviour
     }
 }
 
-/// <summary>
-/// The plane of the orders board: flies an order away ("FlightTime" seconds each way), delivers it, comes back.
-/// </summary>
 public class Airplane : MonoBehaviour
 {
     public static Airplane instance;
@@ -76,9 +66,6 @@ public class Airplane : MonoBehaviour
     }
 }
 
-/// <summary>
-/// The port desk: shows the boat's quest crates.
-/// </summary>
 public class DeskShipController : MonoBehaviour
 {
     public static DeskShipController Instance;

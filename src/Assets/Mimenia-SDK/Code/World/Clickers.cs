@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using Mimenia.SDK.Items;
 using UnityEngine;
 
-/// <summary>
-/// The clickable map objects ("clickers"), grouped by id; a group knows its clicks and what its clickers drop.
-/// </summary>
 public class ClickerManager : MonoBehaviour
 {
     [Serializable]
@@ -30,16 +27,10 @@ public class ClickerManager : MonoBehaviour
     }
 }
 
-/// <summary>
-/// The clickable behaviour on a map mob.
-/// </summary>
 public class ClickerObject : MonoBehaviour
 {
 }
 
-/// <summary>
-/// What clickers of a type (group id) drop.
-/// </summary>
 public static class ToolsDropper
 {
     public static Item[] GetAllDropItems(int _clickerType)

@@ -1,6 +1,3 @@
-/// <summary>
-/// The game's sound switch; the sounds themselves go through AudioController (silent here), so muting only keeps the flag.
-/// </summary>
 public static class SoundManager
 {
     public static bool Muted { get; private set; }

@@ -1,16 +1,10 @@
 using Mimenia.SDK.Items;
 using UnityEngine;
 
-/// <summary>
-/// A Spine-animated person on the map.
-/// </summary>
 public class SpinePerson : MonoBehaviour
 {
 }
 
-/// <summary>
-/// The banner of a local-sell stand, activated by dropping an order on it.
-/// </summary>
 public class LocalSell_StandActivateBarnerScript : MonoBehaviour
 {
     public int speedMultiplier;
@@ -22,9 +16,6 @@ public class LocalSell_StandActivateBarnerScript : MonoBehaviour
     }
 }
 
-/// <summary>
-/// The order shown on a showcase slot.
-/// </summary>
 public class ReicpeShowcaseScript : MonoBehaviour
 {
     public ItemCraftData Data;
@@ -32,9 +23,6 @@ public class ReicpeShowcaseScript : MonoBehaviour
 
 namespace Mimenia.SDK.Characters
 {
-    /// <summary>
-    /// Marks the namespace (imported by the enemy-village windows).
-    /// </summary>
     static class NamespaceMarker
     {
     }

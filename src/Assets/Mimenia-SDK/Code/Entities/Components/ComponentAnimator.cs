@@ -3,17 +3,11 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// Animator component of an entity kind.
-    /// </summary>
     public class ComponentAnimator : ComponentBase
     {
         public override iComponentData MakeData(EntityBase _entity) { return new ComponentAnimatorData(_entity); }
     }
 
-    /// <summary>
-    /// Forwards Animator parameters to the entity's view, remembering the flags while there is no view.
-    /// </summary>
     public class ComponentAnimatorData : ComponentData
     {
         readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();

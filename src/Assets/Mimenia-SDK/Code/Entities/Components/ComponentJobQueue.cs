@@ -8,9 +8,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// Production queue component of an entity kind.
-    /// </summary>
     public class ComponentJobQueue : ComponentBase
     {
         public ComponentJobQueueSettings Settings = new ComponentJobQueueSettings();
@@ -19,9 +16,6 @@ namespace Mimenia.SDK.Entities
         public override iComponentSettings GetSettings { get { return Settings; } }
     }
 
-    /// <summary>
-    /// What a producer makes (item ids; the recipes come from the item database) and its queue slots.
-    /// </summary>
     [Serializable]
     public class ComponentJobQueueSettings : iComponentSettings
     {
@@ -52,9 +46,6 @@ namespace Mimenia.SDK.Entities
         public List<ItemCraftData> GetAllOrders { get { return RecipeList; } }
     }
 
-    /// <summary>
-    /// One production job: its product, its length and, once begun, when it ends (Clocks time).
-    /// </summary>
     public class EntityJob
     {
         public int ID;
@@ -66,9 +57,6 @@ namespace Mimenia.SDK.Entities
         public ItemData AsItem { get { return ID >= 0 ? ItemDatabase.instance[ID] : null; } }
     }
 
-    /// <summary>
-    /// Production queue of one entity: the first job runs on Clocks time, finished jobs wait as drops to be claimed.
-    /// </summary>
     public class ComponentJobQueueData : ComponentData
     {
         public static event Action<ComponentJobQueueData, EntityJob> OnGlobalProduceBegin;
@@ -134,9 +122,6 @@ namespace Mimenia.SDK.Entities
             return AddJob(_item.id, recipe.Item.Count, recipe.Time);
         }
 
-        /// <summary>
-        /// Queues a job; id -1 is a plain timer with no product (construction, ...).
-        /// </summary>
         public EntityJob AddJob(int _id, int _count, int _length)
         {
             var job = new EntityJob { ID = _id, Count = _count, Length = _length };
@@ -158,9 +143,6 @@ namespace Mimenia.SDK.Entities
             OnGlobalProduceBegin.Execute(this, _job);
         }
 
-        /// <summary>
-        /// Completes the current job at once.
-        /// </summary>
         public void DoCurrentJob()
         {
             var job = GetCurrentJob();
@@ -185,9 +167,6 @@ namespace Mimenia.SDK.Entities
             OnQueueUpdate.Execute();
         }
 
-        /// <summary>
-        /// Called every frame by the EntitiesController: finishes the jobs whose time has come.
-        /// </summary>
         public void Update()
         {
             var job = GetCurrentJob();
@@ -203,9 +182,6 @@ namespace Mimenia.SDK.Entities
             }
         }
 
-        /// <summary>
-        /// Gives every finished product to the player; false when the storage can't take them.
-        /// </summary>
         public bool ClaimDropAll(bool _checkCapacity, GameObject _source = null, DisplayType _display = DisplayType.Normal)
         {
             var claimed = new List<EntityJob>(drops);
@@ -228,9 +204,6 @@ namespace Mimenia.SDK.Entities
             return true;
         }
 
-        /// <summary>
-        /// Products waiting in this entity (they take storage room).
-        /// </summary>
         public int StoredCount()
         {
             int count = 0;

@@ -6,9 +6,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// Map placement and selection component of an entity kind.
-    /// </summary>
     public class ComponentMapObject : ComponentBase
     {
         public ComponentMapObjectSettings Settings = new ComponentMapObjectSettings();
@@ -17,10 +14,6 @@ namespace Mimenia.SDK.Entities
         public override iComponentSettings GetSettings { get { return Settings; } }
     }
 
-    /// <summary>
-    /// Footprint on the map, the window a tap opens (a window class with a static Show(EntityBase) or Show()),
-    /// and whether a tap first claims finished products.
-    /// </summary>
     [Serializable]
     public class ComponentMapObjectSettings : iComponentSettings
     {
@@ -29,10 +22,6 @@ namespace Mimenia.SDK.Entities
         public bool ClaimOnTap;
     }
 
-    /// <summary>
-    /// Selection of an entity on the map: first handlers may keep the click from going on, then the entity's
-    /// window opens and second handlers are told.
-    /// </summary>
     public class ComponentMapObjectData : ComponentData
     {
         public event Func<bool, bool> OnSelectFirst;
@@ -60,9 +49,6 @@ namespace Mimenia.SDK.Entities
 
         public override string NameShort() { return "mo"; }
 
-        /// <summary>
-        /// Selects the entity as if it was tapped.
-        /// </summary>
         public void OnObjectSelect()
         {
             bool open = true;

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// A component asset of an entity kind: makes the runtime data of one entity.
-    /// </summary>
     public interface iComponent
     {
         iComponentData MakeData(EntityBase _entity);
@@ -15,9 +12,6 @@ namespace Mimenia.SDK.Entities
     {
     }
 
-    /// <summary>
-    /// Runtime data of one component on one entity.
-    /// </summary>
     public interface iComponentData
     {
         void OnStateChanged(byte _state);
@@ -31,18 +25,12 @@ namespace Mimenia.SDK.Entities
         iComponentSettings GetSettings { get; }
     }
 
-    /// <summary>
-    /// Base of the component assets: holds the settings the data is made with.
-    /// </summary>
     public abstract class ComponentBase : ScriptableObject, iComponent
     {
         public abstract iComponentData MakeData(EntityBase _entity);
         public virtual iComponentSettings GetSettings { get { return null; } }
     }
 
-    /// <summary>
-    /// Base of the component data classes: every call does nothing unless overridden.
-    /// </summary>
     public abstract class ComponentData : iComponentData
     {
         public EntityBase Entity { get; private set; }
@@ -67,9 +55,6 @@ namespace Mimenia.SDK.Entities
         public virtual string NameShort() { return GetType().Name; }
     }
 
-    /// <summary>
-    /// Runtime data of a conveyor (the game derives its own ComponentConveyorData from it).
-    /// </summary>
     public class ComponentConveyorData : ComponentData
     {
     }

@@ -5,9 +5,6 @@ using Prime31;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// An ancient object: tapped, it is researched once and gives its reward ("reward" item id, "count").
-    /// </summary>
     public class EntityAncient : EntityBase
     {
         public static event Action<EntityBase> OnEntityResearched;

@@ -1,10 +1,6 @@
 using System;
 using Mimenia.SDK.Entities;
 
-/// <summary>
-/// A construction site: its job queue runs the build timer ("time" seconds); once built, a tap (or OpenUp) unpacks it
-/// into the building it makes ("builds" = the EntityData id), with the same id and place.
-/// </summary>
 public class EntityBuilder : EntityBase
 {
     public static event Action<EntityBase, bool> OnGlobalBuilt;

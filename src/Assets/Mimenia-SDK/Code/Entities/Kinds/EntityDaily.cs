@@ -2,10 +2,6 @@ using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using UnityEngine;
 
-/// <summary>
-/// The money tree: grows its reward ("reward" item id, "count") every "time" seconds; a tap collects it and it grows again.
-/// While it grows, the HUD's money tree button counts down.
-/// </summary>
 public class EntityDaily : EntityBase
 {
     public static EntityDaily Current { get; private set; }
@@ -38,9 +34,6 @@ public class EntityDaily : EntityBase
         foreach (var button in Resources.FindObjectsOfTypeAll<UIMoneyTreeButton>()) button.Active = true;
     }
 
-    /// <summary>
-    /// Plays the tree's animation of that state (an Animator trigger named after it).
-    /// </summary>
     public void PlayGrowAnim(MoneyTreeState _state)
     {
         var animator = ViewGameObject != null ? ViewGameObject.GetComponentInChildren<Animator>() : null;

@@ -1,13 +1,7 @@
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// A field: sown with a seed item, it grows the crop.
-    /// </summary>
     public class EntityFarm : EntityBase
     {
-        /// <summary>
-        /// True when the player has none of the seed and no field grows or holds it: the next sowing is free, so the player can't get stuck.
-        /// </summary>
         public static bool IsAllSpent(ItemData _item, object _unused = null)
         {
             return IsAllSpent(_item.id);

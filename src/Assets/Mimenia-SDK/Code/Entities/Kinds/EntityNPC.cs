@@ -8,9 +8,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK
 {
-    /// <summary>
-    /// A visitor who arrives with an order ("want" item id, "count") and buys it for "reward" coins when tapped with the order ready; then leaves.
-    /// </summary>
     public class EntityNPC : EntityBase
     {
         public event Action<EntityNPC> OnArrived;
@@ -48,9 +45,6 @@ namespace Mimenia.SDK
         }
     }
 
-    /// <summary>
-    /// A customer NPC that can greet, showing an item's icon over its head.
-    /// </summary>
     public class EntityCustomer : EntityNPC
     {
         public void PlayHello(Sprite _icon)

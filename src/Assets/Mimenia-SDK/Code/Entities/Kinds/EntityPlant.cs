@@ -3,10 +3,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// A fruit plant: grows its product by itself again and again; after "harvests" collections it dies
-    /// and is revived with the "revive" item. Its ripe product lies on the map as a TableItem.
-    /// </summary>
     public class EntityPlant : EntityBase
     {
         public bool IsDead { get; private set; }
@@ -38,9 +34,6 @@ namespace Mimenia.SDK.Entities
             }
         }
 
-        /// <summary>
-        /// A dead plant is revived (only once paid); a living one gives its products. False: pay ItemRequired first, or the storage is full.
-        /// </summary>
         public bool Collect(bool _paid)
         {
             if (!IsDead) return jobs.ClaimDropAll(true);
@@ -90,9 +83,6 @@ namespace Mimenia.SDK.Entities
     }
 }
 
-/// <summary>
-/// A ripe product lying by its plant; claimed by dragging the harvest basket over it.
-/// </summary>
 public class TableItem : MonoBehaviour
 {
     public Mimenia.SDK.Entities.ComponentJobQueueData Jobs;

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// An animal pen: holds up to MaxUnits animals of one kind ("unit" value) and gives them an area to walk in.
-    /// </summary>
     public class EntityYard : EntityBase
     {
         public readonly List<EntityAnimal> Units = new List<EntityAnimal>();
@@ -35,9 +32,6 @@ namespace Mimenia.SDK.Entities
             }
         }
 
-        /// <summary>
-        /// The walking area of the pen (made on the view the first time).
-        /// </summary>
         public UnitPath GetPath()
         {
             if (ViewObject == null) return null;
