@@ -5,105 +5,105 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Road
 {
-    /// <summary>
-    /// Shape of a road cell: +1 right, +2 left, +4 down, +8 up neighbours; CrossRailway is kept when shapes are recomputed.
-    /// </summary>
-    public enum RoadPointType
-    {
-        None = 0,
-        CrossRailway = 16,
-    }
+	/// <summary>
+	/// Shape of a road cell: +1 right, +2 left, +4 down, +8 up neighbours; CrossRailway is kept when shapes are recomputed.
+	/// </summary>
+	public enum RoadPointType
+	{
+		None = 0,
+		CrossRailway = 16,
+	}
 
-    /// <summary>
-    /// How a road cell of a shape is drawn.
-    /// </summary>
-    [Serializable]
-    public class RoadPointSettings
-    {
-        public RoadPointType Type;
-        public Sprite sprite;
-        public bool rotateRight;
-        public bool rotateLeft;
-        public bool flipX;
-        public bool flipY;
-    }
+	/// <summary>
+	/// How a road cell of a shape is drawn.
+	/// </summary>
+	[Serializable]
+	public class RoadPointSettings
+	{
+		public RoadPointType Type;
+		public Sprite sprite;
+		public bool rotateRight;
+		public bool rotateLeft;
+		public bool flipX;
+		public bool flipY;
+	}
 
-    /// <summary>
-    /// One cell of a road: Point is the cell's corner in map units (x, z), a multiple of the road's cell size.
-    /// </summary>
-    [Serializable]
-    public class RoadPoint
-    {
-        public Vector2 Point;
-        [NonSerialized]
-        public RoadBase Road;
-        public RoadPointType Type;
-        public bool IsCross;
-        public bool NotDeleted;
+	/// <summary>
+	/// One cell of a road: Point is the cell's corner in map units (x, z), a multiple of the road's cell size.
+	/// </summary>
+	[Serializable]
+	public class RoadPoint
+	{
+		public Vector2 Point;
+		[NonSerialized]
+		public RoadBase Road;
+		public RoadPointType Type;
+		public bool IsCross;
+		public bool NotDeleted;
 
-        public RoadPoint(Vector2 _gridPoint, RoadBase _road)
-        {
-            Point = _gridPoint;
-            Road = _road;
-        }
+		public RoadPoint(Vector2 _gridPoint, RoadBase _road)
+		{
+			Point = _gridPoint;
+			Road = _road;
+		}
 
-        /// <summary>
-        /// The cell under a map position (x, z).
-        /// </summary>
-        public RoadPoint(Vector3 _worldPoint, RoadBase _road)
-            : this(new Vector2((float)System.Math.Floor(_worldPoint.x / _road.CellWidth) * _road.CellWidth, (float)System.Math.Floor(_worldPoint.z / _road.CellHeight) * _road.CellHeight), _road)
-        {
-        }
+		/// <summary>
+		/// The cell under a map position (x, z).
+		/// </summary>
+		public RoadPoint(Vector3 _worldPoint, RoadBase _road)
+			: this(new Vector2((float)System.Math.Floor(_worldPoint.x / _road.CellWidth) * _road.CellWidth, (float)System.Math.Floor(_worldPoint.z / _road.CellHeight) * _road.CellHeight), _road)
+		{
+		}
 
-        /// <summary>
-        /// The cell's centre on the map (x, z).
-        /// </summary>
-        public Vector2 PointToWorld { get { return Point + new Vector2(Road.CellWidth, Road.CellHeight) * 0.5f; } }
+		/// <summary>
+		/// The cell's centre on the map (x, z).
+		/// </summary>
+		public Vector2 PointToWorld { get { return Point + new Vector2(Road.CellWidth, Road.CellHeight) * 0.5f; } }
 
-        public Rect GetPointRect() { return new Rect(Point.x, Point.y, Road.CellWidth, Road.CellHeight); }
+		public Rect GetPointRect() { return new Rect(Point.x, Point.y, Road.CellWidth, Road.CellHeight); }
 
-        /// <summary>
-        /// The navigation graph's nodes under this cell (the stand-in's open plane has none).
-        /// </summary>
-        public List<GraphNode> GetPointNodes() { return new List<GraphNode>(); }
+		/// <summary>
+		/// The navigation graph's nodes under this cell (the stand-in's open plane has none).
+		/// </summary>
+		public List<GraphNode> GetPointNodes() { return new List<GraphNode>(); }
 
-        /// <summary>
-        /// The cell is free for a new road.
-        /// </summary>
-        public bool IsAvailible() { return !Road.HavePoint(Point); }
-    }
+		/// <summary>
+		/// The cell is free for a new road.
+		/// </summary>
+		public bool IsAvailible() { return !Road.HavePoint(Point); }
+	}
 
-    /// <summary>
-    /// Finds the cells that join a road point to a target cell: straight along x, then along z.
-    /// </summary>
-    public class RoadSearcher
-    {
-        readonly RoadBase road;
-        readonly RoadPoint start;
+	/// <summary>
+	/// Finds the cells that join a road point to a target cell: straight along x, then along z.
+	/// </summary>
+	public class RoadSearcher
+	{
+		readonly RoadBase road;
+		readonly RoadPoint start;
 
-        public RoadSearcher(RoadBase _road, RoadPoint _start)
-        {
-            road = _road;
-            start = _start;
-        }
+		public RoadSearcher(RoadBase _road, RoadPoint _start)
+		{
+			road = _road;
+			start = _start;
+		}
 
-        public List<RoadPoint> FindPath(RoadPoint _target)
-        {
-            var result = new List<RoadPoint>();
-            if (start == null) return result;
-            var point = start.Point;
-            result.Add(start);
-            while (Mathf.Abs(point.x - _target.Point.x) > road.CellWidth * 0.5f)
-            {
-                point.x += System.Math.Sign(_target.Point.x - point.x) * road.CellWidth;
-                result.Add(new RoadPoint(point, road));
-            }
-            while (Mathf.Abs(point.y - _target.Point.y) > road.CellHeight * 0.5f)
-            {
-                point.y += System.Math.Sign(_target.Point.y - point.y) * road.CellHeight;
-                result.Add(new RoadPoint(point, road));
-            }
-            return result;
-        }
-    }
+		public List<RoadPoint> FindPath(RoadPoint _target)
+		{
+			var result = new List<RoadPoint>();
+			if (start == null) return result;
+			var point = start.Point;
+			result.Add(start);
+			while (Mathf.Abs(point.x - _target.Point.x) > road.CellWidth * 0.5f)
+			{
+				point.x += System.Math.Sign(_target.Point.x - point.x) * road.CellWidth;
+				result.Add(new RoadPoint(point, road));
+			}
+			while (Mathf.Abs(point.y - _target.Point.y) > road.CellHeight * 0.5f)
+			{
+				point.y += System.Math.Sign(_target.Point.y - point.y) * road.CellHeight;
+				result.Add(new RoadPoint(point, road));
+			}
+			return result;
+		}
+	}
 }

@@ -510,6 +510,7 @@ namespace Mimenia.SDK.Items
 
             return true;
         }
+
         public static bool AddItems(Item item) { return Player.Current.Items.AddItem(item, null, Plugins.StatisticTag.NONE); }
 
         public bool RemoveItem(int pId, int rate, GameObject obj, Plugins.StatisticTag pStatisticTag)
