@@ -148,6 +148,7 @@ public class SystemJobsTests
         EngineInput.Click(window.ConfirmButton.gameObject);
         Assert.False(road.EditMode);
         Assert.Equal(coins - 4, (int)player.Items.Coins.Count);
+        Assert.Equal(1U, AstarPath.active.GetNearest(new Vector3(3.5f, 0f, 0.5f)).node.Tag);
         EngineInput.Click(builder.ViewGameObject);
         EngineInput.Click(Ground(3.5f, 2.5f));
         EngineLoop.Frame(0.1f);
@@ -157,6 +158,11 @@ public class SystemJobsTests
         EngineInput.Click(window.CancelButton.gameObject);
         Assert.Equal(4, road.Points.Count);
         Assert.Equal(coins - 4, (int)player.Items.Coins.Count);
+        EngineInput.Click(builder.ViewGameObject);
+        EngineInput.Click(Ground(1.5f, 0.5f));
+        EngineInput.Click(road.DeleteButton.gameObject);
+        Assert.Empty(road.Points);
+        Assert.Equal(0U, AstarPath.active.GetNearest(new Vector3(3.5f, 0f, 0.5f)).node.Tag);
     }
 
     // Job 33

@@ -1,5 +1,5 @@
-// Stand-in for the A* Pathfinding Project 3.x types the game calls: Path, OnPathDelegate, GraphNode, ModifierData,
-// MonoModifier, SimpleSmoothModifier and Pathfinding.Util.ListPool. There are no graphs: see Seeker.
+// Stand-in for the A* Pathfinding Project 3.x types the game calls: Path, OnPathDelegate, GraphNode, NNInfo, ModifierData,
+// MonoModifier, SimpleSmoothModifier and Pathfinding.Util.ListPool. The graph: see AstarPath; paths: see Seeker.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,6 +16,11 @@ namespace Pathfinding
     public class GraphNode
     {
         public uint Tag { get; set; }
+    }
+
+    public struct NNInfo
+    {
+        public GraphNode node;
     }
 
     [Flags]

@@ -63,9 +63,9 @@ namespace Mimenia.SDK.Road
 		public Rect GetPointRect() { return new Rect(Point.x, Point.y, Road.CellWidth, Road.CellHeight); }
 
 		/// <summary>
-		/// The navigation graph's nodes under this cell (the stand-in's open plane has none).
+		/// The navigation graph's node under this cell's centre.
 		/// </summary>
-		public List<GraphNode> GetPointNodes() { return new List<GraphNode>(); }
+		public List<GraphNode> GetPointNodes() { return new List<GraphNode> { AstarPath.active.GetNearest(new Vector3(PointToWorld.x, 0f, PointToWorld.y)).node }; }
 
 		/// <summary>
 		/// The cell is free for a new road.
