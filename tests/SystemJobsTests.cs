@@ -100,7 +100,7 @@ public class SystemJobsTests
                 EngineLoop.Frame(0.1f);
                 Thread.Sleep(10);
             }
-            Assert.Contains(posts, p => p.Contains("event=1|"));
+            Assert.Contains(posts, p => p.Contains("event=1|") && p.Contains("lang=english"));
             Assert.Equal("http://shop/sale", BannerRouter.banners.Single().link);
             Assert.Contains("b1", PlayerPrefs.GetString("twist"));
             BannerRouter.click(BannerRouter.banners[0]);

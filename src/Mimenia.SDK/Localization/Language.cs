@@ -8,9 +8,9 @@ public static class Language
 {
     static Dictionary<string, string> strings;
 
-    public static string CurrentLanguage
+    public static SystemLanguage CurrentLanguage
     {
-        get { return "English"; }
+        get { return Application.systemLanguage; }
     }
 
     /// <summary>
