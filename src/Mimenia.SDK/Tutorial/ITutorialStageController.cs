@@ -21,8 +21,6 @@ public interface ITutorialStageController
 
     bool IsWeak { get; set; }
 
-    event Action<ITutorialStageController> OnStartEvent;
-
     event Action<ITutorialStageController> OnStopEvent;
 
     void StateChange(TutorialStage stage);

@@ -83,11 +83,6 @@ namespace UnityEngine
                 routine.done = true;
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Stop(c => c.routine == routine);
-        }
-
         public void StopCoroutine(string methodName)
         {
             Stop(c => c.methodName == methodName);

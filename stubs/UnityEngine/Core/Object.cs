@@ -77,11 +77,6 @@ namespace UnityEngine
             return (T)Cloner.Clone(original);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original);
-        }
-
         public static void Destroy(Object obj)
         {
             Destroy(obj, 0f);
@@ -97,11 +92,6 @@ namespace UnityEngine
         public static void DestroyObject(Object obj)
         {
             Destroy(obj, 0f);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            EngineLoop.DestroyNow(obj);
         }
 
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)

@@ -14,18 +14,6 @@ namespace UnityEngine
         {
             return (ScriptableObject)Activator.CreateInstance(type, true);
         }
-
-        // The type is looked up by full name, then by short name, across the loaded assemblies.
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type type = TypeNames.Find(className);
-            if (type == null)
-            {
-                Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
-                return null;
-            }
-            return CreateInstance(type);
-        }
     }
 
     public class TextAsset : Object

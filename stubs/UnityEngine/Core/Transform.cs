@@ -142,10 +142,9 @@ namespace UnityEngine
                 Vector3 y = InverseTransformPoint(new Vector3(0f, 1f, 0f)) - origin;
                 Vector3 z = InverseTransformPoint(new Vector3(0f, 0f, 1f)) - origin;
                 Matrix4x4 m = new Matrix4x4();
-                m.m00 = x.x; m.m01 = y.x; m.m02 = z.x; m.m03 = origin.x;
-                m.m10 = x.y; m.m11 = y.y; m.m12 = z.y; m.m13 = origin.y;
-                m.m20 = x.z; m.m21 = y.z; m.m22 = z.z; m.m23 = origin.z;
-                m.m33 = 1f;
+                m.m00 = x.x; m.m01 = y.x; m.m02 = z.x;
+                m.m10 = x.y; m.m11 = y.y; m.m12 = z.y;
+                m.m20 = x.z; m.m21 = y.z; m.m22 = z.z;
                 return m;
             }
         }

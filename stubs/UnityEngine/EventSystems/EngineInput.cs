@@ -84,10 +84,7 @@ namespace UnityEngine.EventSystems
 
         private static void MoveTo(PointerEventData data, GameObject go)
         {
-            Vector2 position = go.transform.position;
-            data.delta = position - data.position;
-            data.position = position;
-            data.pointerEnter = go;
+            data.position = go.transform.position;
             data.pointerCurrentRaycast = new RaycastResult { gameObject = go };
             Input.mousePosition = go.transform.position;
             PointerObject = go;

@@ -87,20 +87,6 @@ namespace UnityEngine.Events
         {
             AddCall(call);
         }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveCall(call);
-        }
-
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent();
-            foreach (Delegate call in GetCalls())
-            {
-                ((UnityAction<T0>)call)(arg0);
-            }
-        }
     }
 
     [Serializable]

@@ -51,11 +51,6 @@ namespace UnityEngine
             parameters[id] = true;
         }
 
-        public void SetTrigger(string name)
-        {
-            SetTrigger(StringToHash(name));
-        }
-
         public bool GetBool(int id)
         {
             bool value;
@@ -70,28 +65,18 @@ namespace UnityEngine
 
     public sealed class Animation : Behaviour
     {
-        private string current;
-
         public bool Play()
         {
-            current = "";
             return true;
         }
 
         public bool Play(string animation)
         {
-            current = animation;
             return true;
         }
 
         public void CrossFade(string animation, float fadeLength)
         {
-            current = animation;
-        }
-
-        public bool IsPlaying(string name)
-        {
-            return current == name;
         }
     }
 }

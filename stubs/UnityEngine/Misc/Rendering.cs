@@ -19,14 +19,12 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
     }
 
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public class MeshRenderer : Renderer

@@ -81,17 +81,13 @@ namespace Mimenia.SDK.Networking
     /// <summary>Downloads a set of files with the owner's coroutines and keeps the list (the downloaded contents stay in memory).</summary>
     public class FileLoader
     {
-        readonly string key;
         readonly MonoBehaviour owner;
-        readonly string serverAddress;
 
         public readonly List<LoadedFile> files = new List<LoadedFile>();
 
         public FileLoader(string key, MonoBehaviour owner, string serverAddress)
         {
-            this.key = key;
             this.owner = owner;
-            this.serverAddress = serverAddress;
         }
 
         /// <summary>The file of that name and type; created when missing.</summary>

@@ -28,13 +28,10 @@ namespace Mimenia.SDK
         /// <summary>A handler may set the flag to false: nothing is saved then.</summary>
         public static event CanSaveHandler CanSave;
 
-        static string saveFolder;
-
-        /// <summary>The folder of the save files; Application.persistentDataPath unless set.</summary>
+        /// <summary>The folder of the save files.</summary>
         public static string SaveFolder
         {
-            get { return string.IsNullOrEmpty(saveFolder) ? Application.persistentDataPath : saveFolder; }
-            set { saveFolder = value; }
+            get { return Application.persistentDataPath; }
         }
 
         /// <summary>The save file's name (without ".json") inside SaveFolder.</summary>

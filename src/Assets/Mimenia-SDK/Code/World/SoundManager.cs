@@ -1,12 +1,9 @@
 /// <summary>
-/// The game's sound switch; the sounds themselves go through AudioController (silent here), so muting only keeps the flag.
+/// The game's sound switch; the sounds themselves go through AudioController (silent here), so there is nothing to mute.
 /// </summary>
 public static class SoundManager
 {
-    public static bool Muted { get; private set; }
-
     public static void ForceMute(bool _mute)
     {
-        Muted = _mute;
     }
 }
