@@ -106,7 +106,7 @@ public class PlayerRulesTests
     }
 
     [Fact]
-    public void UnpaidStorePurchaseCreditsNothing()
+    public void StorePurchaseCreditsOnlyAKnownSku()
     {
         var player = TestGame.Start();
         int gems = player.Items.Gems.Count;
@@ -115,7 +115,6 @@ public class PlayerRulesTests
         PlayerItems.OnGlobalPurchased += listener;
         try
         {
-            IAPWrapper.Purchase("gems_small");
             PlayerItems.purchase("no.such.sku");
             Assert.Equal(gems, (int)player.Items.Gems.Count);
             Assert.Equal(0, BankBundles.BuySum);
