@@ -5,9 +5,9 @@ public static class Language
 {
     static Dictionary<string, string> strings;
 
-    public static string CurrentLanguage
+    public static SystemLanguage CurrentLanguage
     {
-        get { return "English"; }
+        get { return Application.systemLanguage; }
     }
 
     public static bool ReverseWrap

@@ -76,17 +76,13 @@ namespace Mimenia.SDK.Networking
 
     public class FileLoader
     {
-        readonly string key;
         readonly MonoBehaviour owner;
-        readonly string serverAddress;
 
         public readonly List<LoadedFile> files = new List<LoadedFile>();
 
         public FileLoader(string key, MonoBehaviour owner, string serverAddress)
         {
-            this.key = key;
             this.owner = owner;
-            this.serverAddress = serverAddress;
         }
 
         public LoadedFile getFile(string name, FileType type)

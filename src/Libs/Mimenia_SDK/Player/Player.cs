@@ -21,12 +21,9 @@ namespace Mimenia.SDK
         public static event Action<Player> OnLevelUpAnimation;
         public static event CanSaveHandler CanSave;
 
-        static string saveFolder;
-
         public static string SaveFolder
         {
-            get { return string.IsNullOrEmpty(saveFolder) ? Application.persistentDataPath : saveFolder; }
-            set { saveFolder = value; }
+            get { return Application.persistentDataPath; }
         }
 
         public string SaveName = "player";
