@@ -155,7 +155,7 @@ public class SystemJobsTests
         Assert.Equal(6, road.Points.Count);
         EngineInput.Drag(road.GetComponentInChildren<RoadFlag>().gameObject, Ground(5.5f, 5.5f));
         Assert.Equal(7, road.Points.Count);
-        EngineInput.Click(window.CancelButton.gameObject);
+        Click(window.CancelButton.gameObject);
         Assert.Equal(4, road.Points.Count);
         Assert.Equal(coins - 4, (int)player.Items.Coins.Count);
         EngineInput.Click(builder.ViewGameObject);

@@ -5,18 +5,12 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Road
 {
-	/// <summary>
-	/// Shape of a road cell: +1 right, +2 left, +4 down, +8 up neighbours; CrossRailway is kept when shapes are recomputed.
-	/// </summary>
 	public enum RoadPointType
 	{
 		None = 0,
 		CrossRailway = 16,
 	}
 
-	/// <summary>
-	/// How a road cell of a shape is drawn.
-	/// </summary>
 	[Serializable]
 	public class RoadPointSettings
 	{
@@ -28,9 +22,6 @@ namespace Mimenia.SDK.Road
 		public bool flipY;
 	}
 
-	/// <summary>
-	/// One cell of a road: Point is the cell's corner in map units (x, z), a multiple of the road's cell size.
-	/// </summary>
 	[Serializable]
 	public class RoadPoint
 	{
@@ -47,35 +38,20 @@ namespace Mimenia.SDK.Road
 			Road = _road;
 		}
 
-		/// <summary>
-		/// The cell under a map position (x, z).
-		/// </summary>
 		public RoadPoint(Vector3 _worldPoint, RoadBase _road)
 			: this(new Vector2((float)System.Math.Floor(_worldPoint.x / _road.CellWidth) * _road.CellWidth, (float)System.Math.Floor(_worldPoint.z / _road.CellHeight) * _road.CellHeight), _road)
 		{
 		}
 
-		/// <summary>
-		/// The cell's centre on the map (x, z).
-		/// </summary>
 		public Vector2 PointToWorld { get { return Point + new Vector2(Road.CellWidth, Road.CellHeight) * 0.5f; } }
 
 		public Rect GetPointRect() { return new Rect(Point.x, Point.y, Road.CellWidth, Road.CellHeight); }
 
-		/// <summary>
-		/// The navigation graph's node under this cell's centre.
-		/// </summary>
 		public List<GraphNode> GetPointNodes() { return new List<GraphNode> { AstarPath.active.GetNearest(new Vector3(PointToWorld.x, 0f, PointToWorld.y)).node }; }
 
-		/// <summary>
-		/// The cell is free for a new road.
-		/// </summary>
 		public bool IsAvailible() { return !Road.HavePoint(Point); }
 	}
 
-	/// <summary>
-	/// Finds the cells that join a road point to a target cell: straight along x, then along z.
-	/// </summary>
 	public class RoadSearcher
 	{
 		readonly RoadBase road;

@@ -10,11 +10,6 @@ using UnityEngine.UI;
 
 namespace Mimenia.SDK.Road
 {
-	/// <summary>
-	/// The map's road. Edit mode (the road edit window open): a map click on the road selects a straight part, elsewhere it builds
-	/// a road from the nearest cell to there; dragged flags add cells; Confirm pays "PricePerPoint" coins per new cell, Cancel drops them.
-	/// DeleteButton removes the selected straight part.
-	/// </summary>
 	public class TheRoad : RoadBase
 	{
 		public static TheRoad Instance;
@@ -44,9 +39,6 @@ namespace Mimenia.SDK.Road
 			RefreshFlags();
 		}
 
-		/// <summary>
-		/// Opens the road editor (a tap on the road builder).
-		/// </summary>
 		public void Edit()
 		{
 			if (!EditMode) EditModeOn();
@@ -66,9 +58,6 @@ namespace Mimenia.SDK.Road
 			UIRoadEditInterface.Instance.Close();
 		}
 
-		/// <summary>
-		/// A click on the road selects its straight part; elsewhere it builds a road to there.
-		/// </summary>
 		void OnMapClick(Transform _clicked)
 		{
 			var point = new RoadPoint(GameCamera.instance.ScreenPointToNavCoord(), this);
@@ -99,14 +88,8 @@ namespace Mimenia.SDK.Road
 
 		protected override int GetPrice() { return UnconfirmedPoints.Count * PricePerPoint; }
 
-		/// <summary>
-		/// No railway crosses this map's road.
-		/// </summary>
 		protected override void CheckCross(RoadPoint roadPoint) { }
 
-		/// <summary>
-		/// The price of the changes and the edit flags follow the current point.
-		/// </summary>
 		protected override void RefreshFlags()
 		{
 			if (!EditMode) return;
@@ -140,9 +123,6 @@ namespace Mimenia.SDK.Road
 		}
 	}
 
-	/// <summary>
-	/// The pedestrian paths layer (not on this map: nothing creates it, RoadHighlight checks it for null).
-	/// </summary>
 	public class Path : MonoBehaviour
 	{
 		public static Path Instance;
@@ -150,10 +130,6 @@ namespace Mimenia.SDK.Road
 		public Button DeleteButton;
 	}
 
-	/// <summary>
-	/// The entity that owns the road: it brings the road ("World/Road" prefab) into the scene, opens the road editor on a tap,
-	/// and keeps the road's cells in its save ("rd").
-	/// </summary>
 	public class EntityRoadBuilder : EntityBase
 	{
 		protected override void Init()
