@@ -216,6 +216,7 @@ public class TutorialJobsTests : IDisposable
         CBQuestManager.OnQuestPending += onPending;
         Add<TutorialActionGiveItem>(s => s.Items = new[] { new Item(101, 50), new Item(1, 5) });
         Add<TutorialActionGiveItem>(s => { s.AddMode = false; s.Items = new[] { new Item(102, 5) }; });
+        Add<TutorialActionMainUI>(s => s.Show = false);
         Add<TutorialActionGiveExp>();
         Add<TutorialActionClickerRestore>(s => s.ClickerID = 3);
         Add<TutorialActionPokeQuests>();

@@ -21,10 +21,14 @@ public class UICountSlider : MonoBehaviour
 
     PlayerItems items;
 
-    void Start()
+    void Awake()
     {
         items = Player.Current.Items;
         items.ItemsUpdatedEvent += OnItemsUpdated;
+    }
+
+    void Start()
+    {
         countText.text = items.ItemCount(ItemDatabase.instance.expId).ToString();
     }
 
@@ -39,10 +43,8 @@ public class UICountSlider : MonoBehaviour
         if (id != ItemDatabase.instance.expId)
             return;
 
-        if (isActiveAndEnabled)
-            StartCoroutine(Animate(new Item(id, count)));
-        else
-            AnimationEnd(new Item(id, count));
+        // The player's items run it: the HUD may be hidden.
+        items.StartCoroutine(Animate(new Item(id, count)));
     }
 
     IEnumerator Animate(Item item)
