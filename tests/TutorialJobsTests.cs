@@ -104,7 +104,7 @@ public class TutorialJobsTests : IDisposable
         Target(TutorialActionSetTarget.SortType.ByID, Id(6));
         Add<TutorialPrefabJobStart>(s => s.Item = wheat);
         Target(TutorialActionSetTarget.SortType.ByID, site.ID).DropUnfinished = false;
-        Add<TutorialPrefabSpeedup>();
+        Add<TutorialPrefabSpeedup>(s => s.TextNoJobs = new StringLocale("tutorial_hello"));
         Target(TutorialActionSetTarget.SortType.ByID, Id(6));
         Add<TutorialPrefabJobCollect>();
         Begin();
@@ -123,6 +123,8 @@ public class TutorialJobsTests : IDisposable
         Assert.Contains(Object.FindObjectsOfType<FloatingElement>(), f => f.GetTarget(t => t == UISpeedUpButton.Current.transform) != null);
         Click(UISpeedUpButton.Current.gameObject);
         Assert.Equal(9, Count(2));
+        EngineLoop.Run(0.3f);
+        Assert.True(UITutorialInterface.IsOpen());
         field.GetData<ComponentJobQueueData>().DoCurrentJob();
         Click(site.ViewGameObject);
         Assert.Equal(16, P.Entities.GetEntityByID(site.ID).EntityData.id);

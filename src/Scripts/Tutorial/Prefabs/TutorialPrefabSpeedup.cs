@@ -118,11 +118,11 @@ namespace Mimenia.SDK.Tutorial
                     GameCamera.Allow(this, GameCamera.Restrictions.None, new[] { job.Entity });
                     if (job.Entity is EntityBuilder && OpenTents)
                     {
+						GUIManager.Instanse.CloseAllWindows();
 						if (_StringLocale.IsAssigned(TextNoJobs))
 						{
 							UITutorialInterface.Show((string)TextNoJobs, null, UITutorialInterface.TutorialPosition.TopLeft);
 						}
-						GUIManager.Instanse.CloseAllWindows();
 						FloatingGUI.ArrowShow(Root, job.Entity.ViewObjectTransform);
 						GameCamera.instance.Show(job.Entity.ViewObjectWorldPosition);
 						GameCamera.instance.Zoom(GameCamera.ZoomLevel.Close, false);
