@@ -253,6 +253,7 @@ public class TutorialJobsTests : IDisposable
         Begin();
         Assert.Equal(8, Count(101));
         Assert.Equal(15, Entity(6).EntityData.id);
+        Assert.NotNull(Entity(6).ViewGameObject);
         Assert.Equal(EntityState.STATIC, Entity(6).CurrentEntityState);
         EntityBase customer = P.Entities.GetEntities(EntityDatabase.instance[18]).Single();
         Assert.True(customer.ViewGameObject.GetComponentInChildren<Animator>().GetBool(Animator.StringToHash("Hello")));

@@ -16,8 +16,10 @@ public class TutorialActionReplace : TutorialAction
 			ushort id = entityBase.ID;
 			Vector3 viewObjectPosition = entityBase.ViewObjectPosition;
 			EntitiesController controller = entityBase.Controller;
+			bool showView = entityBase.ViewObject != null;
 			entityBase.Destroy(false, true);
 			Owner.Targets[i] = Mimenia.SDK.Entities.EntityBase.Create(ReplaceType, viewObjectPosition, id, controller);
+			if (showView) Owner.Targets[i].ViewObjectCreate();
 		}
 		Complete();
 	}
