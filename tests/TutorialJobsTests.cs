@@ -240,7 +240,7 @@ public class TutorialJobsTests : IDisposable
     {
         TestGame.Start();
         Target(TutorialActionSetTarget.SortType.ByID, Id(6));
-        Add<TutorialActionJobAdd>(s => s.Job = ItemDatabase.instance[101]);
+        Add<TutorialActionJobAdd>(s => s.Job = Resources.Load<ItemData>("Items/wheat"));
         Add<TutorialActionCollectDrop>();
         Add<TutorialActionReplace>(s => s.ReplaceType = EntityDatabase.instance[15]);
         Add<TutorialActionChangeState>(s => s.NewState = EntityState.STATIC);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Items;
@@ -23,7 +24,7 @@ public class ItemDescription
     }
 }
 
-/// <summary>An item definition, read from the item database file.</summary>
+/// <summary>An item definition: an asset under Resources/Items, listed by the item database.</summary>
 public class ItemData : DatabaseEntry
 {
     public Sprite icon;
@@ -78,34 +79,13 @@ public class ItemData : DatabaseEntry
         if (entities.Count > 0)
             GameCamera.instance.Show(entities[0].ViewObjectTransform.position);
     }
-
-    internal static ItemData Create(JsonObject _data)
-    {
-        ItemData item = CreateInstance<ItemData>();
-        item.id = _data.Get("id", 0);
-        item.name = _data.Get("name", "");
-        item.icon = Resources.Load<Sprite>("Icons/" + item.name);
-        item.category = (ItemCategory)Enum.Parse(typeof(ItemCategory), _data.Get("category", "None"));
-        item.Level = _data.Get("level", 1);
-        item.basicPrice = _data.Get("price", 0);
-        item.TagMask = _data.Get("tags", 0);
-        item.weightless = _data.Get("weightless", false);
-        JsonObject recipe = _data.Get<JsonObject>("recipe", null);
-        if (recipe != null)
-        {
-            item.recipe = new ItemCraftData(new Item(item.id, recipe.Get("count", 1)));
-            item.recipe.Time = recipe.Get("time", 0);
-            item.recipe.Level = recipe.Get("level", item.Level);
-            item.recipe.Components = ItemDatabase.ReadItems(recipe.Get<JsonArray>("components", null));
-        }
-        return item;
-    }
 }
 
 /// <summary>
 /// Every item definition, by id, and the ids of the special items. Read on first use from Resources/Databases/Items.json:
 /// { "basicCurrency": id, "bankCurrency": id, "exp": id, "secondaryCurrency": id, "levels": [exp needed for level 1, 2, ...],
-///   "items": [ { "id", "name", "category", "level", "price", "tags", "weightless", "recipe": { "count", "time", "level", "components": [ { "id", "count" } ] } } ] }
+///   "items": [ ItemData asset paths ("Items/wheat") ] }. The items are loaded through Resources, so a prefab that names one
+/// ("prefab:Items/wheat") gets the very same ItemData.
 /// </summary>
 public class ItemDatabase
 {
@@ -129,16 +109,16 @@ public class ItemDatabase
     /// <summary>levels[i]: the experience needed for level i + 1.</summary>
     public int[] levels;
 
-    readonly Dictionary<int, ItemData> items = new Dictionary<int, ItemData>();
+    readonly Dictionary<int, string> paths = new Dictionary<int, string>();
 
     ItemDatabase(string _json)
     {
         JsonObject data = (JsonObject)Json.decode(_json);
-        foreach (JsonObject o in data.Get<JsonArray>("items", null))
+        foreach (object path in data.Get<JsonArray>("items", null))
         {
-            ItemData item = ItemData.Create(o);
-            items[item.id] = item;
-            maxID = Math.Max(maxID, item.id);
+            int id = Resources.Load<ItemData>((string)path).id;
+            paths[id] = (string)path;
+            maxID = Math.Max(maxID, id);
         }
         basicCurrencyId = data.Get("basicCurrency", 0);
         bankCurrencyId = data.Get("bankCurrency", 0);
@@ -155,13 +135,12 @@ public class ItemDatabase
     {
         get
         {
-            ItemData data;
-            items.TryGetValue(_id, out data);
-            return data;
+            string path;
+            return paths.TryGetValue(_id, out path) ? Resources.Load<ItemData>(path) : null;
         }
     }
 
-    public IEnumerable<ItemData> All { get { return items.Values; } }
+    public IEnumerable<ItemData> All { get { return paths.Keys.Select(_id => this[_id]); } }
 
     /// <summary>A JSON list of { "id", "count" } as Items.</summary>
     public static List<Item> ReadItems(JsonArray _list)
