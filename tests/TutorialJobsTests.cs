@@ -19,6 +19,7 @@ using static TestGame;
 public class TutorialJobsTests : IDisposable
 {
     static readonly string OnceJson = Path.Combine(AppContext.BaseDirectory, "Data", "TutorialJobsOnce.json");
+    static readonly string CloseJson = Path.Combine(AppContext.BaseDirectory, "Data", "TutorialJobsClose.json");
     Tutorial tut;
 
     public void Dispose()
@@ -204,6 +205,9 @@ public class TutorialJobsTests : IDisposable
         UIEventManager.SetMainUIHidden(false);
         Assert.False(UIQuestNotification.IsVisible);
         Assert.True(GUIManager.Instanse.OpenWindow<UIStorageInterface>().IsOpened);
+        GameScene.Spawn(CloseJson).GetComponent<Tutorial>().Begin();
+        EngineLoop.Frame(0.1f);
+        Assert.False(Opened<UIStorageInterface>());
     }
 
     // Job 40: player items and progress stages

@@ -26,6 +26,7 @@ namespace UnityEngine
         }
 
         readonly List<Reference> references = new List<Reference>();
+        readonly HashSet<(object, FieldInfo)> nulls = new HashSet<(object, FieldInfo)>();
 
         internal static GameObject BuildPrefab(string json, string name)
         {
@@ -35,7 +36,7 @@ namespace UnityEngine
                 GameObject root = builder.BuildObject(document.RootElement, null, null, name);
                 builder.ResolveReferences(root);
                 foreach (Component c in root.GetComponentsInChildren<Component>(true))
-                    AddPlaceholders(c, 0);
+                    builder.AddPlaceholders(c, 0);
                 return root;
             }
         }
@@ -111,6 +112,8 @@ namespace UnityEngine
                 FieldInfo field = t.GetField(name, flags);
                 if (field != null)
                 {
+                    if (value.ValueKind == JsonValueKind.Null)
+                        nulls.Add((target, field));
                     field.SetValue(target, Convert(value, field.FieldType, owner, name, v => field.SetValue(target, v)));
                     return;
                 }
@@ -223,13 +226,15 @@ namespace UnityEngine
             }
         }
 
-        // Serialized Component/GameObject fields left empty get a blank child object named after the field.
-        static void AddPlaceholders(Component c, int depth)
+        // Serialized Component/GameObject fields the file leaves out get a blank child object named after the field;
+        // one the file sets to null stays null (Unity's "None").
+        void AddPlaceholders(Component c, int depth)
         {
             foreach (FieldInfo field in Serialization.Fields(c.GetType(), true))
             {
                 Type type = field.FieldType;
-                if (type.IsAbstract || (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) || field.GetValue(c) as Object != null)
+                if (type.IsAbstract || (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) || field.GetValue(c) as Object != null
+                    || nulls.Contains((c, field)))
                     continue;
                 GameObject go = new GameObject(field.Name, true);
                 go.transform.m_Parent = c.transform;
