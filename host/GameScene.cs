@@ -14,6 +14,7 @@ public static class GameScene
     {
         EngineLoop.Reset();
         Player player = Object.Instantiate(Resources.Load<GameObject>("Player")).GetComponent<Player>();
+        Object.Instantiate(Resources.Load<GameObject>("World/ClickerManager"));
         Object.Instantiate(Resources.Load<GameObject>("GUI/GameCamera"));
         Object.Instantiate(Resources.Load<GameObject>("GUI/UIMainInterface"));
         Object.Instantiate(Resources.Load<GameObject>("GUI/GUIManager"));

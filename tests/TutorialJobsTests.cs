@@ -215,8 +215,6 @@ public class TutorialJobsTests : IDisposable
     public void TutorialJobs40_PlayerStagesGiveAndTakeItemsExpClicksAndPokeQuests()
     {
         TestGame.Start();
-        var clickers = new GameObject("Clickers").AddComponent<ClickerManager>();
-        clickers.Groups.Add(new ClickerManager.ClickerGroup { ID = 3, Clicks = 7 });
         QuestData pending = null;
         Action<QuestData> onPending = q => pending = q;
         CBQuestManager.OnQuestPending += onPending;

@@ -72,6 +72,8 @@ public class WindowJobsBTests
         Assert.Equal("Bakery", Label(hint, "titleText"));
         Assert.Equal("Bakes bread and makes feed.", Label(hint, "descriptionText"));
         Assert.Equal(3, Rows<UIItemsSprite>(hint).Length);
+        hint.Init(new QuestActions.Objective { Owner = new QuestLogicUseClicker { ClickerTypes = { 3 } } });
+        Assert.Equal("Apple", Label(hint, "titleText"));
     }
 
     [Fact] // 17
