@@ -19,6 +19,7 @@ using static TestGame;
 public class TutorialJobsTests : IDisposable
 {
     static readonly string OnceJson = Path.Combine(AppContext.BaseDirectory, "Data", "TutorialJobsOnce.json");
+    static readonly string CloseJson = Path.Combine(AppContext.BaseDirectory, "Data", "TutorialJobsClose.json");
     Tutorial tut;
 
     public void Dispose()
@@ -104,7 +105,7 @@ public class TutorialJobsTests : IDisposable
         Target(TutorialActionSetTarget.SortType.ByID, Id(6));
         Add<TutorialPrefabJobStart>(s => s.Item = wheat);
         Target(TutorialActionSetTarget.SortType.ByID, site.ID).DropUnfinished = false;
-        Add<TutorialPrefabSpeedup>();
+        Add<TutorialPrefabSpeedup>(s => s.TextNoJobs = new StringLocale("tutorial_hello"));
         Target(TutorialActionSetTarget.SortType.ByID, Id(6));
         Add<TutorialPrefabJobCollect>();
         Begin();
@@ -123,6 +124,8 @@ public class TutorialJobsTests : IDisposable
         Assert.Contains(Object.FindObjectsOfType<FloatingElement>(), f => f.GetTarget(t => t == UISpeedUpButton.Current.transform) != null);
         Click(UISpeedUpButton.Current.gameObject);
         Assert.Equal(9, Count(2));
+        EngineLoop.Run(0.3f);
+        Assert.True(UITutorialInterface.IsOpen());
         field.GetData<ComponentJobQueueData>().DoCurrentJob();
         Click(site.ViewGameObject);
         Assert.Equal(16, P.Entities.GetEntityByID(site.ID).EntityData.id);
@@ -202,6 +205,9 @@ public class TutorialJobsTests : IDisposable
         UIEventManager.SetMainUIHidden(false);
         Assert.False(UIQuestNotification.IsVisible);
         Assert.True(GUIManager.Instanse.OpenWindow<UIStorageInterface>().IsOpened);
+        GameScene.Spawn(CloseJson).GetComponent<Tutorial>().Begin();
+        EngineLoop.Frame(0.1f);
+        Assert.False(Opened<UIStorageInterface>());
     }
 
     // Job 40: player items and progress stages
@@ -209,13 +215,12 @@ public class TutorialJobsTests : IDisposable
     public void TutorialJobs40_PlayerStagesGiveAndTakeItemsExpClicksAndPokeQuests()
     {
         TestGame.Start();
-        var clickers = new GameObject("Clickers").AddComponent<ClickerManager>();
-        clickers.Groups.Add(new ClickerManager.ClickerGroup { ID = 3, Clicks = 7 });
         QuestData pending = null;
         Action<QuestData> onPending = q => pending = q;
         CBQuestManager.OnQuestPending += onPending;
         Add<TutorialActionGiveItem>(s => s.Items = new[] { new Item(101, 50), new Item(1, 5) });
         Add<TutorialActionGiveItem>(s => { s.AddMode = false; s.Items = new[] { new Item(102, 5) }; });
+        Add<TutorialActionMainUI>(s => s.Show = false);
         Add<TutorialActionGiveExp>();
         Add<TutorialActionClickerRestore>(s => s.ClickerID = 3);
         Add<TutorialActionPokeQuests>();
@@ -237,7 +242,7 @@ public class TutorialJobsTests : IDisposable
     {
         TestGame.Start();
         Target(TutorialActionSetTarget.SortType.ByID, Id(6));
-        Add<TutorialActionJobAdd>(s => s.Job = ItemDatabase.instance[101]);
+        Add<TutorialActionJobAdd>(s => s.Job = Resources.Load<ItemData>("Items/wheat"));
         Add<TutorialActionCollectDrop>();
         Add<TutorialActionReplace>(s => s.ReplaceType = EntityDatabase.instance[15]);
         Add<TutorialActionChangeState>(s => s.NewState = EntityState.STATIC);
@@ -250,6 +255,7 @@ public class TutorialJobsTests : IDisposable
         Begin();
         Assert.Equal(8, Count(101));
         Assert.Equal(15, Entity(6).EntityData.id);
+        Assert.NotNull(Entity(6).ViewGameObject);
         Assert.Equal(EntityState.STATIC, Entity(6).CurrentEntityState);
         EntityBase customer = P.Entities.GetEntities(EntityDatabase.instance[18]).Single();
         Assert.True(customer.ViewGameObject.GetComponentInChildren<Animator>().GetBool(Animator.StringToHash("Hello")));
