@@ -162,6 +162,11 @@ public class WindowJobsATests : IDisposable
         Assert.Equal("30s", Label(factory, "currnetJobTimeText"));
         EngineInput.Click(Child(factory, "speedUpButton"));
         Assert.Equal((9, true), (Count(2), Jobs("bakery").GotDrop()));
+        Give(2, 6);
+        EngineInput.Click(Child(Child(factory, "slot2").transform, "button"));
+        Assert.Equal((3, 0), (Jobs("bakery").GetQueueSlots(), Count(2)));
+        EngineInput.Click(Child(Child(factory, "slot3").transform, "button"));
+        Assert.True(Window<UIBank>().IsOpened);
     }
 
     // Job 8: sow/harvest drag menu, the basket
