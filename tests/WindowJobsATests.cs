@@ -228,18 +228,14 @@ public class WindowJobsATests : IDisposable
     [Fact]
     public void WindowJobsA12Showcase()
     {
-        var stand = new GameObject("Stand").AddComponent<LocalSell_StandActivateBarnerScript>();
-        stand.Banner = new GameObject("Banner");
-        stand.Banner.SetActive(false);
-        var order = new GameObject("Order").AddComponent<ReicpeShowcaseScript>();
-        order.transform.SetParent(stand.transform);
-        order.Data = ItemDatabase.instance[106].GetRecipe();
+        var showcase = Entity("showcase").ViewGameObject;
+        Click(showcase);
         var menu = Window<ShowcaseBuildingSettings>();
-        menu.Open();
-        menu.Init(Entity("bakery"));
-        Assert.Equal(4, menu.GetComponentsInChildren<SowItemPrefab>().Length);
-        EngineInput.Drag(Element(menu, 2), stand.gameObject);
-        Assert.Equal((true, 106, false), (stand.Banner.activeSelf, stand.speedMultiplier, menu.IsOpened));
+        Assert.Equal(2, menu.GetComponentsInChildren<SowItemPrefab>().Length);
+        var stands = showcase.GetComponentsInChildren<LocalSell_StandActivateBarnerScript>();
+        EngineInput.Drag(Element(menu, 2), stands[1].gameObject);
+        EngineLoop.Frame(0.1f);
+        Assert.Equal((false, true, 110, false), (stands[0].Banner.activeSelf, stands[1].Banner.activeSelf, stands[1].speedMultiplier, menu.IsOpened));
     }
 
     // Job 13: production progress popup

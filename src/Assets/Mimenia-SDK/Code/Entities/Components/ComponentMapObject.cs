@@ -18,7 +18,7 @@ namespace Mimenia.SDK.Entities
     }
 
     /// <summary>
-    /// Footprint on the map, the window a tap opens (a window class with a static Show(EntityBase) or Show()),
+    /// Footprint on the map, the window a tap opens (a window class with a static Show(EntityBase) or Show(), or a UIFeedBase),
     /// and whether a tap first claims finished products.
     /// </summary>
     [Serializable]
@@ -98,7 +98,11 @@ namespace Mimenia.SDK.Entities
                 show.Invoke(null, show.GetParameters().Select(_p => _p.DefaultValue).ToArray());
                 return;
             }
-            GUIManager.Instanse.GetWindow(_window).Open();
+            var window = GUIManager.Instanse.GetWindow(_window);
+            window.Open();
+            // A drag menu without a Show of its own (the showcase's) is filled for the tapped entity.
+            if (window is UIFeedBase)
+                ((UIFeedBase)window).Init(Entity);
         }
     }
 }
