@@ -133,6 +133,8 @@ public class WindowJobsBTests
         Assert.Equal(boat.BonusList.Select(i => i.Data.icon), Rows<ItemPrefab>(window).Select(r => Child(r, "image").GetComponent<Image>().sprite));
         Assert.Equal("1h 00m", Label(window, "timeText"));
         Assert.Equal("6", Label(window, "gemCount"));
+        EngineLoop.Run(120f, 0.5f);
+        Assert.Equal("58m 00s", Label(window, "timeText"));
         Click(window, "extendButton");
         Assert.False(window.IsOpened);
         Assert.Equal(4, Count(2));

@@ -19,6 +19,8 @@ public class UIQuestTimer : MonoBehaviour
             if (value)
             {
                 Init();
+                StopAllCoroutines();
+                StartCoroutine(UpdateProgress());
             }
             else
             {
