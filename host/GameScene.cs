@@ -1,7 +1,6 @@
 using System.IO;
 using Mimenia.SDK;
 using Mimenia.SDK.BannerRouter;
-using Mimenia.SDK.IAP;
 using UnityEngine;
 
 /// <summary>
@@ -17,7 +16,7 @@ public static class GameScene
         Object.Instantiate(Resources.Load<GameObject>("GUI/GameCamera"));
         Object.Instantiate(Resources.Load<GameObject>("GUI/UIMainInterface"));
         Object.Instantiate(Resources.Load<GameObject>("GUI/GUIManager"));
-        new GameObject("SpecialOffers").AddComponent<SpecialOffers>();
+        Object.Instantiate(Resources.Load<GameObject>("SpecialOffers"));
         new GameObject("BannerRouter").AddComponent<BannerRouter>();
         foreach (string prefab in _prefabs)
             Spawn(prefab);

@@ -54,11 +54,11 @@ public class SystemJobsTests
     public void SpecialOfferStartsOnLevelUpAndBuyIsUnpaid()
     {
         var player = TestGame.Start();
-        ((SpecialOffers)UnityEngine.Object.FindObjectsOfType(typeof(SpecialOffers))[0]).offers.Add(new OfferType { _tag = "gems_offer", _baseTag = "gems_large", LevelStart = 2 });
         player.Items.AddItem(ItemDatabase.instance.expId, 10, null, StatisticTag.NONE);
         EngineLoop.Run(26f, 0.5f);
         var button = UIMainInterface.MainInterface.SpecialOfferButton;
         Assert.True(button.gameObject.activeSelf);
+        Assert.Equal(("-40%", "1h 00m"), (Label(UIMainInterface.MainInterface, "offerSaleText"), Label(UIMainInterface.MainInterface, "offerTimeText")));
         EngineInput.Click(button.gameObject);
         var window = Window<UISuperOfferInterface>();
         Assert.True(window.IsOpened);
