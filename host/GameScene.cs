@@ -12,6 +12,7 @@ public static class GameScene
     public static Player Build(params string[] _prefabs)
     {
         EngineLoop.Reset();
+        BannerRouterConfig.serverURL = System.Environment.GetEnvironmentVariable("BANNER_SERVER_URL") ?? BannerRouterConfig.serverURL;
         Player player = Object.Instantiate(Resources.Load<GameObject>("Player")).GetComponent<Player>();
         Object.Instantiate(Resources.Load<GameObject>("GUI/GameCamera"));
         Object.Instantiate(Resources.Load<GameObject>("GUI/UIMainInterface"));

@@ -77,7 +77,7 @@ public class SystemJobsTests
         var posts = new System.Collections.Generic.List<string>();
         using (var server = new HttpListener())
         {
-            server.Prefixes.Add(BannerRouterConfig.serverURL);
+            server.Prefixes.Add(BannerServer);
             server.Start();
             new Thread(() =>
             {
@@ -88,13 +88,15 @@ public class SystemJobsTests
                     string body = new StreamReader(context.Request.InputStream).ReadToEnd();
                     if (context.Request.HttpMethod == "POST") lock (posts) posts.Add(WebUtility.UrlDecode(body));
                     byte[] answer = Encoding.UTF8.GetBytes(context.Request.HttpMethod == "POST"
-                        ? "name\tchecksum\tlink\tart\tperc\nSale\tb1\thttp://shop/sale\t" + BannerRouterConfig.serverURL + "b1.png\t100"
+                        ? "name\tchecksum\tlink\tart\tperc\nSale\tb1\thttp://shop/sale\t" + BannerServer + "b1.png\t100"
                         : "png");
                     context.Response.OutputStream.Write(answer, 0, answer.Length);
                     context.Response.Close();
                 }
             }).Start();
             TestGame.Start();
+            var window = Window<BannerRouterWindow>();
+            window.Open();
             for (int i = 0; i < 200 && (BannerRouter.banners == null || BannerRouter.banners.Count == 0); i++)
             {
                 EngineLoop.Frame(0.1f);
@@ -103,9 +105,14 @@ public class SystemJobsTests
             Assert.Contains(posts, p => p.Contains("event=1|"));
             Assert.Equal("http://shop/sale", BannerRouter.banners.Single().link);
             Assert.Contains("b1", PlayerPrefs.GetString("twist"));
-            BannerRouter.click(BannerRouter.banners[0]);
-            for (int i = 0; i < 100 && !posts.Any(p => p.Contains("event=3|b1")); i++) Thread.Sleep(10);
-            Assert.Contains(posts, p => p.Contains("event=3|b1"));
+            // Each showing of the banner (on load, then on reopening) is posted with the click on it.
+            Click(window.bannerButton.gameObject);
+            window.Close();
+            EngineLoop.Frame(0.1f);
+            window.Open();
+            Click(window.bannerButton.gameObject);
+            for (int i = 0; i < 100 && posts.Count(p => p.Contains("event=4|b1^3|b1")) < 2; i++) Thread.Sleep(10);
+            Assert.Equal(2, posts.Count(p => p.Contains("event=4|b1^3|b1")));
             server.Stop();
         }
     }

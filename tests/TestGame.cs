@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
@@ -17,11 +19,24 @@ static class TestGame
 {
     public static readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
 
+    // One banner server address for the whole run: the SDK keeps the first it is given.
+    public static readonly string BannerServer = "http://127.0.0.1:" + FreePort() + "/";
+
+    static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
     public static Player Start(params string[] _prefabs)
     {
         // The previous test's windows close as in the game, so they leave the static GUI events.
         if (GUIManager.Instanse != null) GUIManager.Instanse.CloseAllWindows();
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Folder);
+        Environment.SetEnvironmentVariable("BANNER_SERVER_URL", BannerServer);
         if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
         return GameScene.Build(_prefabs);
     }

@@ -77,6 +77,14 @@ namespace Mimenia.SDK.BannerRouter
 			bannerButton.init(myFile);
 		}
 
+		public override void OnShow ()
+		{
+			base.OnShow ();
+
+			BannerRouter.Updated += UpdateBanners;
+			UpdateBanners (false);
+		}
+
 		public override void OnHide ()
 		{
 			base.OnHide ();
