@@ -1,7 +1,6 @@
 using System.IO;
 using Mimenia.SDK;
 using Mimenia.SDK.BannerRouter;
-using Mimenia.SDK.IAP;
 using UnityEngine;
 
 public static class GameScene
@@ -9,12 +8,13 @@ public static class GameScene
     public static Player Build(params string[] _prefabs)
     {
         EngineLoop.Reset();
+        BannerRouterConfig.serverURL = System.Environment.GetEnvironmentVariable("BANNER_SERVER_URL") ?? BannerRouterConfig.serverURL;
         Player player = Object.Instantiate(Resources.Load<GameObject>("Player")).GetComponent<Player>();
         Object.Instantiate(Resources.Load<GameObject>("World/ClickerManager"));
         Object.Instantiate(Resources.Load<GameObject>("GUI/GameCamera"));
         Object.Instantiate(Resources.Load<GameObject>("GUI/UIMainInterface"));
         Object.Instantiate(Resources.Load<GameObject>("GUI/GUIManager"));
-        new GameObject("SpecialOffers").AddComponent<SpecialOffers>();
+        Object.Instantiate(Resources.Load<GameObject>("SpecialOffers"));
         new GameObject("BannerRouter").AddComponent<BannerRouter>();
         foreach (string prefab in _prefabs)
             Spawn(prefab);

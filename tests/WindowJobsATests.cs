@@ -183,6 +183,11 @@ public class WindowJobsATests : IDisposable
         Assert.Equal("30s", Label(factory, "currnetJobTimeText"));
         EngineInput.Click(Child(factory, "speedUpButton"));
         Assert.Equal((9, true), (Count(2), Jobs("bakery").GotDrop()));
+        Give(2, 6);
+        EngineInput.Click(Child(Child(factory, "slot2").transform, "button"));
+        Assert.Equal((3, 0), (Jobs("bakery").GetQueueSlots(), Count(2)));
+        EngineInput.Click(Child(Child(factory, "slot3").transform, "button"));
+        Assert.True(Window<UIBank>().IsOpened);
     }
 
     // Job 8: sow/harvest drag menu, the basket
@@ -244,18 +249,13 @@ public class WindowJobsATests : IDisposable
     [Fact]
     public void WindowJobsA12Showcase()
     {
-        var stand = new GameObject("Stand").AddComponent<LocalSell_StandActivateBarnerScript>();
-        stand.Banner = new GameObject("Banner");
-        stand.Banner.SetActive(false);
-        var order = new GameObject("Order").AddComponent<ReicpeShowcaseScript>();
-        order.transform.SetParent(stand.transform);
-        order.Data = ItemDatabase.instance[106].GetRecipe();
+        var showcase = Entity("showcase").ViewGameObject;
+        Click(showcase);
         var menu = Window<ShowcaseBuildingSettings>();
-        menu.Open();
-        menu.Init(Entity("bakery"));
-        Assert.Equal(4, menu.GetComponentsInChildren<SowItemPrefab>().Length);
-        Drag(Element(menu, 2), stand.gameObject);
-        Assert.Equal((true, 106, false), (stand.Banner.activeSelf, stand.speedMultiplier, menu.IsOpened));
+        Assert.Equal(2, menu.GetComponentsInChildren<SowItemPrefab>().Length);
+        var stands = showcase.GetComponentsInChildren<LocalSell_StandActivateBarnerScript>();
+        Drag(Element(menu, 2), stands[1].gameObject);
+        Assert.Equal((false, true, 110, false), (stands[0].Banner.activeSelf, stands[1].Banner.activeSelf, stands[1].speedMultiplier, menu.IsOpened));
     }
 
     // Job 13: production progress popup

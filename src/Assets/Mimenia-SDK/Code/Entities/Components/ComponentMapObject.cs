@@ -84,7 +84,11 @@ namespace Mimenia.SDK.Entities
                 show.Invoke(null, show.GetParameters().Select(_p => _p.DefaultValue).ToArray());
                 return;
             }
-            GUIManager.Instanse.GetWindow(_window).Open();
+            var window = GUIManager.Instanse.GetWindow(_window);
+            window.Open();
+            // A drag menu without a Show of its own (the showcase's) is filled for the tapped entity.
+            if (window is UIFeedBase)
+                ((UIFeedBase)window).Init(Entity);
         }
     }
 }
