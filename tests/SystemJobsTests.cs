@@ -22,7 +22,7 @@ public class SystemJobsTests
 {
     static GameObject Ground(float _x, float _z) { var go = new GameObject("Ground"); go.transform.position = new Vector3(_x, 0f, _z); return go; }
 
-    /// <summary>Runs the action and returns what it wrote to the console: its log, or its errors.</summary>
+    // Runs the action and returns what it wrote to the console: its log, or its errors.
     static string ConsoleOutput(Action _action, bool _errors)
     {
         var log = new StringWriter();

@@ -14,7 +14,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Builds the game the way the start does, with a new player saved in the tests' own folder.</summary>
+// Builds the game the way the start does, with a new player saved in the tests' own folder.
 static class TestGame
 {
     public static readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
@@ -47,7 +47,7 @@ static class TestGame
 
     public static T Window<T>() where T : WindowBase { return GUIManager.Instanse.GetWindow<T>(); }
 
-    /// <summary>The shallowest object of that name under the root, inactive ones too.</summary>
+    // The shallowest object of that name under the root, inactive ones too.
     public static GameObject Child(Component _root, string _name)
     {
         return _root.GetComponentsInChildren<Transform>(true).Where(_t => _t.name == _name).OrderBy(Depth).First().gameObject;
