@@ -170,6 +170,11 @@ public class SystemJobsTests
         EngineInput.Click(road.DeleteButton.gameObject);
         Assert.Empty(road.Points);
         Assert.Equal(0U, AstarPath.active.GetNearest(new Vector3(3.5f, 0f, 0.5f)).node.Tag);
+        // another window closes the editor: map clicks build nothing then
+        GUIManager.Instanse.OpenWindow<UIStorageInterface>();
+        EngineLoop.Frame(0.1f);
+        Click(Ground(2.5f, 0.5f));
+        Assert.Equal((false, 0), (road.EditMode, road.Points.Count));
     }
 
     // Job 33

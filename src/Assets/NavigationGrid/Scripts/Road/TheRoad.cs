@@ -50,11 +50,14 @@ namespace Mimenia.SDK.Road
 			UIRoadEditInterface.Instance.Init(Confirm, Cancel);
 			RefreshFlags();
 			GameCamera.OnClick += OnMapClick;
+			// another window can close the editor too
+			UIRoadEditInterface.Instance.OnThisClosed += EditModeOff;
 		}
 
 		protected override void EditModeOff()
 		{
 			GameCamera.OnClick -= OnMapClick;
+			UIRoadEditInterface.Instance.OnThisClosed -= EditModeOff;
 			UIRoadEditInterface.Instance.Close();
 		}
 
