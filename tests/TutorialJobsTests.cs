@@ -103,9 +103,10 @@ public class TutorialJobsTests : IDisposable
         EntityBase site = Spawn(17, 20, 20);
         EngineLoop.Frame(0.1f);
         Target(TutorialActionSetTarget.SortType.ByID, Id(6));
-        Add<TutorialPrefabJobStart>(s => s.Item = wheat);
+        Add<TutorialPrefabJobStart>(s => { s.Item = wheat; s.TextAction = new StringLocale("Drag the seed"); });
+        Add<TutorialActionWait>(s => s.Seconds = 0.2f);
         Target(TutorialActionSetTarget.SortType.ByID, site.ID).DropUnfinished = false;
-        Add<TutorialPrefabSpeedup>(s => s.TextNoJobs = new StringLocale("tutorial_hello"));
+        Add<TutorialPrefabSpeedup>(s => { s.TextNoJobs = new StringLocale("tutorial_hello"); s.TextTap = new StringLocale("Tap the site"); });
         Target(TutorialActionSetTarget.SortType.ByID, Id(6));
         Add<TutorialPrefabJobCollect>();
         Begin();
@@ -115,9 +116,12 @@ public class TutorialJobsTests : IDisposable
         GameObject seed = UIFeedBase.GetItemObject(wheat);
         Assert.NotNull(Object.FindObjectsOfType<FloatingElement>().Single().GetTarget(t => t.gameObject == seed));
         EngineInput.Drag(seed, field.ViewGameObject);
-        EngineLoop.Frame(0.1f);
+        EngineLoop.Run(0.3f);
         Assert.True(field.GetData<ComponentJobQueueData>().GotJob());
         Assert.IsType<TutorialPrefabSpeedup>(tut.Stage);
+        // the lesson's first text comes while the sowing text's window is closing
+        EngineLoop.Run(0.3f);
+        Assert.Equal((true, "Tap the site"), (UITutorialInterface.IsOpen(), Label(Window<UITutorialInterface>(), "text")));
 
         Click(site.ViewGameObject);
         Assert.NotNull(UISpeedUpButton.Current);

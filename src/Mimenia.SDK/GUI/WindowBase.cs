@@ -31,7 +31,10 @@ namespace Mimenia.SDK.GUI
 
         protected bool isClosing;
 
-        public bool IsOpened { get; private set; }
+        bool opened;
+
+        // a window that has begun closing no longer counts as opened: Open brings it back
+        public bool IsOpened { get { return opened && !isClosing; } }
 
         public event Action OnThisClosed;
 
@@ -136,20 +139,20 @@ namespace Mimenia.SDK.GUI
 
         protected void MarkOpened()
         {
-            if (IsOpened)
+            if (opened)
                 return;
 
-            IsOpened = true;
+            opened = true;
             Opened.Add(this);
             GUIManager.RaiseWindowOpened(this);
         }
 
         protected void MarkClosed()
         {
-            if (!IsOpened)
+            if (!opened)
                 return;
 
-            IsOpened = false;
+            opened = false;
             Opened.Remove(this);
             if (OnThisClosed != null)
                 OnThisClosed();
