@@ -50,7 +50,7 @@ namespace Mimenia.SDK.GUI
 
         public virtual void Open()
         {
-            if (IsOpened && !isClosing)
+            if (IsOpened)
                 return;
 
             if (CanOpen != null)
