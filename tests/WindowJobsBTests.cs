@@ -55,6 +55,15 @@ public class WindowJobsBTests
         UIHintInterface.ShowDescription(101, null);
         EngineLoop.Run(0.5f);
         Assert.Equal("Made by: Field", Label(hint, "descriptionText"));
+        // nails: no producer, no recipe
+        Click(hint.gameObject);
+        UIHintInterface.ShowDescription(201, null);
+        EngineLoop.Run(0.5f);
+        Assert.Equal("Nails", Label(hint, "titleText"));
+        Click(hint.gameObject);
+        UIHintInterface.ShowSowing(201, null);
+        EngineLoop.Run(0.5f);
+        Assert.True(Child(hint, "animator").GetComponent<Animator>().enabled);
     }
 
     [Fact] // 16
@@ -74,6 +83,8 @@ public class WindowJobsBTests
         Assert.Equal(3, Rows<UIItemsSprite>(hint).Length);
         hint.Init(new QuestActions.Objective { Owner = new QuestLogicUseClicker { ClickerTypes = { 3 } } });
         Assert.Equal("Apple", Label(hint, "titleText"));
+        hint.Init(201, false);
+        Assert.Equal("Nails", Label(hint, "titleText"));
     }
 
     [Fact] // 17

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
@@ -36,14 +37,14 @@ public class UIHintInterface : WindowBase, IPointerClickHandler
 	private IEnumerator ShowReciept (int id)
 	{
 		componentsItems.gameObject.SetActive (true);
-		var countTextActive = EntityDatabase.instance.GetProducer(id).Category == EntityCategory.Factory;
+		EntityData producer = EntityDatabase.instance.GetProducer(id);
+		var countTextActive = producer != null && producer.Category == EntityCategory.Factory;
 		if (countTextActive) 
 		{
 			currentCountText.transform.parent.gameObject.SetActive (true);
 			currentCountText.text = Mimenia.SDK.Player.Current.Items.ItemCount (id).ToString ();
 		}
 
-		EntityData producer = EntityDatabase.instance.GetProducer(id);
         ItemCraftData recipe = ItemDatabase.instance[id].GetRecipe(producer);
 
 		if (producer != null) 
@@ -57,7 +58,7 @@ public class UIHintInterface : WindowBase, IPointerClickHandler
 
 
 
-        var components = recipe.Components;
+        var components = recipe != null ? recipe.Components : new List<Item>();
 		var i = 0;
 		foreach (var component in components) 
 		{
@@ -72,7 +73,7 @@ public class UIHintInterface : WindowBase, IPointerClickHandler
         ItemCraftData recipe = ItemDatabase.instance[id].GetRecipe(producer);
 
 
-        titleText.text = recipe.Item.Count > 1 ? ItemDatabase.instance[id].name.CapitalLocalize() + "\r\nx" + recipe.Item.Count : ItemDatabase.instance[id].name.CapitalLocalize();
+        titleText.text = recipe != null && recipe.Item.Count > 1 ? ItemDatabase.instance[id].name.CapitalLocalize() + "\r\nx" + recipe.Item.Count : ItemDatabase.instance[id].name.CapitalLocalize();
 		descriptionText.gameObject.SetActive (true);
         descriptionText.text =  producer != null ? Language.Get(LocaleKey, producer.name.CapitalLocalize()) :  ItemDatabase.instance[id].GetDecription(type);
 

@@ -129,7 +129,7 @@ public class UIQuestHint : WindowBase, IPointerClickHandler
         titleText.gameObject.SetActive(true);
         var producer = EntityDatabase.instance.GetProducer(id);
         var recipe = ItemDatabase.instance[id].GetRecipe(producer);
-        titleText.text = recipe.Item.Count > 1 ? ItemDatabase.instance[id].name.CapitalLocalize() + "\r\nx" + recipe.Item.Count : ItemDatabase.instance[id].name.CapitalLocalize();
+        titleText.text = recipe != null && recipe.Item.Count > 1 ? ItemDatabase.instance[id].name.CapitalLocalize() + "\r\nx" + recipe.Item.Count : ItemDatabase.instance[id].name.CapitalLocalize();
 
         descriptionText.gameObject.SetActive(true);
         descriptionText.text = producer != null ? Language.Get(LocaleKey, producer.name.CapitalLocalize()) : ItemDatabase.instance[id].GetDecription(ItemDescription.Type.info);
