@@ -210,6 +210,9 @@ public class WindowJobsBTests
         var ship = Window<UIAborigeneShip>();
         Assert.True(ship.IsOpened);
         Assert.Equal("x3", Label(Rows<AborigeneBox>(ship)[1], "itemCountText"));
+        // the 3 offered are all loaded already: none to send
+        UILoadGoods.Show(new Item(101, 3), 2, false);
+        Assert.Equal("0", Label(window, "priceText"));
     }
 
     [Fact] // 23

@@ -84,12 +84,12 @@ public class UILoadGoods : WindowBase
 		}
 		else
 		{
-			_currentCount = _currentMax > 0 ? 1 : 0;
 			itemInStorageText.text = ((int)myItem.Count - loadedCount).ToString();
 			if (_currentMax > (int)_myItem.Count - loadedCount)
 			{
 				_currentMax = (int)_myItem.Count - loadedCount;
 			}
+			_currentCount = _currentMax > 0 ? 1 : 0;
 			SetProgress();
 		}
 	}
