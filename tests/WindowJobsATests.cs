@@ -166,6 +166,14 @@ public class WindowJobsATests : IDisposable
         Assert.Equal(QuestState.Complete, quest.state);
         Assert.DoesNotContain(quest, player.BoardQuests.ActiveQuests);
         Assert.False(orders.IsOpened);
+        // the countdown of a waiting order, then none: the countdown stops
+        orders.Open();
+        EngineLoop.Run(1f);
+        var bar = orders.GetComponentsInChildren<UIQuestProgressBar>(true)[0];
+        bar.Active = true;
+        bar.Init(player.BoardQuests.ActiveQuests.First(_q => _q.time > 0), 0, null, StatisticTag.REFRESH);
+        bar.Init(null, 0, null, StatisticTag.REFRESH);
+        EngineLoop.Run(2f);
     }
 
     // Job 7: factory production

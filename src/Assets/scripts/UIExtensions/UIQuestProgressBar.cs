@@ -28,13 +28,13 @@ public class UIQuestProgressBar : MonoBehaviour {
         max = Player.Current.BoardQuests.GetTastRegenTime;
         questInfo = _questInfo;
         myIndex = index;
+        StopAllCoroutines();
         if (questInfo == null) {
             return;
         }
         SetProgress(questInfo.time);
         speedUpButton.onClick.RemoveAllListeners();
         speedUpButton.onClick.AddListener(SpeedUp);
-        StopAllCoroutines();
         StartCoroutine(UpdateProgress());
     }
 
