@@ -12,7 +12,9 @@ public class TweenScaleMulti : MonoBehaviour
 
     public static TweenScaleMulti Begin(GameObject go, float duration, Vector3 from, Vector3[] keys)
     {
-        var tween = go.GetComponent<TweenScaleMulti>() ?? go.AddComponent<TweenScaleMulti>();
+        var tween = go.GetComponent<TweenScaleMulti>();
+        if (tween == null)
+            tween = go.AddComponent<TweenScaleMulti>();
         tween.duration = duration;
         tween.from = from;
         tween.keys = keys;
