@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (Camera, Canvas, CanvasGroup, Renderer, SpriteRenderer, MeshRenderer, MeshFilter, Mesh, Material, Texture2D, Sprite, Gizmos):
+// Stand-in for Unity's engine (Camera, Canvas, CanvasGroup, Renderer, SpriteRenderer, MeshRenderer, MeshFilter, Mesh, Material, Shader, Texture2D, Sprite, Gizmos):
 // not Unity; nothing is drawn, they hold their values.
 namespace UnityEngine
 {
@@ -60,6 +60,20 @@ namespace UnityEngine
 
     public class Material : Object
     {
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+        }
+
+        public Shader shader { get; set; }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name)
+        {
+            return new Shader { name = name };
+        }
     }
 
     public class Texture2D : Object

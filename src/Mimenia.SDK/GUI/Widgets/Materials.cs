@@ -15,7 +15,7 @@ public static class Materials
         Material material;
         if (!loaded.TryGetValue(type, out material))
         {
-            material = new Material();
+            material = new Material(Shader.Find("UI/" + type));
             material.name = type.ToString();
             loaded[type] = material;
         }
