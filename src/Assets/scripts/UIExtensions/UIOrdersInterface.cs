@@ -103,14 +103,14 @@ public class UIOrdersInterface : WindowBase {
 
         closeButton.onClick.AddListener(Close);
         deleteButton.onClick.AddListener(() => {
-            OnReject.Execute(questList[selected]);
+            OnReject.Execute(questList.Get(selected));
             if (onDeleteOrder != null) onDeleteOrder();
         });
 
         sendButton.onClick.AddListener(() => {
             if (questManager.isReady) {
                 if (onSendOrder != null) {
-                    OnSend.Execute(questList[selected]);
+                    OnSend.Execute(questList.Get(selected));
                     onSendOrder();
                 }
             } else {
