@@ -30,7 +30,8 @@ public class UIConfirmAction : WindowBase
 
         CancelButton.onClick.RemoveAllListeners();
         CancelButton.onClick.AddListener(Close);
-        CancelButton.onClick.AddListener(onCancel);
+        if (onCancel != null)
+            CancelButton.onClick.AddListener(onCancel);
     }
 
     public override void OnShow()

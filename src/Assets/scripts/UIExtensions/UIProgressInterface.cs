@@ -25,6 +25,8 @@ public class UIProgressInterface : WindowBase {
             Open();
 
         titleText.gameObject.SetActive(true);
+        if (jobData != null)
+            jobData.OnProduceFinish -= JobFinish;
         jobData = _jobData;
         jobData.OnProduceFinish += JobFinish;
         progressbar.Subscribe(jobData);

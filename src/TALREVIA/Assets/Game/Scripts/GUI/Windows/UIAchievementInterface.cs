@@ -121,6 +121,7 @@ public class UIAchievementInterface : WindowBase
 		RectTransform rt = achievementsPool.GetComponent<RectTransform>();
 		rt.localPosition = new Vector3(0f, 165f, 0f);
 		scroller.onValueChanged.RemoveAllListeners();
+		closeButton.onClick.RemoveListener( CloseWindow );
 	}
 
 	public override void Open()
