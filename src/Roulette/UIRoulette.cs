@@ -159,7 +159,7 @@ public class UIRoulette : WindowBase
             var plist = new System.Collections.Generic.List<Mimenia.SDK.Items.Item>(prizes);
             foreach (var rs in rss)
             {
-                int rnd = UnityEngine.Random.Range(0, plist.Count - 1);
+                int rnd = UnityEngine.Random.Range(0, plist.Count);
                 rs.Init(plist[rnd]);
                 plist.RemoveAt(rnd);
             }

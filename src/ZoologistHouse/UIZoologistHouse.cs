@@ -84,7 +84,7 @@ public class UIZoologistHouse : WindowBase
 	{
 		int i = 0;
 		isLoading = true;
-		Quaternion rotate = new Quaternion(0f, 0f, 0f, 0f);
+		Quaternion rotate = Quaternion.identity;
 		while (i < recieptList[currentPageNumber].Count)
 		{
 			UIMyCardsItem mycard = (UIMyCardsItem)MyCardsList.getElement(i, true);
