@@ -265,7 +265,8 @@ public class UITutorialInterface: WindowBase
     {
         while (true)
         {
-            spine.AnimationName = idleAnimationStates[Random.Range(0, idleAnimationStates.Count)];
+            if (idleAnimationStates.Count > 0)
+                spine.AnimationName = idleAnimationStates[Random.Range(0, idleAnimationStates.Count)];
             yield return new WaitForSeconds(1.5f);
        
             spine.AnimationName = "sidit";
@@ -288,6 +289,7 @@ public class UITutorialInterface: WindowBase
         {
             if (prefab.name.Contains(visibleobject.name))
             {
+                mobParent.transform.localPosition = visibleobject.name.Contains("crab") ? new Vector3(100f, -65f, -2f) : new Vector3(75f, -95f, -2f);
                 visibleobject.SetActive(true);
                 StartClickerAnim(visibleobject);
                 return;
@@ -320,7 +322,7 @@ public class UITutorialInterface: WindowBase
             clickerObj.enabled = false;
 
         mob.gameObject.layer = 5;
-        mob.name = prefab.name.Substring(0,4);
+        mob.name = prefab.name;
         mob.transform.SetParent(mobParent.transform);
         mobParent.transform.localPosition = mob.name.Contains("crab") ? new Vector3(100f, -65f, -2f) : new Vector3(75f, -95f, -2f);
 
