@@ -30,7 +30,14 @@ public class FloatingElement : MonoBehaviour
 
     void LateUpdate()
     {
-        targets.RemoveAll(target => target == null);
+        for (int i = targets.Count - 1; i >= 0; i--)
+        {
+            if (targets[i] == null)
+            {
+                targets.RemoveAt(i);
+                eases.RemoveAt(i);
+            }
+        }
         if (targets.Count == 0)
             return;
 
