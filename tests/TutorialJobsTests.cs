@@ -406,6 +406,8 @@ public class TutorialJobsTests : IDisposable
         Add<TutorialConditionItems>(s => s.Required = new[] { new Item(101, 20) });
         Add<TutorialConditionOnLevel>(s => { s.Level = 2; s.WaitForAnimation = false; });
         Add<TutorialConditionEntityGot>(s => { s.Entity = EntityDatabase.instance[17]; s.IncludeNotComplete = true; });
+        Target(TutorialActionSetTarget.SortType.ByID, Id(1), Id(7));
+        Add<TutorialConditionEvent>(s => { s.TargetType = new TypeSerialized { TypeName = "Mimenia.SDK.Entities.ComponentJobQueueData" }; s.EventName = "OnDropClaimed"; s.Type = TutorialConditionEvent.EventType.AnyTarget; });
         Add<TutorialConditionEvent>(s => { s.TargetType = new TypeSerialized { TypeName = "Mimenia.SDK.Entities.ComponentJobQueueData" }; s.EventName = "OnGlobalDropsClaimed"; });
         Add<TutorialConditionPlayCount>(s => { s.Target = other; s.Type = TutorialConditionPlayCount.ConditionType.Played; });
         Add<TutorialCheckQuestNotification>();

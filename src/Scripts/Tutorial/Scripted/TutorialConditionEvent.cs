@@ -31,6 +31,7 @@ namespace Mimenia.SDK.Tutorial
 		protected override void Begin()
 		{
             invokeCount = 0;
+			InvokeTargets.Clear();
 			ev = TargetType.Type.GetEvent(EventName, BindingFlags.Public | (Type == EventType.Static ? BindingFlags.Static : BindingFlags.Instance));
 			if (ev == null)
 			{
@@ -57,7 +58,8 @@ namespace Mimenia.SDK.Tutorial
 				foreach (var target in Owner.Targets)
 				{
 					var component = target.GetData(TargetType);
-					InvokeTargets.Add(component);
+					if (component != null)
+						InvokeTargets.Add(component);
 				}
 			}
 			else if (typeof(PlayerStored).IsAssignableFrom(TargetType))
