@@ -332,6 +332,8 @@ public class TutorialJobsTests : IDisposable
         Add<TutorialActionPlayFirework>();
         Add<TutorialActionPlayCutscene>(s => s.Target = cutscene);
         Add<TutorialActionClearTarget>();
+        Add<TutorialActionMove>();
+        Add<TutorialActionMovePath>(s => s.Path = new GameObject("Path").AddComponent<BezierPath>());
         Begin();
         Assert.Equal(new[] { chicken }, tut.Targets);
         Assert.Equal(new[] { marker }, tut.UITargets);

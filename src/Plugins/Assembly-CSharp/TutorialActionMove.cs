@@ -45,7 +45,7 @@ public class TutorialActionMove : TutorialAction
 				return;
 			}
 		}
-		if (!WaitForComplete)
+		if (!WaitForComplete || waitList.Count == 0)
 		{
 			Complete();
 		}

@@ -47,7 +47,7 @@ public class TutorialActionMovePath : TutorialAction
 				return;
 			}
 		}
-		if (!WaitForComplete)
+		if (!WaitForComplete || waitList.Count == 0)
 		{
 			Complete();
 		}
