@@ -440,7 +440,12 @@ public class TutorialJobsTests : IDisposable
         other.Begin();
         Assert.IsType<TutorialConditionClickUI>(tut.Stage);
         P.BoardQuests.ActiveQuests.RemoveAll(q => q.ready);
+        P.BoardQuests.complete(P.BoardQuests.ActiveQuests[0]);
         Click(button.gameObject);
+        Assert.IsType<TutorialConditionPortQuestDone>(tut.Stage);
+        P.BoardQuests.OnTransportArrive();
+        P.BoardQuests.DropPendingReward();
+        Give(101, 1);
         Assert.IsType<TutorialActionPause>(tut.Stage);
         Assert.Contains(P.BoardQuests.ActiveQuests, q => q.ready);
     }

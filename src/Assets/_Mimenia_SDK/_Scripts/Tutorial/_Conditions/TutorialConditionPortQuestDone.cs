@@ -29,13 +29,13 @@ public class TutorialConditionPortQuestDone : TutorialCondition
         Player.Current.Items.ItemsUpdatedEvent += Check;
         Player.Current.BoardQuests.OnQuestNew += Check;
 
+        addLacking = AddLackingItems;
+
         if(!mng.isReady)
         {
             mng.OnReady += Check;
             return;
         }
-
-        addLacking = AddLackingItems;
 
         if(ContinueIfAlreadyDone)
         {
