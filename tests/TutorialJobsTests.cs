@@ -407,7 +407,7 @@ public class TutorialJobsTests : IDisposable
         Add<TutorialConditionNoWindows>();
         Add<TutorialConditionItems>(s => s.Required = new[] { new Item(101, 20) });
         Add<TutorialConditionOnLevel>(s => { s.Level = 2; s.WaitForAnimation = false; });
-        Add<TutorialConditionEntityGot>(s => { s.Entity = EntityDatabase.instance[17]; s.IncludeNotComplete = true; });
+        Add<TutorialConditionEntityGot>(s => { s.Entity = EntityDatabase.instance[17]; s.IncludeNotComplete = true; s.Count = 2; });
         Target(TutorialActionSetTarget.SortType.ByID, Id(1), Id(7));
         Add<TutorialConditionEvent>(s => { s.TargetType = new TypeSerialized { TypeName = "Mimenia.SDK.Entities.ComponentJobQueueData" }; s.EventName = "OnDropClaimed"; s.Type = TutorialConditionEvent.EventType.AnyTarget; });
         Add<TutorialConditionEvent>(s => { s.TargetType = new TypeSerialized { TypeName = "Mimenia.SDK.Entities.ComponentJobQueueData" }; s.EventName = "OnGlobalDropsClaimed"; });
@@ -430,6 +430,8 @@ public class TutorialJobsTests : IDisposable
         Give(3, 10);
         Assert.IsType<TutorialConditionEntityGot>(tut.Stage);
         Spawn(17, 20, 20);
+        Assert.IsType<TutorialConditionEntityGot>(tut.Stage);
+        Spawn(17, 24, 20);
         Assert.IsType<TutorialConditionEvent>(tut.Stage);
         ComponentJobQueueData field = Entity(7).GetData<ComponentJobQueueData>();
         field.AddJob(ItemDatabase.instance[101]);

@@ -52,7 +52,8 @@ namespace Mimenia.SDK.Tutorial
                 if (IncludeNotComplete || !(_entityBase is EntityBuilder))
                 {
                     _entityBase.ViewObjectCreate();
-                    Complete();
+                    End();
+                    Begin();
                 }
             }
         }
