@@ -328,6 +328,7 @@ public class TutorialJobsTests : IDisposable
         Add<TutorialActionSetUITarget>(s => s.Data = new[] { marker });
         Vector3 to = chicken.ViewObjectTransform.position + Vector3.right;
         Add<TutorialActionMove>(s => s.Target = to);
+        Add<TutorialActionArrowPrefab>();
         Add<TutorialActionSetTargetDynamic>(s => s.ApplyArrow = true);
         Add<TutorialActionPlayFirework>();
         Add<TutorialActionPlayCutscene>(s => s.Target = cutscene);
@@ -350,6 +351,7 @@ public class TutorialJobsTests : IDisposable
         dock.AddComponent<DynamicTarget>();
         Assert.Equal(new[] { dock }, tut.UITargets);
         Assert.Equal(dock.transform, Object.FindObjectsOfType<FloatingElement>().Single().GetTarget(t => true));
+        Assert.Null(GameObject.Find("Marker(Clone)"));
         Assert.True(GameObject.Find("FestivalFireworks").transform.GetChild(0).gameObject.activeSelf);
         Assert.IsType<TutorialActionPlayCutscene>(tut.Stage);
 

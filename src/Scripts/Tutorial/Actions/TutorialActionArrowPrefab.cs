@@ -89,6 +89,8 @@ public class TutorialActionArrowPrefab : TutorialAction {
     private static void Clear(ITutorialStageController _root) {
         TutorialActionArrowPrefab action;
         if (Handles.TryGetValue(_root, out action)) {
+            FloatingGUI.OnVisibility -= action.CheckVisibility;
+            _root.OnStopEvent -= action.OnRootStop;
             Clear(action);
             Handles.Remove(_root);
         }
