@@ -490,6 +490,7 @@ public class TutorialJobsTests : IDisposable
         Add<TutorialActionPause>();
         Begin();
         tut.Begin();
+        Assert.Contains(tut, TutorialBase.Active);
         Assert.Equal(1, Tutorials.PlayCount(tut));
         player.Save(false, false);
         Assert.False(File.Exists(player.SavePath));
@@ -508,5 +509,9 @@ public class TutorialJobsTests : IDisposable
         empty.Begin();
         Assert.False(empty.IsPlaying());
         Assert.Equal(0, Tutorials.PlayCount(empty));
+
+        Begin();
+        tut.Destroy();
+        Assert.DoesNotContain(tut, TutorialBase.Active);
     }
 }

@@ -53,7 +53,7 @@ namespace Mimenia.SDK.Tutorial
     {
       if (Stages.Count == 0 || IsPlaying())
       {
-        if (OnStopEvent != null) OnStopEvent(this);
+        if (!IsPlaying() && OnStopEvent != null) OnStopEvent(this);
         return;
       }
 
@@ -121,8 +121,8 @@ namespace Mimenia.SDK.Tutorial
 
     public void Destroy()
     {
-      OnStopEvent = null;
       Stop();
+      OnStopEvent = null;
       Destroy(gameObject);
     }
 
