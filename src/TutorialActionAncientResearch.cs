@@ -21,8 +21,14 @@ public class TutorialActionAncientResearch : TutorialAction
         EntityAncient.OnEntityResearched += EntityAncientOnOnEntityResearched;
     }
 
+    protected override void End()
+    {
+        EntityAncient.OnEntityResearched -= EntityAncientOnOnEntityResearched;
+    }
+
     void EntityAncientOnOnEntityResearched(EntityBase _obj)
     {
+        if (_obj.EntityData != Ancient) return;
         Complete();
         EntityAncient.OnEntityResearched -= EntityAncientOnOnEntityResearched;
     }
