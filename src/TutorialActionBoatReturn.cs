@@ -16,6 +16,11 @@ public class TutorialActionBoatReturn : TutorialAction
         Boat.instance.onReturn += InstanceOnOnReturn;
     }
 
+    protected override void End()
+    {
+        Boat.instance.onReturn -= InstanceOnOnReturn;
+    }
+
     void InstanceOnOnReturn()
     {
         Complete();
