@@ -37,6 +37,11 @@ public class Tutorials : Mimenia.SDK.PlayerStored
     Mimenia.SDK.Player.OnBeforeLoad += CancelingPlaying;
   }
 
+  void OnDestroy()
+  {
+    Mimenia.SDK.Player.OnBeforeLoad -= CancelingPlaying;
+  }
+
   static bool executeEvents = true;
 
   void CancelingPlaying(Mimenia.SDK.Player _player, bool _isFirstLoad)
