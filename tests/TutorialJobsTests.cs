@@ -328,10 +328,13 @@ public class TutorialJobsTests : IDisposable
         Add<TutorialActionSetUITarget>(s => s.Data = new[] { marker });
         Vector3 to = chicken.ViewObjectTransform.position + Vector3.right;
         Add<TutorialActionMove>(s => s.Target = to);
+        Add<TutorialActionArrowPrefab>();
         Add<TutorialActionSetTargetDynamic>(s => s.ApplyArrow = true);
         Add<TutorialActionPlayFirework>();
         Add<TutorialActionPlayCutscene>(s => s.Target = cutscene);
         Add<TutorialActionClearTarget>();
+        Add<TutorialActionMove>();
+        Add<TutorialActionMovePath>(s => s.Path = new GameObject("Path").AddComponent<BezierPath>());
         Begin();
         Assert.Equal(new[] { chicken }, tut.Targets);
         Assert.Equal(new[] { marker }, tut.UITargets);
@@ -348,6 +351,7 @@ public class TutorialJobsTests : IDisposable
         dock.AddComponent<DynamicTarget>();
         Assert.Equal(new[] { dock }, tut.UITargets);
         Assert.Equal(dock.transform, Object.FindObjectsOfType<FloatingElement>().Single().GetTarget(t => true));
+        Assert.Null(GameObject.Find("Marker(Clone)"));
         Assert.True(GameObject.Find("FestivalFireworks").transform.GetChild(0).gameObject.activeSelf);
         Assert.IsType<TutorialActionPlayCutscene>(tut.Stage);
 
@@ -405,7 +409,9 @@ public class TutorialJobsTests : IDisposable
         Add<TutorialConditionNoWindows>();
         Add<TutorialConditionItems>(s => s.Required = new[] { new Item(101, 20) });
         Add<TutorialConditionOnLevel>(s => { s.Level = 2; s.WaitForAnimation = false; });
-        Add<TutorialConditionEntityGot>(s => { s.Entity = EntityDatabase.instance[17]; s.IncludeNotComplete = true; });
+        Add<TutorialConditionEntityGot>(s => { s.Entity = EntityDatabase.instance[17]; s.IncludeNotComplete = true; s.Count = 2; });
+        Target(TutorialActionSetTarget.SortType.ByID, Id(1), Id(7));
+        Add<TutorialConditionEvent>(s => { s.TargetType = new TypeSerialized { TypeName = "Mimenia.SDK.Entities.ComponentJobQueueData" }; s.EventName = "OnDropClaimed"; s.Type = TutorialConditionEvent.EventType.AnyTarget; });
         Add<TutorialConditionEvent>(s => { s.TargetType = new TypeSerialized { TypeName = "Mimenia.SDK.Entities.ComponentJobQueueData" }; s.EventName = "OnGlobalDropsClaimed"; });
         Add<TutorialConditionPlayCount>(s => { s.Target = other; s.Type = TutorialConditionPlayCount.ConditionType.Played; });
         Add<TutorialCheckQuestNotification>();
@@ -426,6 +432,8 @@ public class TutorialJobsTests : IDisposable
         Give(3, 10);
         Assert.IsType<TutorialConditionEntityGot>(tut.Stage);
         Spawn(17, 20, 20);
+        Assert.IsType<TutorialConditionEntityGot>(tut.Stage);
+        Spawn(17, 24, 20);
         Assert.IsType<TutorialConditionEvent>(tut.Stage);
         ComponentJobQueueData field = Entity(7).GetData<ComponentJobQueueData>();
         field.AddJob(ItemDatabase.instance[101]);
@@ -436,7 +444,12 @@ public class TutorialJobsTests : IDisposable
         other.Begin();
         Assert.IsType<TutorialConditionClickUI>(tut.Stage);
         P.BoardQuests.ActiveQuests.RemoveAll(q => q.ready);
+        P.BoardQuests.complete(P.BoardQuests.ActiveQuests[0]);
         Click(button.gameObject);
+        Assert.IsType<TutorialConditionPortQuestDone>(tut.Stage);
+        P.BoardQuests.OnTransportArrive();
+        P.BoardQuests.DropPendingReward();
+        Give(101, 1);
         Assert.IsType<TutorialActionPause>(tut.Stage);
         Assert.Contains(P.BoardQuests.ActiveQuests, q => q.ready);
     }
@@ -477,6 +490,7 @@ public class TutorialJobsTests : IDisposable
         Add<TutorialActionPause>();
         Begin();
         tut.Begin();
+        Assert.Contains(tut, TutorialBase.Active);
         Assert.Equal(1, Tutorials.PlayCount(tut));
         player.Save(false, false);
         Assert.False(File.Exists(player.SavePath));
@@ -495,5 +509,9 @@ public class TutorialJobsTests : IDisposable
         empty.Begin();
         Assert.False(empty.IsPlaying());
         Assert.Equal(0, Tutorials.PlayCount(empty));
+
+        Begin();
+        tut.Destroy();
+        Assert.DoesNotContain(tut, TutorialBase.Active);
     }
 }
