@@ -68,6 +68,11 @@ public class SystemJobsTests
         Assert.Contains("purchase of " + BankBundles.getByTag("gems_offer").sku, logged);
         Assert.False(window.IsOpened);
         Assert.Equal(gems, (int)player.Items.Gems.Count);
+        // The offer ends after its hour and starts again once its cooldown is over.
+        EngineLoop.Run(3601f, 0.5f);
+        Assert.False(button.gameObject.activeSelf);
+        EngineLoop.Run(43210f, 10f);
+        Assert.True(button.gameObject.activeSelf);
     }
 
     // Job 30

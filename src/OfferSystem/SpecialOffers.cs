@@ -182,7 +182,7 @@ namespace Mimenia.SDK.IAP {
                     {
 						Offer = null;
                     }
-                    else if (Offer != null && timeout > 0 && Offer.Cooldown - Clocks.time < timeout)
+                    else if (Offer != null && timeout > 0 && Offer.Cooldown + Clocks.time < timeout)
                     {
 						Offer = null;
                     }
