@@ -118,6 +118,14 @@ public class SystemJobsTests
             Click(window.bannerButton.gameObject);
             for (int i = 0; i < 100 && posts.Count(p => p.Contains("event=4|b1^3|b1")) < 2; i++) Thread.Sleep(10);
             Assert.Equal(2, posts.Count(p => p.Contains("event=4|b1^3|b1")));
+            // From level 4 the router's timer, run out with the map free, tries again after 300 s.
+            window.Close();
+            Give(ItemDatabase.instance.expId, 100);
+            EngineLoop.Run(301f, 1f);
+            GameCamera.Block(window, PauseRestrictions.Window);
+            EngineLoop.Run(301f, 1f);
+            GameCamera.Unblock(window);
+            Assert.True(Window<QuitWindow>().IsOpened);
             server.Stop();
         }
     }

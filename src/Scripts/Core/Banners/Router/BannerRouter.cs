@@ -58,8 +58,8 @@ namespace Mimenia.SDK.BannerRouter
 			if(_timer<0f) {
 
 				if(Player.Current!=null && Player.Current.level>=4 && Player.Active.IsCurrent()) {
-					ShowBannerQueyed ();
 					_timer = float.MaxValue;
+					ShowBannerQueyed ();
 				} else {
 					ResetTimer ();
 				}
