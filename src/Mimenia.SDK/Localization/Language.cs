@@ -33,6 +33,8 @@ public static class Language
     {
         strings = new Dictionary<string, string>();
         var file = Resources.Load<TextAsset>("Localization/" + CurrentLanguage);
+        if (file == null)
+            file = Resources.Load<TextAsset>("Localization/" + SystemLanguage.English);
         foreach (string line in file.text.Split('\n'))
         {
             int separator = line.IndexOf('=');
