@@ -272,8 +272,7 @@ namespace Mimenia.SDK.Items
                 return destinationList ?? new List<Item>();
             if (destinationList == null)
             {
-                destinationList = new List<Item>();
-                destinationList.AddRange(addItems);
+                return AddItemsToListWithoutDuplicates(addItems, new List<Item>());
             }
             else
             {
@@ -442,7 +441,7 @@ namespace Mimenia.SDK.Items
             if (!it.IsWeightless)
             {
                 int newCount = (StorageItemsCount()) + pCount;
-                if (newCount > it.maxCapacity)
+                if (it.maxCapacity != 0 && newCount > it.maxCapacity)
                 {
                     switch (pMethod)
                     {
@@ -592,10 +591,12 @@ namespace Mimenia.SDK.Items
 
         public void SetItemCount(int pId, int ncount, Plugins.StatisticTag pStatisticTag)
         {
-            OnItemsUpdate(pId, ncount, null, pStatisticTag);
             Item it = GetItem(pId, null);
             if (it != null)
+            {
                 it.Count = ncount;
+                OnItemsUpdate(pId, ncount, null, pStatisticTag);
+            }
         }
 
         public bool CanRemoveItems(IList<Item> items, int count = 1)
