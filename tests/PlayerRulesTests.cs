@@ -91,7 +91,10 @@ public class PlayerRulesTests
         player.Save(false, false);
         string saved = File.ReadAllText(player.SavePath);
 
+        Mimenia.SDK.WeakReference<Player> previous = player;
         var loaded = GameScene.Build();
+        Assert.Null((Player)previous);
+        Assert.Same(loaded.GetComponent<Tutorials>(), Tutorials.Current);
         Assert.Equal(80, loaded.Items.Size);
         Assert.Equal(3, loaded.Items.ItemCount(103));
         Assert.Equal(12, loaded.Entities.GetEntityByID(chicken.ID).EntityData.id);

@@ -171,11 +171,7 @@ namespace Mimenia.SDK
                 return null;
             UnityEngine.Object unityObject = result as UnityEngine.Object;
             if (!ReferenceEquals(unityObject, null) && unityObject == null)
-            {
-                UnityEngine.Object[] live = UnityEngine.Object.FindObjectsOfType(typeof(T));
-                result = live.Length > 0 ? live[0] as T : null;
-                _reference.target.SetTarget(result);
-            }
+                return null;
             return result;
         }
     }

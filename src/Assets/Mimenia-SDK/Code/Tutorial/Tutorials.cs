@@ -16,7 +16,7 @@ public class Tutorials : Mimenia.SDK.PlayerStored
 
   private static readonly List<Mimenia.SDK.Tutorial.Tutorial> Active = new List<Mimenia.SDK.Tutorial.Tutorial>();
   private static Mimenia.SDK.WeakReference<Tutorials> current;
-  public static Tutorials Current { get { return current ?? (current = Mimenia.SDK.Player.Current.GetComponent<Tutorials>()); } }
+  public static Tutorials Current { get { return (Tutorials)current ?? (current = Mimenia.SDK.Player.Current.GetComponent<Tutorials>()); } }
 
   static Tutorials() { Mimenia.SDK.Player.CanSave += PlayerOnCanSave; }
 
