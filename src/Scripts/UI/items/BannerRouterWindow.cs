@@ -48,7 +48,7 @@ namespace Mimenia.SDK.BannerRouter
 										
 					countFull +=curr;
 					
-					if(countFull>=random)
+					if(countFull>random)
 					{
 						return file;
 					}
