@@ -218,6 +218,7 @@ namespace Mimenia.SDK.BannerRouter
 			}
 			
 			files.DelNonActual();
+			_banners.RemoveAll(x => !x.fileActual);
 			files.UpdateFiles(CheckChangesWhenLoaded);
 			
 			CheckChangesWhenLoaded(false);
