@@ -34,7 +34,7 @@ public static class Program
                     EngineLoop.Run(AnimationTime, Step);
                     break;
                 case "wait":
-                    EngineLoop.Run(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : Step, Step);
+                    EngineLoop.Run(words.Length > 1 && float.TryParse(words[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float seconds) ? seconds : Step, Step);
                     break;
                 case "look":
                     Look();
