@@ -212,6 +212,10 @@ public class SystemJobsTests
         string errors = ConsoleOutput(() => { EngineInput.Click(chicken.ViewGameObject); EngineLoop.Run(1f); }, true);
         Assert.DoesNotContain("Exception", errors);
         Assert.True(chicken.ViewGameObject.GetComponent<Animator>().GetBool(Animator.StringToHash("Click")));
+        // the higher priority's state wins
+        chicken.StateChange(chicken.GetData<ComponentJobQueueData>(), EntityState.IDLE);
+        chicken.StateChange(chicken.GetData<ComponentMapObjectData>(), EntityState.STATIC);
+        Assert.Equal(EntityState.STATIC, chicken.CurrentEntityState);
         var position = chicken.ViewObjectPosition;
         var bakery = player.Entities.GetEntities<EntityBase>().First(_e => _e.EntityData.name == "bakery");
         bakery.ViewObjectPosition = new Vector3(-10f, 0f, 5f);

@@ -152,7 +152,7 @@ namespace Mimenia.SDK.Entities
 
 		void CheckStates()
 		{
-			for (int i = 0; i < priorityList.Length; i++)
+			for (int i = priorityList.Length - 1; i >= 0; i--)
 			{
 				if (priorityList[i] != EntityState.NONE)
 				{
