@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Mimenia.SDK;
@@ -225,6 +226,14 @@ public class SystemJobsTests
         Assert.Equal(12, loaded.EntityData.id);
         Assert.Equal(position, loaded.ViewObjectPosition);
         Assert.Equal(new Vector3(-10f, 0f, 5f), entities.GetEntityByID(bakery.ID).ViewObjectPosition);
+        // a view under a parent entity keeps its local place, and an entity destroyed without its view leaves the camera
+        loaded.Parent = entities.GetEntityByID(bakery.ID);
+        loaded.ViewObjectDestroy();
+        Assert.Equal(position, loaded.ViewObjectPosition);
+        loaded.ViewObjectCreate();
+        loaded.Destroy(false, false);
+        var clicks = (Delegate)typeof(GameCamera).GetField("OnClickEntity", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        Assert.DoesNotContain(clicks.GetInvocationList(), _d => ReferenceEquals(_d.Target, loaded));
     }
 
     // Job 35

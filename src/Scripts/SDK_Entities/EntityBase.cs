@@ -292,6 +292,8 @@ namespace Mimenia.SDK.Entities
 					comp.OnViewDisable();
 				}
 
+				OnViewDisable();
+
 				ViewObject.Entity = null;
 			}
 
@@ -460,7 +462,7 @@ namespace Mimenia.SDK.Entities
 			if (ViewObject == null) return;
 
 			//reposition to remove worldspace drift
-			ViewObjectPosition = ViewObject.Transform.position;
+			ViewObjectPosition = ViewObject.Transform.localPosition;
 
 			Extensions.Execute(OnThisEntityVisibility, ViewObject, false);
 			Extensions.Execute(OnEntityVisibility, ViewObject, false);
