@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -198,6 +199,8 @@ public class SystemJobsTests
         Assert.True(stopped);
         Assert.True((go.transform.position - new Vector3(4f, 0f, 3f)).magnitude < 0.01f);
         Assert.NotEqual(penned, chicken.ViewObjectPosition);
+        // a road path of one point (start and goal in one cell)
+        Assert.Equal(2, go.AddComponent<Pathfinding.RoadPathModifier>().OffsetPath(new List<Vector3> { Vector3.one }).Count);
     }
 
     // Job 34

@@ -55,7 +55,7 @@ namespace Pathfinding
 				Vector3 vector;
 				if (i == 0)
 				{
-					vector = path[i + 1] - path[i];
+					vector = path.GetClamped(i + 1, default(Vector3)) - path[i];
 				}
 				else
 				{
