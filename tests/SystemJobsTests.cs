@@ -167,6 +167,10 @@ public class SystemJobsTests
         Click(window.CancelButton.gameObject);
         Assert.Equal(4, road.Points.Count);
         Assert.Equal(coins - 4, (int)player.Items.Coins.Count);
+        // a line stops before a stored point that must not be deleted
+        road.Points["3_0"].NotDeleted = true;
+        Assert.Equal(3, road.GetLine(road.Points["1_0"]).Count);
+        road.Points["3_0"].NotDeleted = false;
         EngineInput.Click(builder.ViewGameObject);
         EngineInput.Click(Ground(1.5f, 0.5f));
         EngineInput.Click(road.DeleteButton.gameObject);

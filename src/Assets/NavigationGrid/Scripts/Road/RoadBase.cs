@@ -98,7 +98,7 @@ namespace Mimenia.SDK.Road
 			{
 				for (item = new RoadPoint(roadPoint.Point + Vector2.left*CellWidth, this);
 					HavePoint(item.Point) &&
-					!item.NotDeleted &&
+					!Points[PointAddress(item.Point)].NotDeleted &&
 					!HavePoint(item.Point + Vector2.up*CellHeight) &&
 					!HavePoint(item.Point + Vector2.down*CellHeight);
 					item = new RoadPoint(item.Point + Vector2.left*CellWidth, this))
@@ -107,7 +107,7 @@ namespace Mimenia.SDK.Road
 				}
 				for (item = new RoadPoint(roadPoint.Point + Vector2.right*CellWidth, this);
 					HavePoint(item.Point) &&
-					!item.NotDeleted &&
+					!Points[PointAddress(item.Point)].NotDeleted &&
 					!HavePoint(item.Point + Vector2.up*CellHeight) &&
 					!HavePoint(item.Point + Vector2.down*CellHeight);
 					item = new RoadPoint(item.Point + Vector2.right*CellWidth, this))
@@ -119,7 +119,7 @@ namespace Mimenia.SDK.Road
 			{
 				for (item = new RoadPoint(roadPoint.Point + Vector2.up*CellWidth, this);
 					HavePoint(item.Point) &&
-					!item.NotDeleted &&
+					!Points[PointAddress(item.Point)].NotDeleted &&
 					!HavePoint(item.Point + Vector2.right*CellHeight) &&
 					!HavePoint(item.Point + Vector2.left*CellHeight);
 					item = new RoadPoint(item.Point + Vector2.up*CellHeight, this))
@@ -128,7 +128,7 @@ namespace Mimenia.SDK.Road
 				}
 				for (item = new RoadPoint(roadPoint.Point + Vector2.down*CellHeight, this);
 					HavePoint(item.Point) &&
-					!item.NotDeleted &&
+					!Points[PointAddress(item.Point)].NotDeleted &&
 					!HavePoint(item.Point + Vector2.right*CellHeight) &&
 					!HavePoint(item.Point + Vector2.left*CellHeight);
 					item = new RoadPoint(item.Point + Vector2.down*CellHeight, this))
