@@ -160,7 +160,8 @@ public class EntityAnimal : EntityBase
 	protected override GameObject ViewObjectInstantiate(EntityData _entity)
 	{
 		var viewObject = Instantiate(_entity.prefab);
-		unit = viewObject.GetComponent<YardUnit>() ?? (YardUnit)viewObject.AddComponent<YardUnit>();
+		unit = viewObject.GetComponent<YardUnit>();
+		if (unit == null) unit = (YardUnit)viewObject.AddComponent<YardUnit>();
 		unit.InitManual();
 		return unit.gameObject;
 	}

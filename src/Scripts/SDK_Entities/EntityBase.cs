@@ -403,7 +403,8 @@ namespace Mimenia.SDK.Entities
 			}
 
 			viewObject.name = _entity.name;
-			var ev = viewObject.GetComponent<EntityView>() ?? viewObject.AddComponent<EntityView>();
+			var ev = viewObject.GetComponent<EntityView>();
+			if (ev == null) ev = viewObject.AddComponent<EntityView>();
 
 			ev.transform.localPosition = ViewObjectPosition;
 

@@ -41,7 +41,8 @@ namespace Mimenia.SDK.Entities
 
         public override void OnViewEnable(EntityView _view)
         {
-            mapObject = _view.GetComponent<MapObject>() ?? _view.gameObject.AddComponent<MapObject>();
+            mapObject = _view.GetComponent<MapObject>();
+            if (mapObject == null) mapObject = _view.gameObject.AddComponent<MapObject>();
             mapObject.data = this;
         }
 
