@@ -117,11 +117,11 @@ namespace Mimenia.SDK.Road
 			}
 			else
 			{
-				for (item = new RoadPoint(roadPoint.Point + Vector2.up*CellWidth, this);
+				for (item = new RoadPoint(roadPoint.Point + Vector2.up*CellHeight, this);
 					HavePoint(item.Point) &&
 					!Points[PointAddress(item.Point)].NotDeleted &&
-					!HavePoint(item.Point + Vector2.right*CellHeight) &&
-					!HavePoint(item.Point + Vector2.left*CellHeight);
+					!HavePoint(item.Point + Vector2.right*CellWidth) &&
+					!HavePoint(item.Point + Vector2.left*CellWidth);
 					item = new RoadPoint(item.Point + Vector2.up*CellHeight, this))
 				{
 					list.Add(item);
@@ -129,8 +129,8 @@ namespace Mimenia.SDK.Road
 				for (item = new RoadPoint(roadPoint.Point + Vector2.down*CellHeight, this);
 					HavePoint(item.Point) &&
 					!Points[PointAddress(item.Point)].NotDeleted &&
-					!HavePoint(item.Point + Vector2.right*CellHeight) &&
-					!HavePoint(item.Point + Vector2.left*CellHeight);
+					!HavePoint(item.Point + Vector2.right*CellWidth) &&
+					!HavePoint(item.Point + Vector2.left*CellWidth);
 					item = new RoadPoint(item.Point + Vector2.down*CellHeight, this))
 				{
 					list.Add(item);
