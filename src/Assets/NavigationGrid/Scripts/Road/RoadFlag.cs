@@ -11,7 +11,7 @@ public class RoadFlag : RoadFlagBase
 			return;
 		}
 		_draggedObject = base.transform;
-		if (this.lastMousePosition == Vector3.zero || this.lastMousePosition == Input.mousePosition)
+		if (this.lastMousePosition == Vector3.zero || this.lastMousePosition == GameCamera.instance.ScreenPointToNavCoord())
 		{
 			this.lastMousePosition = GameCamera.instance.ScreenPointToNavCoord();
 			return;
