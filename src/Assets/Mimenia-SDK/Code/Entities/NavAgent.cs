@@ -85,7 +85,7 @@ public class NavAgent : MonoBehaviour
 			path = p.vectorPath.ToArray();
 			constructingPath = false;
 			OnPathCalculated();
-			if (gameObject.activeSelf) StartCoroutine(MoveRoutine(path));
+			if (gameObject.activeInHierarchy) StartCoroutine(MoveRoutine(path));
 		});
 	}
 
