@@ -249,7 +249,7 @@ public class GameCamera : MonoBehaviour
         if (mapObject != null && mapObject.transform == clickedTransform)
             mapObject.OnTap();
         else
-            clickedTransform.SendMessage("OnTap");
+            clickedTransform.SendMessage("OnTap", SendMessageOptions.DontRequireReceiver);
     }
 
     static bool IsAllowed(GameObject uiObject)

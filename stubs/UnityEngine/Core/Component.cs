@@ -4,6 +4,12 @@ using System.Reflection;
 
 namespace UnityEngine
 {
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
+    }
+
     public class Component : Object
     {
         internal GameObject m_GameObject;
@@ -69,6 +75,11 @@ namespace UnityEngine
         // Calls the method of that name on every MonoBehaviour of this GameObject.
         public void SendMessage(string methodName)
         {
+            SendMessage(methodName, SendMessageOptions.RequireReceiver);
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
             bool received = false;
             foreach (Component c in m_GameObject.components.ToArray())
             {
@@ -79,7 +90,7 @@ namespace UnityEngine
                     Lifecycle.Invoke(c, m);
                 }
             }
-            if (!received)
+            if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
