@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Mimenia.SDK;
@@ -178,6 +180,10 @@ public class SystemJobsTests
         Click(window.CancelButton.gameObject);
         Assert.Equal(4, road.Points.Count);
         Assert.Equal(coins - 4, (int)player.Items.Coins.Count);
+        // a line stops before a stored point that must not be deleted
+        road.Points["3_0"].NotDeleted = true;
+        Assert.Equal(3, road.GetLine(road.Points["1_0"]).Count);
+        road.Points["3_0"].NotDeleted = false;
         EngineInput.Click(builder.ViewGameObject);
         EngineInput.Click(Ground(1.5f, 0.5f));
         EngineInput.Click(road.DeleteButton.gameObject);
@@ -210,6 +216,8 @@ public class SystemJobsTests
         Assert.True(stopped);
         Assert.True((go.transform.position - new Vector3(4f, 0f, 3f)).magnitude < 0.01f);
         Assert.NotEqual(penned, chicken.ViewObjectPosition);
+        // a road path of one point (start and goal in one cell)
+        Assert.Equal(2, go.AddComponent<Pathfinding.RoadPathModifier>().OffsetPath(new List<Vector3> { Vector3.one }).Count);
     }
 
     // Job 34
@@ -225,6 +233,10 @@ public class SystemJobsTests
         string errors = ConsoleOutput(() => { EngineInput.Click(chicken.ViewGameObject); EngineLoop.Run(1f); }, true);
         Assert.DoesNotContain("Exception", errors);
         Assert.True(chicken.ViewGameObject.GetComponent<Animator>().GetBool(Animator.StringToHash("Click")));
+        // the higher priority's state wins
+        chicken.StateChange(chicken.GetData<ComponentJobQueueData>(), EntityState.IDLE);
+        chicken.StateChange(chicken.GetData<ComponentMapObjectData>(), EntityState.STATIC);
+        Assert.Equal(EntityState.STATIC, chicken.CurrentEntityState);
         var position = chicken.ViewObjectPosition;
         var bakery = player.Entities.GetEntities<EntityBase>().First(_e => _e.EntityData.name == "bakery");
         bakery.ViewObjectPosition = new Vector3(-10f, 0f, 5f);
@@ -234,6 +246,14 @@ public class SystemJobsTests
         Assert.Equal(12, loaded.EntityData.id);
         Assert.Equal(position, loaded.ViewObjectPosition);
         Assert.Equal(new Vector3(-10f, 0f, 5f), entities.GetEntityByID(bakery.ID).ViewObjectPosition);
+        // a view under a parent entity keeps its local place, and an entity destroyed without its view leaves the camera
+        loaded.Parent = entities.GetEntityByID(bakery.ID);
+        loaded.ViewObjectDestroy();
+        Assert.Equal(position, loaded.ViewObjectPosition);
+        loaded.ViewObjectCreate();
+        loaded.Destroy(false, false);
+        var clicks = (Delegate)typeof(GameCamera).GetField("OnClickEntity", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        Assert.DoesNotContain(clicks.GetInvocationList(), _d => ReferenceEquals(_d.Target, loaded));
     }
 
     // Job 35

@@ -152,7 +152,7 @@ namespace Mimenia.SDK.Entities
 
 		void CheckStates()
 		{
-			for (int i = 0; i < priorityList.Length; i++)
+			for (int i = priorityList.Length - 1; i >= 0; i--)
 			{
 				if (priorityList[i] != EntityState.NONE)
 				{
@@ -292,6 +292,8 @@ namespace Mimenia.SDK.Entities
 					comp.OnViewDisable();
 				}
 
+				OnViewDisable();
+
 				ViewObject.Entity = null;
 			}
 
@@ -401,7 +403,8 @@ namespace Mimenia.SDK.Entities
 			}
 
 			viewObject.name = _entity.name;
-			var ev = viewObject.GetComponent<EntityView>() ?? viewObject.AddComponent<EntityView>();
+			var ev = viewObject.GetComponent<EntityView>();
+			if (ev == null) ev = viewObject.AddComponent<EntityView>();
 
 			ev.transform.localPosition = ViewObjectPosition;
 
@@ -460,7 +463,7 @@ namespace Mimenia.SDK.Entities
 			if (ViewObject == null) return;
 
 			//reposition to remove worldspace drift
-			ViewObjectPosition = ViewObject.Transform.position;
+			ViewObjectPosition = ViewObject.Transform.localPosition;
 
 			Extensions.Execute(OnThisEntityVisibility, ViewObject, false);
 			Extensions.Execute(OnEntityVisibility, ViewObject, false);
