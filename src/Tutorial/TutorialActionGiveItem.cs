@@ -19,17 +19,17 @@ public class TutorialActionGiveItem : TutorialAction
 		GameObject target = null;
 		foreach (Mimenia.SDK.Entities.EntityBase tutorialEntity in Owner.Targets)
 		{
-			if (tutorialEntity != null && (bool)(Object)tutorialEntity.ViewObject)
+			if (tutorialEntity != null && tutorialEntity.ViewObject)
 			{
 				target = tutorialEntity.ViewGameObject;
 				break;
 			}
 		}
-		if ((Object)target == (Object)null)
+		if (target == null)
 		{
 			foreach (GameObject tutorialUITarget in Owner.UITargets)
 			{
-				if ((bool)(Object)tutorialUITarget)
+				if (tutorialUITarget)
 				{
 					target = tutorialUITarget;
 					break;

@@ -25,7 +25,7 @@ public class TutorialActionJobAdd : TutorialAction
 			{
 				continue;
 			}
-			if ((bool)(Object)Job && (!FreeOnly || (!data.GotJob() && !data.GotDrop())))
+			if (Job && (!FreeOnly || (!data.GotJob() && !data.GotDrop())))
 			{
 				data.AddJob(Job);
 			}
