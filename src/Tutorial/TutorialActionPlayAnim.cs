@@ -39,7 +39,7 @@ public class TutorialActionPlayAnim : TutorialAction
 
 	private void PlayOn(GameObject _target)
 	{
-		if ((Object)_target == (Object)null)
+		if (_target == null)
 		{
 			return;
 		}
@@ -47,7 +47,7 @@ public class TutorialActionPlayAnim : TutorialAction
 		if (!animator)
 		{
 			SkeletonAnimation skeleton = _target.GetComponentInChildren<SkeletonAnimation>();
-			if ((Object)skeleton != (Object)null)
+			if (skeleton != null)
 			{
 				skeleton.AnimationName = AnimationName;
 			}

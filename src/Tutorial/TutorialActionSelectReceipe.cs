@@ -13,7 +13,7 @@ public class TutorialActionSelectReceipe : TutorialAction
 	{
 		Owner.UITargets.Clear();
 		GameObject itemObject = FactoryInterface.GetItemObject(Data) ?? UIFeedBase.GetItemObject(Data);
-		if ((Object)itemObject == (Object)null)
+		if (itemObject == null)
 		{
 			Debug.LogWarning("No recepie for item found! Abort!");
 		}

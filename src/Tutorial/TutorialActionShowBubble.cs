@@ -26,7 +26,7 @@ public class TutorialActionShowBubble : TutorialAction
 	{
 		foreach (Mimenia.SDK.Entities.EntityBase target in Owner.Targets)
 		{
-			if ((Object)target == (Object)null || (Object)target.ViewObject == (Object)null)
+			if (target == null || target.ViewObject == null)
 			{
 				continue;
 			}
@@ -56,14 +56,14 @@ public class TutorialActionShowBubble : TutorialAction
 			Bubbles.Hide(target);
 			return;
 		}
-		if ((Object)CustomBubble == (Object)null)
+		if (CustomBubble == null)
 		{
 			Bubbles.ShowIcon(Bubbles.GetBubbleNode(target), Icon, Time, null);
 			return;
 		}
 		Bubble bubble = Bubbles.BPrefab(CustomBubble.gameObject);
 		IconBubble iconBubble = bubble as IconBubble;
-		if ((Object)iconBubble != (Object)null && (Object)Icon != (Object)null)
+		if (iconBubble != null && Icon != null)
 		{
 			iconBubble.Set(Icon);
 		}
