@@ -59,7 +59,7 @@ public class TutorialActionSetTarget : TutorialAction
 		case SortType.ByEntity:
 			return base.Autoname() + ": " + EntityDatabase.instance[Data[0]];
 		case SortType.ByCategory:
-			return base.Autoname() + ": " + (EntityCategory)(byte)Data[0];
+			return base.Autoname() + ": " + (EntityCategory)Data[0];
 		default:
 			return base.Autoname();
 		}
@@ -149,7 +149,7 @@ public class TutorialActionSetTarget : TutorialAction
 			case SortType.ByID:
 			{
 				Mimenia.SDK.Entities.EntityBase entityByID = Player.Current.Entities.GetEntityByID(id);
-				if ((bool)entityByID)
+				if (entityByID)
 				{
 					_list.Add(entityByID);
 				}
@@ -166,7 +166,7 @@ public class TutorialActionSetTarget : TutorialAction
 			}
 			case SortType.ByCategory:
 			{
-				List<Mimenia.SDK.Entities.EntityBase> entities = Player.Current.Entities.GetEntities((EntityCategory)(byte)id);
+				List<Mimenia.SDK.Entities.EntityBase> entities = Player.Current.Entities.GetEntities((EntityCategory)id);
 				if (entities != null)
 				{
 					_list.AddRange(entities);
