@@ -6,7 +6,7 @@ public class TutorialActionSetTargetDynamic : TutorialAction
 {
 	public new const string Name = "Targets/SetTargetDynamic";
 
-	public StringHashed TargetName = (StringHashed)"testTarget";
+	public StringHashed TargetName = "testTarget";
 
 	public bool WaitToAppear = true;
 
