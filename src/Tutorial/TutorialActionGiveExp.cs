@@ -42,8 +42,8 @@ public class TutorialActionGiveExp : TutorialAction {
         }
     }
 
-    void WaitForEnd(Item _i) {
-        if (_i.id != ItemDatabase.instance.expId) {
+    void WaitForEnd(Item _item) {
+        if (_item.id != ItemDatabase.instance.expId) {
             return;
         }
         Complete();
