@@ -47,7 +47,7 @@ public class TutorialActionBlockWindow : TutorialAction {
         return false;
     }
 
-    static void TutorialsOnOnEnd(Mimenia.SDK.Tutorial.Tutorial _tutorial, int _i) {
+    static void TutorialsOnOnEnd(Mimenia.SDK.Tutorial.Tutorial _tutorial, int _playCount) {
         if (BlockOwner != null && ReferenceEquals(BlockOwner, _tutorial) && wnd != null) {
             wnd.CanOpen -= CanOpen;
         }
