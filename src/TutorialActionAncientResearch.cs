@@ -26,9 +26,9 @@ public class TutorialActionAncientResearch : TutorialAction
         EntityAncient.OnEntityResearched -= EntityAncientOnOnEntityResearched;
     }
 
-    void EntityAncientOnOnEntityResearched(EntityBase _obj)
+    void EntityAncientOnOnEntityResearched(EntityBase _entity)
     {
-        if (_obj.EntityData != Ancient) return;
+        if (_entity.EntityData != Ancient) return;
         Complete();
         EntityAncient.OnEntityResearched -= EntityAncientOnOnEntityResearched;
     }
