@@ -111,7 +111,7 @@ public class TutorialActionSetTarget : TutorialAction
 		}
 	}
 
-	private static void OnDestroy(Mimenia.SDK.Entities.EntityBase _entityBase, bool _b)
+	private static void OnDestroy(Mimenia.SDK.Entities.EntityBase _entityBase, bool _isClearing)
 	{
 		UpdateTargets();
 	}
@@ -129,12 +129,12 @@ public class TutorialActionSetTarget : TutorialAction
 
 	private static void UpdateTargets()
 	{
-		foreach (TutorialActionSetTarget value in Listeners.Values)
+		foreach (TutorialActionSetTarget listener in Listeners.Values)
 		{
-			GetTargets(value.Owner.Targets, value.Type, value.Order, value.Data);
-			if (value.DropUnfinished)
+			GetTargets(listener.Owner.Targets, listener.Type, listener.Order, listener.Data);
+			if (listener.DropUnfinished)
 			{
-				FilterTargets(value.Owner.Targets, RemoveBuilders);
+				FilterTargets(listener.Owner.Targets, RemoveBuilders);
 			}
 		}
 	}
@@ -196,11 +196,11 @@ public class TutorialActionSetTarget : TutorialAction
 			break;
 		case OrderType.Reversed:
 		{
-			List<Mimenia.SDK.Entities.EntityBase> list = new List<Mimenia.SDK.Entities.EntityBase>(_list);
+			List<Mimenia.SDK.Entities.EntityBase> copy = new List<Mimenia.SDK.Entities.EntityBase>(_list);
 			_list.Clear();
-			for (int i = list.Count - 1; i >= 0; i--)
+			for (int i = copy.Count - 1; i >= 0; i--)
 			{
-				_list.Add(list[i]);
+				_list.Add(copy[i]);
 			}
 			break;
 		}
