@@ -6,9 +6,9 @@ public class TutorialActionPokeQuests : TutorialAction
 
 	protected override void Begin()
 	{
-		foreach (CBQuestManager.QuestList allQuest in Player.Current.Quests.AllQuests)
+		foreach (CBQuestManager.QuestList questList in Player.Current.Quests.AllQuests)
 		{
-			allQuest.Begin(false);
+			questList.Begin(false);
 		}
 		Complete();
 	}
