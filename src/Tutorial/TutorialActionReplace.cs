@@ -12,12 +12,12 @@ public class TutorialActionReplace : TutorialAction
 	{
 		for (int i = Owner.Targets.Count - 1; i >= 0; i--)
 		{
-			Mimenia.SDK.Entities.EntityBase entityBase = Owner.Targets[i];
-			ushort id = entityBase.ID;
-			Vector3 viewObjectPosition = entityBase.ViewObjectPosition;
-			EntitiesController controller = entityBase.Controller;
-			bool showView = entityBase.ViewObject != null;
-			entityBase.Destroy(false, true);
+			Mimenia.SDK.Entities.EntityBase target = Owner.Targets[i];
+			ushort id = target.ID;
+			Vector3 viewObjectPosition = target.ViewObjectPosition;
+			EntitiesController controller = target.Controller;
+			bool showView = target.ViewObject != null;
+			target.Destroy(false, true);
 			Owner.Targets[i] = Mimenia.SDK.Entities.EntityBase.Create(ReplaceType, viewObjectPosition, id, controller);
 			if (showView) Owner.Targets[i].ViewObjectCreate();
 		}
