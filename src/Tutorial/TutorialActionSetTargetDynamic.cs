@@ -86,16 +86,16 @@ public class TutorialActionSetTargetDynamic : TutorialAction
 			}
 			Owner.Targets.Clear();
 			Owner.UITargets.Clear();
-			foreach (DynamicTarget item in found)
+			foreach (DynamicTarget dynamicTarget in found)
 			{
-				EntityView component = item.GetComponent<EntityView>();
-				if (component != null)
+				EntityView entityView = dynamicTarget.GetComponent<EntityView>();
+				if (entityView != null)
 				{
-					Owner.Targets.Add(component.Entity);
+					Owner.Targets.Add(entityView.Entity);
 				}
 				else
 				{
-					Owner.UITargets.Add(item.gameObject);
+					Owner.UITargets.Add(dynamicTarget.gameObject);
 				}
 			}
 			GameCamera.UpdateRestrictions();
