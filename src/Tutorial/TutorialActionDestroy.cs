@@ -44,8 +44,8 @@ public class TutorialActionDestroy : TutorialAction {
     }
 
     IEnumerator routine(List<Transform> _targets) {
-            var lst1 = Owner.Targets.ToArray();
-            var lst2 = Owner.UITargets.ToArray();
+            var entities = Owner.Targets.ToArray();
+            var uiTargets = Owner.UITargets.ToArray();
             
             yield return null;
             
@@ -60,14 +60,14 @@ public class TutorialActionDestroy : TutorialAction {
                 yield return null;
             }
 
-            DestroyTargets(lst1, lst2);
+            DestroyTargets(entities, uiTargets);
 
             Complete();
         }
 
 
-    void DestroyTargets(IList<EntityBase> _lst1, IList<GameObject> _lst2) {
-        foreach (var target in _lst1) {
+    void DestroyTargets(IList<EntityBase> _entities, IList<GameObject> _uiTargets) {
+        foreach (var target in _entities) {
             if (target == null)
                 continue;
             target.Destroy(false, true);
@@ -75,7 +75,7 @@ public class TutorialActionDestroy : TutorialAction {
                 return;
         }
 
-        foreach (var target in _lst2) {
+        foreach (var target in _uiTargets) {
             if (target == null || target.transform is RectTransform)
                 continue;
             Destroy(target);
