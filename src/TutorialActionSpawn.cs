@@ -100,14 +100,14 @@ public class TutorialActionSpawn : Mimenia.SDK.Tutorial.TutorialAction
 
                 for (int i = Count - 1; i >= 0; i--)
                 {
-                    GameObject entity = UnityEngine.Object.Instantiate(Object);
-                    entity.transform.position = position;
+                    GameObject instance = UnityEngine.Object.Instantiate(Object);
+                    instance.transform.position = position;
 
-                    list.Add(entity);
+                    list.Add(instance);
 
                     if (SetTarget)
                     {
-                        Owner.UITargets.Add(entity);
+                        Owner.UITargets.Add(instance);
                     }
                 }
             }
