@@ -67,21 +67,21 @@ public abstract class UIFeedBase : WindowBase
 
         var pool = CurrentFeedWindow.recieptItems;
 
-        var getId = _item != null ? _item.id : -1;
+        var itemId = _item != null ? _item.id : -1;
 
         var i = 0;
         for (; ; )
         {
-            var e = pool.getElement(i++);
-            if (e == null)
+            var element = pool.getElement(i++);
+            if (element == null)
             {
                 break;
             }
 
-            var drug = e.GetComponent<DragItemPrefab>();
-            if (drug.ItemId == getId)
+            var dragItem = element.GetComponent<DragItemPrefab>();
+            if (dragItem.ItemId == itemId)
             {
-                return e.gameObject;
+                return element.gameObject;
             }
         }
 
@@ -97,16 +97,16 @@ public abstract class UIFeedBase : WindowBase
     {
         HidePanel();
         arrowAnimator.SetActive(false);
-        var objs = GetComponentsInChildren<DragItemPrefab>();
-        foreach (DragItemPrefab obj in objs)
+        var dragItems = GetComponentsInChildren<DragItemPrefab>();
+        foreach (DragItemPrefab dragItem in dragItems)
         {
-            if (!obj.isDrug)
+            if (!dragItem.isDrug)
             {
-                obj.gameObject.SetActive(false);
+                dragItem.gameObject.SetActive(false);
             }
             else
             {
-                obj.ActiveBG(false);
+                dragItem.ActiveBG(false);
             }
         }
     }
@@ -163,10 +163,10 @@ public abstract class UIFeedBase : WindowBase
         {
             while (Input.GetMouseButton(0))
             {
-                var find = GameCamera.instance.GetScreenPointObjects();
-                for (int i = find.Length - 1; i >= 0; i--)
+                var hitObjects = GameCamera.instance.GetScreenPointObjects();
+                for (int i = hitObjects.Length - 1; i >= 0; i--)
                 {
-                    DragHandle(find[i], _reciepeId);
+                    DragHandle(hitObjects[i], _reciepeId);
                 }
 
                 yield return null;
@@ -176,10 +176,10 @@ public abstract class UIFeedBase : WindowBase
         {
             while (Input.GetMouseButton(0))
             {
-                var find = GameCamera.instance.GetScreenPointObject();
-                if (find != null)
+                var hitObject = GameCamera.instance.GetScreenPointObject();
+                if (hitObject != null)
                 {
-                    DragHandle(find, _reciepeId);
+                    DragHandle(hitObject, _reciepeId);
                 }
 
                 yield return null;
@@ -298,28 +298,28 @@ public abstract class UIFeedBase : WindowBase
 
     protected virtual void InitReciept(System.Collections.Generic.List<ItemCraftData> _reciept)
     {
-        var count = 1;
+        var index = 1;
 
         _reciept.Sort();
 
         foreach (var receipt in _reciept)
         {
-            var component = receipt.Components;
-            var drug = recieptItems.getElement(count, true, true).GetComponent<SowItemPrefab>();
+            var components = receipt.Components;
+            var sowItem = recieptItems.getElement(index, true, true).GetComponent<SowItemPrefab>();
 
-            drug.Init(component.Count == 0 ? receipt.Item.id : component[0].id, receipt.Item.id, target);
-            drug.transform.localPosition = GetPosition(ItemCount.One)[0];
-            count++;
+            sowItem.Init(components.Count == 0 ? receipt.Item.id : components[0].id, receipt.Item.id, target);
+            sowItem.transform.localPosition = GetPosition(ItemCount.One)[0];
+            index++;
         }
     }
 
     protected virtual void InitBasket(Sprite _spr)
     {
-        var drug = recieptItems.getElement(0, true, true).GetComponent<SowItemPrefab>();
-        drug.transform.localPosition = GetPosition(ItemCount.One)[0];
-        var _category = target.EntityData.Category;
+        var sowItem = recieptItems.getElement(0, true, true).GetComponent<SowItemPrefab>();
+        sowItem.transform.localPosition = GetPosition(ItemCount.One)[0];
+        var category = target.EntityData.Category;
         
-        drug.Init(_spr, _category);
+        sowItem.Init(_spr, category);
     }
 
     void Unsubscribe()
@@ -344,16 +344,16 @@ public abstract class UIFeedBase : WindowBase
     public virtual void Close()
     {
         base.Close();
-        var objs = GetComponentsInChildren<DragItemPrefab>();
-        foreach (DragItemPrefab obj in objs)
+        var dragItems = GetComponentsInChildren<DragItemPrefab>();
+        foreach (DragItemPrefab dragItem in dragItems)
         {
-            if (!obj.isDrug)
+            if (!dragItem.isDrug)
             {
-                obj.gameObject.SetActive(false);
+                dragItem.gameObject.SetActive(false);
             }
             else
             {
-                obj.OnEndDrag(null);
+                dragItem.OnEndDrag(null);
             }
         }
     }
