@@ -28,17 +28,17 @@ public class SowOrHarwestInterface : UIFeedBase
 
     protected override void DragHandle(GameObject _object, int _reciepeId)
     {
-        var objectentity = _object.GetComponent<EntityView>();
+        var view = _object.GetComponent<EntityView>();
       
-        if (objectentity == null)
+        if (view == null)
         {
             return;
         }
-        if (this.target.EntityData.Category == objectentity.Entity.EntityData.Category)
+        if (this.target.EntityData.Category == view.Entity.EntityData.Category)
         {
-            OnDrag.Execute(objectentity);
+            OnDrag.Execute(view);
 
-            OnRecieptEnter(_reciepeId, objectentity.Entity);
+            OnRecieptEnter(_reciepeId, view.Entity);
         }
 
         HidePanelAndItems();
@@ -83,8 +83,8 @@ public class SowOrHarwestInterface : UIFeedBase
         {
             return;
         }
-        bool p = data.ClaimDropAll(true);
-        if (!p)
+        bool claimed = data.ClaimDropAll(true);
+        if (!claimed)
         {
             UIExtendStorageInterface.Show();
 
