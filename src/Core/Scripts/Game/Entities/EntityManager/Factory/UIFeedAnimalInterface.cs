@@ -52,12 +52,12 @@ public class UIFeedAnimalInterface : SowOrHarwestInterface
         _reciept.Sort();
 
         int index = 1;
-        foreach (ItemCraftData s in _reciept)
+        foreach (ItemCraftData recipe in _reciept)
         {
-            List<Item> comp = s.Components;
+            List<Item> components = recipe.Components;
             var reciept_component = getRecieptItems.getElement(index, true, true).GetComponent<SowItemPrefab>();
-            reciept_component.Init(comp.Count == 0 ? s.Item.id :comp[0].id, 
-                s.Item.id, target, foodActive);
+            reciept_component.Init(components.Count == 0 ? recipe.Item.id :components[0].id, 
+                recipe.Item.id, target, foodActive);
 
             reciept_component.transform.localPosition =
                 UIFeedBase.GetPosition(UIFeedBase.ItemCount.Two)[0];
@@ -107,21 +107,21 @@ public class UIFeedAnimalInterface : SowOrHarwestInterface
         ComponentJobQueueData closeToHarvest = null;
         int bestTimer = int.MaxValue;
 
-        foreach (var d in targetJobs)
+        foreach (var queue in targetJobs)
         {
-            if (d.GotDrop())
+            if (queue.GotDrop())
             {
                 gotDrops = true;
             }
             else
             {
-                var curr = d.GetCurrentJob();
-                if (curr != null)
+                var currentJob = queue.GetCurrentJob();
+                if (currentJob != null)
                 {
-                    if (curr.Timer < bestTimer)
+                    if (currentJob.Timer < bestTimer)
                     {
-                        closeToHarvest = d;
-                        bestTimer = curr.Timer;
+                        closeToHarvest = queue;
+                        bestTimer = currentJob.Timer;
                     }
                 }
                 else
