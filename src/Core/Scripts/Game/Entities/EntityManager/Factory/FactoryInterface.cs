@@ -77,8 +77,8 @@ public class FactoryInterface : WindowBase
 
     IEnumerator RecieptInit()
     {
-        var reciepe = entityBase.EntityData.GetSettings<ComponentJobQueueSettings>();
-        var count = InitReciept(reciepe.RecipeList);
+        var settings = entityBase.EntityData.GetSettings<ComponentJobQueueSettings>();
+        var count = InitReciept(settings.RecipeList);
         recieptItems.GetComponent<GridLayoutGroup>().startAxis = count > 2 ? GridLayoutGroup.Axis.Vertical : GridLayoutGroup.Axis.Horizontal;
         yield return new WaitForSeconds(AnimationTime);
         TaskInit();
@@ -147,10 +147,10 @@ public class FactoryInterface : WindowBase
 
     protected void DragHandle(GameObject _object, int _reciepeId)
     {
-        EntityView _view = _object.GetComponent<EntityView>();
-        if (_view != null)
+        EntityView view = _object.GetComponent<EntityView>();
+        if (view != null)
         {
-            startJob = entityBase.ViewObject == _view;
+            startJob = entityBase.ViewObject == view;
 
             if (taskPanel.nextSlot() != null)
             {
