@@ -29,24 +29,24 @@ public class TaskPanel : MonoBehaviour
             }
         }
 
-        var temp = jobData.GetJobs() != null ? new Queue<EntityJob>(jobData.GetJobs()) : null;
+        var jobs = jobData.GetJobs() != null ? new Queue<EntityJob>(jobData.GetJobs()) : null;
 
-        if (temp != null && temp.Count > 0)
+        if (jobs != null && jobs.Count > 0)
         {
-            currentItem.InitCurrentJob(temp.Dequeue());
-            foreach(var c in slots)
+            currentItem.InitCurrentJob(jobs.Dequeue());
+            foreach(var slot in slots)
             {
-                if (temp.Count > 0)
+                if (jobs.Count > 0)
                 {
-                    c.InitNextJobs(temp.Dequeue().ID);
+                    slot.InitNextJobs(jobs.Dequeue().ID);
                 }
-                else if (c.open)
+                else if (slot.open)
                 {
-                    c.Empty = true;
+                    slot.Empty = true;
                 }
                 else
                 {
-                    c.Clear();
+                    slot.Clear();
                 }
             }
 
@@ -54,15 +54,15 @@ public class TaskPanel : MonoBehaviour
         else
         {
             currentItem.Empty = true;
-            foreach (var c in slots)
+            foreach (var slot in slots)
             {
-                if (c.open)
+                if (slot.open)
                 {
-                    c.Empty = true;
+                    slot.Empty = true;
                 }
                 else
                 {
-                    c.Clear();
+                    slot.Clear();
                 }
             }
         }
