@@ -109,9 +109,9 @@ public class SowItemPrefab : DragItemPrefab
     public override void OnPointerDown(PointerEventData eventData)
     {
         MaximazeIcon();
-        var canv = UIMainInterface.MainInterface.myCanvas;
-        myCanvasTransform = canv.transform as RectTransform;
-        worldCamera = canv.worldCamera;
+        var canvas = UIMainInterface.MainInterface.myCanvas;
+        myCanvasTransform = canvas.transform as RectTransform;
+        worldCamera = canvas.worldCamera;
     }
 
     //Когда кликают по объекту
