@@ -14,9 +14,9 @@ public class ItemPrefab : GUIItem, IPointerClickHandler
 
     protected int myId = -1;
     
-    public void Init(Mimenia.SDK.Items.Item component)
+    public void Init(Mimenia.SDK.Items.Item item)
     {
-        Init(component.id, (int)component.Count);
+        Init(item.id, (int)item.Count);
     }
 
     public virtual void Init(int id, int need)
