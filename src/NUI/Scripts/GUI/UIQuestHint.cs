@@ -79,24 +79,24 @@ public class UIQuestHint : WindowBase, IPointerClickHandler
             hintTransform.transform.position=pos;
     }
 
-    public void Init(QuestActions.Objective obj)
+    public void Init(QuestActions.Objective objective)
     {
         titleText.gameObject.SetActive(false);
         Open();
-        if (obj.Owner is QuestLogicUseRecipe)
+        if (objective.Owner is QuestLogicUseRecipe)
         {
-            var logic = (QuestLogicUseRecipe)obj.Owner;
+            var logic = (QuestLogicUseRecipe)objective.Owner;
             InitItem(logic.Item.id);
         }
-        else if (obj.Owner is QuestLogicBuild)
+        else if (objective.Owner is QuestLogicBuild)
         {
-            var logic = (QuestLogicBuild) obj.Owner;
+            var logic = (QuestLogicBuild) objective.Owner;
             InitEntity(logic.Data.id);
         }
-        else if (obj.Owner is QuestLogicUseClicker)
+        else if (objective.Owner is QuestLogicUseClicker)
         {
-            var log = (QuestLogicUseClicker)obj.Owner;
-            var types = log.ClickerTypes;
+            var logic = (QuestLogicUseClicker)objective.Owner;
+            var types = logic.ClickerTypes;
             var drop = ToolsDropper.GetAllDropItems(types.Get(0));
             if (drop != null && drop.Length > 0)
             {
@@ -105,7 +105,7 @@ public class UIQuestHint : WindowBase, IPointerClickHandler
            
         }
 
-        descriptionText.text = obj.Hint ?? String.Empty;
+        descriptionText.text = objective.Hint ?? String.Empty;
     }
 
     public void Init(int id, bool isEntity)
@@ -120,8 +120,8 @@ public class UIQuestHint : WindowBase, IPointerClickHandler
 
     private void InitProducer(Sprite icon)
     {
-        var user = (UIItemsSprite)ItemsList.getElement(0);
-        user.Init(icon);
+        var itemSprite = (UIItemsSprite)ItemsList.getElement(0);
+        itemSprite.Init(icon);
     }
 
     private void InitItem(int id)
@@ -156,16 +156,16 @@ public class UIQuestHint : WindowBase, IPointerClickHandler
         }
     }
 
-    private void InitReciept(List<ItemCraftData> st)
+    private void InitReciept(List<ItemCraftData> recipes)
     {
-        st.Sort();
-        if (st != null && st.Count > 0)
+        recipes.Sort();
+        if (recipes != null && recipes.Count > 0)
         {
-            var count = st.Count > 3 ? 3 : st.Count;
+            var count = recipes.Count > 3 ? 3 : recipes.Count;
             for (int i = 0; i < count; i++)
             {
-                var user = (UIItemsSprite)ItemsList.getElement(i);
-                user.Init(ItemDatabase.instance[st[i].Item.id].icon);
+                var itemSprite = (UIItemsSprite)ItemsList.getElement(i);
+                itemSprite.Init(ItemDatabase.instance[recipes[i].Item.id].icon);
             }
         }
     }
