@@ -72,11 +72,11 @@ public class UIItemHint : WindowBase, IPointerClickHandler
         titleText.enabled = true;
         titleText.text = myItem.name.CapitalLocalize();
 
-        string des;
+        string description;
         Sprite icon;
 
-        myItem.GetDecription(myType, out des, out icon);
-        descriptionText.text = des;
+        myItem.GetDecription(myType, out description, out icon);
+        descriptionText.text = description;
         descriptionText.enabled = true;
         image.enabled = true;
         image.sprite = icon;
@@ -110,7 +110,7 @@ public class UIItemHint : WindowBase, IPointerClickHandler
 
     private void OnInit()
     {
-        owner = Opened.Find(_base => (_base.Settings & WindowSettings.Secondary) == 0);
+        owner = Opened.Find(window => (window.Settings & WindowSettings.Secondary) == 0);
 
         transform.SetAsLastSibling();
         SetPosition();
