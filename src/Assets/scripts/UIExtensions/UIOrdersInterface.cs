@@ -40,8 +40,8 @@ public class UIOrdersInterface : WindowBase {
     static UIOrdersInterface instance;
     public static QuestInfo Selected {
         get {
-            var answer = GUIManager.Instanse.GetWindow<UIOrdersInterface>().selected;
-            return questList.IsInRange(answer) ? questList[answer] : null;
+            var index = GUIManager.Instanse.GetWindow<UIOrdersInterface>().selected;
+            return questList.IsInRange(index) ? questList[index] : null;
         }
     }
 
@@ -201,22 +201,22 @@ public class UIOrdersInterface : WindowBase {
         if (index == selected && index != -1) 
             return;
         selected = index;
-        var o = questList[index];
+        var quest = questList[index];
         
         progressBar.Active = true;
         detailPanel.SetActive(false);
-        progressBar.Init(o, index, Airplane.instance.gameObject, StatisticTag.REFRESH);
+        progressBar.Init(quest, index, Airplane.instance.gameObject, StatisticTag.REFRESH);
     }
 
     int CurrentOrder() {
-        var answer = 0;
+        var index = 0;
         foreach (var quest in questList) {
             if (quest.ready && quest.time <= 0) {
-                answer = questList.IndexOf(quest);
-                return answer;
+                index = questList.IndexOf(quest);
+                return index;
             }
         }
-        return answer;
+        return index;
     }
 
     void Select(int index) {
@@ -256,8 +256,8 @@ public class UIOrdersInterface : WindowBase {
         for (var i = 0; i < quest.tasks.Count; i++) {
             var task = quest.tasks[i];
             var item = DataManager.items[task.itemID];
-            var question = (UIOrderTaskItem)requiredItemsList.getElement(i);
-            question.Set(i, task.itemID, Player.Current.Items.ItemCount(task.itemID), task.itemCount, item.icon);
+            var taskItem = (UIOrderTaskItem)requiredItemsList.getElement(i);
+            taskItem.Set(i, task.itemID, Player.Current.Items.ItemCount(task.itemID), task.itemCount, item.icon);
         }
         onSendOrder = () => {
             if (!questManager.isReady) return;
