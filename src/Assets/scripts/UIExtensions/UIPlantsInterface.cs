@@ -30,12 +30,12 @@ public class UIPlantsInterface : UIFeedBase {
     }
 
     protected override void SetTargets(EntityBase _entity) {
-        var answer = Player.Current.Entities.GetEntities(_entity.EntityData.Category, _entity.GetData<ComponentJobQueueData>().Settings.RecipeList[0].Item.Data.TagMask);
-        targets = new EntityBase[answer.Count];
-        answer.Remove(_entity);
+        var entities = Player.Current.Entities.GetEntities(_entity.EntityData.Category, _entity.GetData<ComponentJobQueueData>().Settings.RecipeList[0].Item.Data.TagMask);
+        targets = new EntityBase[entities.Count];
+        entities.Remove(_entity);
         targets[0] = _entity;
-        for (var i = 0; i < answer.Count; i++) 
-            targets[i + 1] = answer[i];
+        for (var i = 0; i < entities.Count; i++) 
+            targets[i + 1] = entities[i];
     }
 
     EntityPlant CheckPlantTargets(GameObject _object) {
