@@ -61,10 +61,10 @@ namespace Mimenia.SDK.Road
 			Points.Clear();
 			if (pPoints != null && pPoints.Length > 0)
 			{
-				foreach (Vector2 arg in pPoints)
+				foreach (Vector2 gridPoint in pPoints)
 				{
-					RoadPoint p = new RoadPoint(arg, this);
-					AddPoint(p);
+					RoadPoint roadPoint = new RoadPoint(gridPoint, this);
+					AddPoint(roadPoint);
 				}
 			}
 		}
@@ -87,69 +87,69 @@ namespace Mimenia.SDK.Road
 
 		public List<RoadPoint> GetLine(RoadPoint roadPoint)
 		{
-			List<RoadPoint> list = new List<RoadPoint>();
+			List<RoadPoint> line = new List<RoadPoint>();
 			if (roadPoint == null || roadPoint.NotDeleted)
 			{
-				return list;
+				return line;
 			}
-			list.Add(roadPoint);
-			RoadPoint item;
+			line.Add(roadPoint);
+			RoadPoint cell;
 			if (HavePoint(roadPoint.Point + Vector2.left*CellWidth) || HavePoint(roadPoint.Point + Vector2.right*CellWidth))
 			{
-				for (item = new RoadPoint(roadPoint.Point + Vector2.left*CellWidth, this);
-					HavePoint(item.Point) &&
-					!Points[PointAddress(item.Point)].NotDeleted &&
-					!HavePoint(item.Point + Vector2.up*CellHeight) &&
-					!HavePoint(item.Point + Vector2.down*CellHeight);
-					item = new RoadPoint(item.Point + Vector2.left*CellWidth, this))
+				for (cell = new RoadPoint(roadPoint.Point + Vector2.left*CellWidth, this);
+					HavePoint(cell.Point) &&
+					!Points[PointAddress(cell.Point)].NotDeleted &&
+					!HavePoint(cell.Point + Vector2.up*CellHeight) &&
+					!HavePoint(cell.Point + Vector2.down*CellHeight);
+					cell = new RoadPoint(cell.Point + Vector2.left*CellWidth, this))
 				{
-					list.Add(item);
+					line.Add(cell);
 				}
-				for (item = new RoadPoint(roadPoint.Point + Vector2.right*CellWidth, this);
-					HavePoint(item.Point) &&
-					!Points[PointAddress(item.Point)].NotDeleted &&
-					!HavePoint(item.Point + Vector2.up*CellHeight) &&
-					!HavePoint(item.Point + Vector2.down*CellHeight);
-					item = new RoadPoint(item.Point + Vector2.right*CellWidth, this))
+				for (cell = new RoadPoint(roadPoint.Point + Vector2.right*CellWidth, this);
+					HavePoint(cell.Point) &&
+					!Points[PointAddress(cell.Point)].NotDeleted &&
+					!HavePoint(cell.Point + Vector2.up*CellHeight) &&
+					!HavePoint(cell.Point + Vector2.down*CellHeight);
+					cell = new RoadPoint(cell.Point + Vector2.right*CellWidth, this))
 				{
-					list.Add(item);
+					line.Add(cell);
 				}
 			}
 			else
 			{
-				for (item = new RoadPoint(roadPoint.Point + Vector2.up*CellHeight, this);
-					HavePoint(item.Point) &&
-					!Points[PointAddress(item.Point)].NotDeleted &&
-					!HavePoint(item.Point + Vector2.right*CellWidth) &&
-					!HavePoint(item.Point + Vector2.left*CellWidth);
-					item = new RoadPoint(item.Point + Vector2.up*CellHeight, this))
+				for (cell = new RoadPoint(roadPoint.Point + Vector2.up*CellHeight, this);
+					HavePoint(cell.Point) &&
+					!Points[PointAddress(cell.Point)].NotDeleted &&
+					!HavePoint(cell.Point + Vector2.right*CellWidth) &&
+					!HavePoint(cell.Point + Vector2.left*CellWidth);
+					cell = new RoadPoint(cell.Point + Vector2.up*CellHeight, this))
 				{
-					list.Add(item);
+					line.Add(cell);
 				}
-				for (item = new RoadPoint(roadPoint.Point + Vector2.down*CellHeight, this);
-					HavePoint(item.Point) &&
-					!Points[PointAddress(item.Point)].NotDeleted &&
-					!HavePoint(item.Point + Vector2.right*CellWidth) &&
-					!HavePoint(item.Point + Vector2.left*CellWidth);
-					item = new RoadPoint(item.Point + Vector2.down*CellHeight, this))
+				for (cell = new RoadPoint(roadPoint.Point + Vector2.down*CellHeight, this);
+					HavePoint(cell.Point) &&
+					!Points[PointAddress(cell.Point)].NotDeleted &&
+					!HavePoint(cell.Point + Vector2.right*CellWidth) &&
+					!HavePoint(cell.Point + Vector2.left*CellWidth);
+					cell = new RoadPoint(cell.Point + Vector2.down*CellHeight, this))
 				{
-					list.Add(item);
+					line.Add(cell);
 				}
 			}
-			return list;
+			return line;
 		}
 
 		protected void SelectRoadPart()
 		{
-			Vector3 vector = GameCamera.instance.ScreenPointToNavCoord();
-			RoadPoint roadPoint = GetRoadPoint(vector);
+			Vector3 clickPoint = GameCamera.instance.ScreenPointToNavCoord();
+			RoadPoint roadPoint = GetRoadPoint(clickPoint);
 			CurrentPoint = roadPoint;
 			if (roadPoint != null)
 			{
-				RoadPoint[] array = GetLine(roadPoint).ToArray();
-				if (array.Length > 0)
+				RoadPoint[] line = GetLine(roadPoint).ToArray();
+				if (line.Length > 0)
 				{
-					RoadHighlight.instance.HighlightLine(array);
+					RoadHighlight.instance.HighlightLine(line);
 				}
 			}
 		}
@@ -195,12 +195,12 @@ namespace Mimenia.SDK.Road
 
 		protected RoadPoint GetRoadPoint(Vector3 worldPoint)
 		{
-			RoadPoint roadPoint = new RoadPoint(worldPoint, this);
-			foreach (RoadPoint roadPoint2 in Points.Values)
+			RoadPoint snapped = new RoadPoint(worldPoint, this);
+			foreach (RoadPoint point in Points.Values)
 			{
-				if (roadPoint2.Point == roadPoint.Point)
+				if (point.Point == snapped.Point)
 				{
-					return roadPoint2;
+					return point;
 				}
 			}
 			return null;
@@ -247,21 +247,21 @@ namespace Mimenia.SDK.Road
 
 		protected virtual RoadPoint[] GetSortedByDistancePoints(RoadPoint currentPoint)
 		{
-			RoadPoint[] array = new RoadPoint[Points.Count];
-			Points.Values.CopyTo(array, 0);
-			for (int i = 0; i < array.Length - 1; i++)
+			RoadPoint[] sorted = new RoadPoint[Points.Count];
+			Points.Values.CopyTo(sorted, 0);
+			for (int i = 0; i < sorted.Length - 1; i++)
 			{
-				for (int j = 0; j < array.Length - i - 1; j++)
+				for (int j = 0; j < sorted.Length - i - 1; j++)
 				{
-					if (Vector2.Distance(array[j].Point, currentPoint.Point) > Vector2.Distance(array[j + 1].Point, currentPoint.Point))
+					if (Vector2.Distance(sorted[j].Point, currentPoint.Point) > Vector2.Distance(sorted[j + 1].Point, currentPoint.Point))
 					{
-						RoadPoint roadPoint = array[j];
-						array[j] = array[j + 1];
-						array[j + 1] = roadPoint;
+						RoadPoint farther = sorted[j];
+						sorted[j] = sorted[j + 1];
+						sorted[j + 1] = farther;
 					}
 				}
 			}
-			return array;
+			return sorted;
 		}
 
 		public virtual bool HaveNeiberhoods(RoadPoint roadPoint)
@@ -271,34 +271,34 @@ namespace Mimenia.SDK.Road
 
 		protected List<RoadPoint> GetRoadForPoint()
 		{
-			List<RoadPoint> list = new List<RoadPoint>();
-			RoadPoint roadPoint = null;
+			List<RoadPoint> path = new List<RoadPoint>();
+			RoadPoint nearest = null;
 			if (CurrentPoint == null)
 			{
-				return list;
+				return path;
 			}
 			RoadPoint[] sortedByDistancePoints = GetSortedByDistancePoints(CurrentPoint);
 			if (sortedByDistancePoints == null)
 			{
-				return list;
+				return path;
 			}
-			roadPoint = sortedByDistancePoints.First<RoadPoint>(null);
-			list = new RoadSearcher(this, roadPoint).FindPath(CurrentPoint);
-			if (roadPoint != null && list.Contains(roadPoint))
+			nearest = sortedByDistancePoints.First<RoadPoint>(null);
+			path = new RoadSearcher(this, nearest).FindPath(CurrentPoint);
+			if (nearest != null && path.Contains(nearest))
 			{
-				list.Remove(roadPoint);
+				path.Remove(nearest);
 			}
-			if (list != null && list.Count == 0)
+			if (path != null && path.Count == 0)
 			{
-				list.Add(CurrentPoint);
+				path.Add(CurrentPoint);
 			}
-			return list;
+			return path;
 		}
 
 		public virtual void CancelChanges()
 		{
-			RoadPoint[] array = new RoadPoint[Points.Count];
-			Points.Values.CopyTo(array, 0);
+			RoadPoint[] allPoints = new RoadPoint[Points.Count];
+			Points.Values.CopyTo(allPoints, 0);
 			foreach (RoadPoint roadPoint in UnconfirmedPoints)
 			{
 				Points.Remove(PointAddress(roadPoint.Point));
@@ -325,9 +325,9 @@ namespace Mimenia.SDK.Road
 			}
 			if (_mesh == null)
 			{
-				MeshFilter component = GetComponent<MeshFilter>();
-				component.sharedMesh = new Mesh();
-				_mesh = component.sharedMesh;
+				MeshFilter meshFilter = GetComponent<MeshFilter>();
+				meshFilter.sharedMesh = new Mesh();
+				_mesh = meshFilter.sharedMesh;
 			}
 			_mesh.Clear();
 			int count = Points.Count;
@@ -335,73 +335,73 @@ namespace Mimenia.SDK.Road
 			{
 				ReCalPointTypes();
 			}
-			Vector3[] array = new Vector3[count*4];
-			int[] array2 = new int[count*6];
-			Vector2[] array3 = new Vector2[count*4];
-			int num = 0;
-			int num2 = 0;
-			int num3 = 0;
+			Vector3[] vertices = new Vector3[count*4];
+			int[] triangles = new int[count*6];
+			Vector2[] uvs = new Vector2[count*4];
+			int vertexIndex = 0;
+			int uvIndex = 0;
+			int triangleIndex = 0;
 			foreach (RoadPoint roadPoint in Points.Values)
 			{
 				RoadPointSettings pointSetting = GetPointSetting(Settings, roadPoint);
 				Rect pointRect = roadPoint.GetPointRect();
-				array2[num3++] = num + 2;
-				array2[num3++] = num + 1;
-				array2[num3++] = num;
-				array2[num3++] = num;
-				array2[num3++] = num + 3;
-				array2[num3++] = num + 2;
-				array[num++] = new Vector3(pointRect.xMin, 0f, pointRect.yMin);
-				array[num++] = new Vector3(pointRect.xMax, 0f, pointRect.yMin);
-				array[num++] = new Vector3(pointRect.xMax, 0f, pointRect.yMax);
-				array[num++] = new Vector3(pointRect.xMin, 0f, pointRect.yMax);
-				Rect uvs = pointSetting.sprite.UVs(Vector2.one*0.5f);
-				Vector2 vector = new Vector2(uvs.xMin, uvs.yMin);
-				Vector2 vector2 = new Vector2(uvs.xMax, uvs.yMin);
-				Vector2 vector3 = new Vector2(uvs.xMax, uvs.yMax);
-				Vector2 vector4 = new Vector2(uvs.xMin, uvs.yMax);
+				triangles[triangleIndex++] = vertexIndex + 2;
+				triangles[triangleIndex++] = vertexIndex + 1;
+				triangles[triangleIndex++] = vertexIndex;
+				triangles[triangleIndex++] = vertexIndex;
+				triangles[triangleIndex++] = vertexIndex + 3;
+				triangles[triangleIndex++] = vertexIndex + 2;
+				vertices[vertexIndex++] = new Vector3(pointRect.xMin, 0f, pointRect.yMin);
+				vertices[vertexIndex++] = new Vector3(pointRect.xMax, 0f, pointRect.yMin);
+				vertices[vertexIndex++] = new Vector3(pointRect.xMax, 0f, pointRect.yMax);
+				vertices[vertexIndex++] = new Vector3(pointRect.xMin, 0f, pointRect.yMax);
+				Rect uvRect = pointSetting.sprite.UVs(Vector2.one*0.5f);
+				Vector2 uvBottomLeft = new Vector2(uvRect.xMin, uvRect.yMin);
+				Vector2 uvBottomRight = new Vector2(uvRect.xMax, uvRect.yMin);
+				Vector2 uvTopRight = new Vector2(uvRect.xMax, uvRect.yMax);
+				Vector2 uvTopLeft = new Vector2(uvRect.xMin, uvRect.yMax);
 				if (pointSetting.rotateRight)
 				{
-					Vector2 vector5 = vector;
-					vector = vector4;
-					vector4 = vector3;
-					vector3 = vector2;
-					vector2 = vector5;
+					Vector2 swap = uvBottomLeft;
+					uvBottomLeft = uvTopLeft;
+					uvTopLeft = uvTopRight;
+					uvTopRight = uvBottomRight;
+					uvBottomRight = swap;
 				}
 				else if (pointSetting.rotateLeft)
 				{
-					Vector2 vector5 = vector;
-					vector = vector2;
-					vector2 = vector3;
-					vector3 = vector4;
-					vector4 = vector5;
+					Vector2 swap = uvBottomLeft;
+					uvBottomLeft = uvBottomRight;
+					uvBottomRight = uvTopRight;
+					uvTopRight = uvTopLeft;
+					uvTopLeft = swap;
 				}
 				if (pointSetting.flipX)
 				{
-					Vector2 vector5 = vector4;
-					vector4 = vector3;
-					vector3 = vector5;
-					vector5 = vector;
-					vector = vector2;
-					vector2 = vector5;
+					Vector2 swap = uvTopLeft;
+					uvTopLeft = uvTopRight;
+					uvTopRight = swap;
+					swap = uvBottomLeft;
+					uvBottomLeft = uvBottomRight;
+					uvBottomRight = swap;
 				}
 				if (pointSetting.flipY)
 				{
-					Vector2 vector5 = vector4;
-					vector4 = vector;
-					vector = vector5;
-					vector5 = vector3;
-					vector3 = vector2;
-					vector2 = vector5;
+					Vector2 swap = uvTopLeft;
+					uvTopLeft = uvBottomLeft;
+					uvBottomLeft = swap;
+					swap = uvTopRight;
+					uvTopRight = uvBottomRight;
+					uvBottomRight = swap;
 				}
-				array3[num2++] = vector;
-				array3[num2++] = vector2;
-				array3[num2++] = vector3;
-				array3[num2++] = vector4;
+				uvs[uvIndex++] = uvBottomLeft;
+				uvs[uvIndex++] = uvBottomRight;
+				uvs[uvIndex++] = uvTopRight;
+				uvs[uvIndex++] = uvTopLeft;
 			}
-			_mesh.vertices = array;
-			_mesh.triangles = array2;
-			_mesh.uv = array3;
+			_mesh.vertices = vertices;
+			_mesh.triangles = triangles;
+			_mesh.uv = uvs;
 			_mesh.RecalculateNormals();
 			_mesh.RecalculateBounds();
 		}
@@ -409,23 +409,23 @@ namespace Mimenia.SDK.Road
 		protected JsonObject Serialize(RoadPoint[] points, string key)
 		{
 			JsonArray jsonArray = new JsonArray(points.Length);
-			int num = 0;
+			int count = 0;
 			foreach (RoadPoint roadPoint in points)
 			{
-				float[] arg = new float[]
+				float[] coords = new float[]
 				{
 					roadPoint.Point.x,
 					roadPoint.Point.y
 				};
-				JsonArray item = new JsonArray
+				JsonArray pointData = new JsonArray
 				{
-					arg[0],
-					arg[1],
+					coords[0],
+					coords[1],
 					roadPoint.IsCross,
 					roadPoint.NotDeleted
 				};
-				jsonArray.Add(item);
-				num++;
+				jsonArray.Add(pointData);
+				count++;
 			}
 			return new JsonObject
 			{
@@ -442,31 +442,31 @@ namespace Mimenia.SDK.Road
 			JsonArray jsonArray = _data.Get<JsonArray>(key, null);
 			if (jsonArray != null)
 			{
-				foreach (JsonArray jsonArray2 in jsonArray)
+				foreach (JsonArray pointData in jsonArray)
 				{
-					if (jsonArray2.Count < 3)
+					if (pointData.Count < 3)
 					{
-						Debug.LogError("Error when deserializting the road. Point doesn't have 3 values: " + jsonArray2.ToString());
+						Debug.LogError("Error when deserializting the road. Point doesn't have 3 values: " + pointData.ToString());
 					}
 					else
 					{
-						float num = jsonArray2[0].Cast(0f);
-						float num2 = jsonArray2[1].Cast(0f);
-						RoadPoint roadPoint = new RoadPoint(new Vector2(num, num2), this);
-						roadPoint.IsCross = jsonArray2[2].Cast(false);
-						if (jsonArray2.Count > 3)
+						float x = pointData[0].Cast(0f);
+						float y = pointData[1].Cast(0f);
+						RoadPoint roadPoint = new RoadPoint(new Vector2(x, y), this);
+						roadPoint.IsCross = pointData[2].Cast(false);
+						if (pointData.Count > 3)
 						{
-							roadPoint.NotDeleted = jsonArray2[3].Cast(false);
+							roadPoint.NotDeleted = pointData[3].Cast(false);
 						}
 						AddPoint(roadPoint);
 					}
 				}
-				foreach (RoadPoint roadPoint2 in InitPoints)
+				foreach (RoadPoint initPoint in InitPoints)
 				{
-					if (Points.ContainsKey(PointAddress(roadPoint2.Point)))
+					if (Points.ContainsKey(PointAddress(initPoint.Point)))
 					{
-						Points[PointAddress(roadPoint2.Point)].Type = roadPoint2.Type;
-						Points[PointAddress(roadPoint2.Point)].NotDeleted = roadPoint2.NotDeleted;
+						Points[PointAddress(initPoint.Point)].Type = initPoint.Type;
+						Points[PointAddress(initPoint.Point)].NotDeleted = initPoint.NotDeleted;
 					}
 				}
 			}
