@@ -51,10 +51,10 @@ public class RoadHighlight : MonoBehaviour
 		{
 			return;
 		}
-		RoadPoint roadPoint = roadPoints.First<RoadPoint>(null);
-		RoadBase road = roadPoint.Road;
+		RoadPoint first = roadPoints.First<RoadPoint>(null);
+		RoadBase road = first.Road;
 		Vector2 size;
-		if (road.HavePoint(roadPoint.Point + Vector2.left*road.CellWidth) || road.HavePoint(roadPoint.Point + Vector2.right*road.CellWidth))
+		if (road.HavePoint(first.Point + Vector2.left*road.CellWidth) || road.HavePoint(first.Point + Vector2.right*road.CellWidth))
 		{
 			size = new Vector2(road.CellWidth*roadPoints.Length, road.CellHeight);
 		}
@@ -62,21 +62,21 @@ public class RoadHighlight : MonoBehaviour
 		{
 			size = new Vector2(road.CellWidth, road.CellHeight*roadPoints.Length);
 		}
-		float num = float.MaxValue;
-		float num2 = float.MaxValue;
-		foreach (RoadPoint roadPoint2 in roadPoints)
+		float minX = float.MaxValue;
+		float minY = float.MaxValue;
+		foreach (RoadPoint point in roadPoints)
 		{
-			if (roadPoint2.PointToWorld.x < num)
+			if (point.PointToWorld.x < minX)
 			{
-				num = roadPoint2.PointToWorld.x;
+				minX = point.PointToWorld.x;
 			}
-			if (roadPoint2.PointToWorld.y < num2)
+			if (point.PointToWorld.y < minY)
 			{
-				num2 = roadPoint2.PointToWorld.y;
+				minY = point.PointToWorld.y;
 			}
 		}
-		Vector3 b = new Vector3(num + (size.x - road.CellWidth)/2f, 0f, num2 + (size.y - road.CellHeight)/2f);
-		ShowHighlight(b, size);
+		Vector3 center = new Vector3(minX + (size.x - road.CellWidth)/2f, 0f, minY + (size.y - road.CellHeight)/2f);
+		ShowHighlight(center, size);
 	}
 
 	public void HideDeleteButton()
