@@ -25,8 +25,7 @@ namespace Pathfinding
 		{
 			get
 			{
-				ModifierData modifierData = ModifierData.VectorPath;
-				return modifierData | ModifierData.StrictVectorPath;
+				return ModifierData.VectorPath | ModifierData.StrictVectorPath;
 			}
 		}
 
@@ -37,47 +36,47 @@ namespace Pathfinding
 				Debug.LogWarning("Can't process NULL path (has another modifier logged an error?)");
 				return;
 			}
-			List<Vector3> list = null;
-			list = OffsetPath(p.vectorPath);
-			if (list != p.vectorPath)
+			List<Vector3> shiftedPath = null;
+			shiftedPath = OffsetPath(p.vectorPath);
+			if (shiftedPath != p.vectorPath)
 			{
 				ListPool<Vector3>.Release(p.vectorPath);
-				p.vectorPath = list;
+				p.vectorPath = shiftedPath;
 			}
 		}
 
 		public List<Vector3> OffsetPath(List<Vector3> path)
 		{
-			List<Vector3> list = ListPool<Vector3>.Claim();
-			list.Add(path[0]);
+			List<Vector3> result = ListPool<Vector3>.Claim();
+			result.Add(path[0]);
 			for (int i = 0; i < path.Count; i++)
 			{
-				Vector3 vector;
+				Vector3 direction;
 				if (i == 0)
 				{
-					vector = path.GetClamped(i + 1, default(Vector3)) - path[i];
+					direction = path.GetClamped(i + 1, default(Vector3)) - path[i];
 				}
 				else
 				{
-					vector = path[i] - path[i - 1];
+					direction = path[i] - path[i - 1];
 				}
-				Vector3 vector2;
+				Vector3 smoothDirection;
 				if (i == 0)
 				{
-					vector2 = path.GetClamped(i + 1, default(Vector3)) - path.GetClamped(i, default(Vector3));
+					smoothDirection = path.GetClamped(i + 1, default(Vector3)) - path.GetClamped(i, default(Vector3));
 				}
 				else
 				{
-					vector2 = (path.GetClamped(i + 2, default(Vector3)) - path.GetClamped(i, default(Vector3)))*0.3f + (path.GetClamped(i + 1, default(Vector3)) - path.GetClamped(i - 1, default(Vector3)))*0.7f;
+					smoothDirection = (path.GetClamped(i + 2, default(Vector3)) - path.GetClamped(i, default(Vector3)))*0.3f + (path.GetClamped(i + 1, default(Vector3)) - path.GetClamped(i - 1, default(Vector3)))*0.7f;
 				}
-				vector.Normalize();
-				vector2.Normalize();
-				Vector3 vector3 = new Vector3(vector.z, 0f, -vector.x);
-				float num = 1f - Mathf.Max(Vector3.Dot(vector3, vector2), 0f)*3f - Mathf.Min(Vector3.Dot(vector3, vector2), 0f)*2f;
-				vector = new Vector3(vector2.z, 0f, -vector2.x)*Offset*num + AbsoluteOffsetX*Mathf.Abs(Vector3.Dot(vector, Vector3.right)) + AbsoluteOffsetZ*Mathf.Abs(Vector3.Dot(vector, Vector3.forward));
-				list.Add(path[i] + vector);
+				direction.Normalize();
+				smoothDirection.Normalize();
+				Vector3 side = new Vector3(direction.z, 0f, -direction.x);
+				float offsetScale = 1f - Mathf.Max(Vector3.Dot(side, smoothDirection), 0f)*3f - Mathf.Min(Vector3.Dot(side, smoothDirection), 0f)*2f;
+				Vector3 offset = new Vector3(smoothDirection.z, 0f, -smoothDirection.x)*Offset*offsetScale + AbsoluteOffsetX*Mathf.Abs(Vector3.Dot(direction, Vector3.right)) + AbsoluteOffsetZ*Mathf.Abs(Vector3.Dot(direction, Vector3.forward));
+				result.Add(path[i] + offset);
 			}
-			return list;
+			return result;
 		}
 	}
 }
