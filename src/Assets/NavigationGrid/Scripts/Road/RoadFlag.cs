@@ -16,8 +16,8 @@ public class RoadFlag : RoadFlagBase
 			this.lastMousePosition = GameCamera.instance.ScreenPointToNavCoord();
 			return;
 		}
-		float num = Vector3.Distance(this.lastMousePosition, GameCamera.instance.ScreenPointToNavCoord(Input.mousePosition));
-		if (num < TheRoad.Instance.CellWidth/2f)
+		float distance = Vector3.Distance(this.lastMousePosition, GameCamera.instance.ScreenPointToNavCoord(Input.mousePosition));
+		if (distance < TheRoad.Instance.CellWidth/2f)
 		{
 			return;
 		}
