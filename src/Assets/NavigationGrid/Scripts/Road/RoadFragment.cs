@@ -14,8 +14,7 @@ public class RoadFragment : RoadBase
 		{
 			Vector2.zero
 		});
-		RoadPointSettings[] settings = TheRoad.Instance.Settings;
-		ReBuild(true, settings);
+		ReBuild(true, TheRoad.Instance.Settings);
 	}
 
 	protected override void CheckCross(RoadPoint roadPoint)
