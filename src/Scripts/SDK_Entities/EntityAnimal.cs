@@ -161,7 +161,7 @@ public class EntityAnimal : EntityBase
 	{
 		var viewObject = Instantiate(_entity.prefab);
 		unit = viewObject.GetComponent<YardUnit>();
-		if (unit == null) unit = (YardUnit)viewObject.AddComponent<YardUnit>();
+		if (unit == null) unit = viewObject.AddComponent<YardUnit>();
 		unit.InitManual();
 		return unit.gameObject;
 	}
