@@ -111,9 +111,9 @@ public class TownUnit : Unit {
     }
 
     public override void Move(BezierPath _path) {
-        var b = MoveAroundWithNavigator;
+        var savedMoveAround = MoveAroundWithNavigator;
         base.Move(_path);
-        MoveAroundWithNavigator = b;
+        MoveAroundWithNavigator = savedMoveAround;
     }
 
     public override void MoveAround(UnitPath _pathData, BoxCollider _firstPoint = null) {
