@@ -68,27 +68,27 @@ namespace Mimenia.SDK.Tutorial
 
 		bool CheckCondition(int _playCount)
 		{
-			bool flag = false;
+			bool isMet = false;
 
 			switch(Type)
 			{
-				case ConditionType.NotPlayed: flag = _playCount == 0; break;
-				case ConditionType.Played: flag = _playCount > 0; break;
-				case ConditionType.ExactValue: flag = _playCount == Count; break;
-				case ConditionType.MoreThan: flag = _playCount > Count; break;
-				case ConditionType.LessThan: flag = _playCount < Count; break;
+				case ConditionType.NotPlayed: isMet = _playCount == 0; break;
+				case ConditionType.Played: isMet = _playCount > 0; break;
+				case ConditionType.ExactValue: isMet = _playCount == Count; break;
+				case ConditionType.MoreThan: isMet = _playCount > Count; break;
+				case ConditionType.LessThan: isMet = _playCount < Count; break;
 			}
 
-			return flag;
+			return isMet;
 		}
 
-		private void OnTutorial(Tutorial _tutorial, int _i)
+		private void OnTutorial(Tutorial _tutorial, int _playCount)
 		{
 			if(Target == null)
 			{
 				Debug.LogError("Tutorial not specified or missing! " + tutorialKey);
 			}
-			if(_tutorial == Target && CheckCondition(_i))
+			if(_tutorial == Target && CheckCondition(_playCount))
 			{
 				Complete();
             }
