@@ -14,7 +14,7 @@ public class TutorialActionConditionsEnd : TutorialAction
 		Tutorials.OnBegin -= OnBegin;
 	}
 
-	private void OnBegin(Tutorial _tutorial, int _i)
+	private void OnBegin(Tutorial _tutorial, int _playCount)
 	{
 		if(ReferenceEquals(_tutorial, Owner))
 			_tutorial.IsWeak = true;
