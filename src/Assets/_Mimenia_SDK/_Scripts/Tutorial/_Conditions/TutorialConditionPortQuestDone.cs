@@ -39,7 +39,7 @@ public class TutorialConditionPortQuestDone : TutorialCondition
 
         if(ContinueIfAlreadyDone)
         {
-            Check(0, 0, 0);
+            Check(0, 0, StatisticTag.NONE);
         }
     }
 
