@@ -16,9 +16,9 @@ namespace Mimenia.SDK.Tutorial
         {
             foreach (var target in Owner.Targets)
             {
-                T pet = target as T;
-                if (pet != null)
-                    _act(pet);
+                T entity = target as T;
+                if (entity != null)
+                    _act(entity);
             }
         }
 
