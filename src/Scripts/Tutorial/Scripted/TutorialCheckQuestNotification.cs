@@ -17,7 +17,7 @@ public class TutorialCheckQuestNotification : Mimenia.SDK.Tutorial.TutorialActio
         }
     }
 
-    private void CBQuestManager_OnQuestPending(QuestData obj)
+    private void CBQuestManager_OnQuestPending(QuestData _questData)
     {
         if (UIQuestNotification.IsVisible)
         {
