@@ -40,13 +40,13 @@ public class TutorialActionArrowPrefab : TutorialAction {
         Complete();
     }
 
-    private void CheckVisibility(FloatingElement _floatingElement, bool _b) {
+    private void CheckVisibility(FloatingElement _floatingElement, bool _isVisible) {
         // Check if visibility update is for my elements
         if (FloatingGUI.FindOwner(_floatingElement) != Root) {
             return;
         }
 
-        if (_b) {
+        if (_isVisible) {
             // Show
             var target = _floatingElement.GetTarget(_transform => !(_transform is RectTransform));
             if (target == null || target.GetComponent<Rigidbody>()) {
