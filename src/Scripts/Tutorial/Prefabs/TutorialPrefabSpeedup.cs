@@ -156,9 +156,9 @@ namespace Mimenia.SDK.Tutorial
             UpdateStage();
         }
 
-        private void OnComplete(bool _b)
+        private void OnComplete(bool _isClearing)
         {
-            if (!_b)
+            if (!_isClearing)
             {
                 Complete();
             }
