@@ -98,7 +98,7 @@ namespace Mimenia.SDK.Tutorial
                     FloatingGUI.ArrowShow(Root, job.Entity.ViewObjectTransform);
                     if (_StringLocale.IsAssigned(TextTap))
                     {
-                        UITutorialInterface.Show((string)TextTap, null, UITutorialInterface.TutorialPosition.TopLeft);
+                        UITutorialInterface.Show(TextTap, null, UITutorialInterface.TutorialPosition.TopLeft);
                     }
                     GameCamera.instance.Show(job.Entity.ViewObjectWorldPosition);
                     GameCamera.instance.Zoom(GameCamera.ZoomLevel.Close, false);
@@ -111,7 +111,7 @@ namespace Mimenia.SDK.Tutorial
                         FloatingGUI.ArrowShow(Root, UISpeedUpButton.Current.transform);
                     if (_StringLocale.IsAssigned(TextSpeedup))
                     {
-                        UITutorialInterface.Show((string)TextSpeedup, null, UITutorialInterface.TutorialPosition.TopRight);
+                        UITutorialInterface.Show(TextSpeedup, null, UITutorialInterface.TutorialPosition.TopRight);
                     }
                     break;
                 case StageType.OpenUp:
@@ -121,7 +121,7 @@ namespace Mimenia.SDK.Tutorial
 						GUIManager.Instanse.CloseAllWindows();
 						if (_StringLocale.IsAssigned(TextNoJobs))
 						{
-							UITutorialInterface.Show((string)TextNoJobs, null, UITutorialInterface.TutorialPosition.TopLeft);
+							UITutorialInterface.Show(TextNoJobs, null, UITutorialInterface.TutorialPosition.TopLeft);
 						}
 						FloatingGUI.ArrowShow(Root, job.Entity.ViewObjectTransform);
 						GameCamera.instance.Show(job.Entity.ViewObjectWorldPosition);
