@@ -58,13 +58,13 @@ namespace Mimenia.SDK.Tutorial
 			SubscribedTo = null;
 		}
 
-		bool OnFirstSelect(bool _b)
+		bool OnFirstSelect(bool _open)
 		{
 			Complete();
-			return _b;
+			return _open;
 		}
 
-		void OnSelect(bool _b)
+		void OnSelect(bool _open)
 		{
 			Complete();
 		}
