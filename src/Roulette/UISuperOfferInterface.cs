@@ -86,14 +86,14 @@ public class UISuperOfferInterface: WindowBase
         else
         {
             _tm = 0.5f;
-            long num = SpecialOffers.offertime - Clocks.time;
-            if (num <= 0)
+            long secondsLeft = SpecialOffers.offertime - Clocks.time;
+            if (secondsLeft <= 0)
             {
-                num = 0L;
+                secondsLeft = 0L;
                 Close();
                 Debug.Log("<color=white>Offer</color> close window");
             }
-            timeCountText.text = Clocks.SecToTime(num);
+            timeCountText.text = Clocks.SecToTime(secondsLeft);
         }
     }
 }
