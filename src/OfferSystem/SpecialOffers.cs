@@ -95,7 +95,7 @@ namespace Mimenia.SDK.IAP {
 
         }
 	
-		void OnPlayerLoad(Player pPlayer, bool arg2) {
+		void OnPlayerLoad(Player pPlayer, bool pIsFirstLoad) {
 			StartCoroutine(DelayedCheck(pPlayer, 15));
 		}
 
