@@ -234,7 +234,7 @@ namespace Mimenia.SDK.Items
             Player.OnBeforeLoad -= ResetRequesters;
         }
 
-        void ResetRequesters(Player _player, bool _b)
+        void ResetRequesters(Player _player, bool _isFirstLoad)
         {
             for (int i = requestCount.Length - 1; i >= 0; i--)
                 requestCount[i] = 0;
