@@ -41,25 +41,25 @@ public class UIRoulette : WindowBase
             float scale = pointImage.rectTransform.anchoredPosition.magnitude;
             pointImages = new Image[24];
 
-            Image it=null;
-            int p = 0;
-            int stp = 4;
+            Image point=null;
+            int pointCount = 0;
+            int step = 4;
             for (int i = 32;i>=0;i--)
             {
-                if(i%stp!=0)
+                if(i%step!=0)
                 {
-                    if(it==null)
+                    if(point==null)
                     {
-                        it = pointImage;
+                        point = pointImage;
                     }
                     else
                     {
-                        it = Object.Instantiate(pointImage.gameObject).GetComponent<Image>();
+                        point = Object.Instantiate(pointImage.gameObject).GetComponent<Image>();
                     }
-                    it.transform.parent = roll;
-                    it.transform.localScale = Vector3.one;
-                    it.rectTransform.anchoredPosition = new Vector2(Mathf.Sin(11.25f*Mathf.Deg2Rad*i)*scale,Mathf.Cos(11.25f*Mathf.Deg2Rad*i)*scale);
-                    pointImages[p++] = it;
+                    point.transform.parent = roll;
+                    point.transform.localScale = Vector3.one;
+                    point.rectTransform.anchoredPosition = new Vector2(Mathf.Sin(11.25f*Mathf.Deg2Rad*i)*scale,Mathf.Cos(11.25f*Mathf.Deg2Rad*i)*scale);
+                    pointImages[pointCount++] = point;
                 }
             }
         }
@@ -69,30 +69,30 @@ public class UIRoulette : WindowBase
 
     private bool init;
 
-    private float f = 0f;
-    private int strt = 0;
+    private float blinkTimer = 0f;
+    private int colorShift = 0;
 
     private void Update()
     {
-        f-=Time.deltaTime;
-        if(f<0)
+        blinkTimer-=Time.deltaTime;
+        if(blinkTimer<0)
         {
-            f = 0.25f;
+            blinkTimer = 0.25f;
         }
         else
         {
             return;
         }
 
-        strt++;
-        if(strt>3)
+        colorShift++;
+        if(colorShift>3)
         {
-            strt=0;
+            colorShift=0;
         }
 
         for(int i=0;i<pointImages.Length;i++)
         {
-            pointImages[i].color = colors[(strt+i)%4];
+            pointImages[i].color = colors[(colorShift+i)%4];
         }
 
         if (rolling)
@@ -155,19 +155,19 @@ public class UIRoulette : WindowBase
     {
         if (change || !init)
         {
-            UIRouletteSector[] rss = GetComponentsInChildren<UIRouletteSector>(true);
-            var plist = new System.Collections.Generic.List<Mimenia.SDK.Items.Item>(prizes);
-            foreach (var rs in rss)
+            UIRouletteSector[] sectors = GetComponentsInChildren<UIRouletteSector>(true);
+            var prizePool = new System.Collections.Generic.List<Mimenia.SDK.Items.Item>(prizes);
+            foreach (var sector in sectors)
             {
-                int rnd = UnityEngine.Random.Range(0, plist.Count);
-                rs.Init(plist[rnd]);
-                plist.RemoveAt(rnd);
+                int rnd = UnityEngine.Random.Range(0, prizePool.Count);
+                sector.Init(prizePool[rnd]);
+                prizePool.RemoveAt(rnd);
             }
 
             if (Polo.awardItem != null)
             {
                 rollerCircle.MoveRotation(-22.5f);
-                rss[2].Init(Polo.awardItem);
+                sectors[2].Init(Polo.awardItem);
             }
         }
         extraBtnText.Localize("roulete_" + Polo.state.ToString());
