@@ -5,29 +5,29 @@ public class ColorChanger : MonoBehaviour
 {
     public Color[] Colors;
     public int timer;
-    private float tm;
+    private float colorTimer;
     public Animation animation;
     public Image image;
-    private int cno;
-    private float tm2;
+    private int colorIndex;
+    private float animationTimer;
 
     private void Update()
     {
-        tm -= Time.deltaTime;
-        if(tm < 0f)
+        colorTimer -= Time.deltaTime;
+        if(colorTimer < 0f)
         {
-            tm = timer;
-            if (++cno >= Colors.Length)
+            colorTimer = timer;
+            if (++colorIndex >= Colors.Length)
             {
-                cno = 0;
+                colorIndex = 0;
             }
-            image.color = Colors[cno];
+            image.color = Colors[colorIndex];
         }
 
-        tm2 -= Time.deltaTime;
-        if(tm2 < 0f)
+        animationTimer -= Time.deltaTime;
+        if(animationTimer < 0f)
         {
-            tm2 = UnityEngine.Random.Range(5, 30);
+            animationTimer = UnityEngine.Random.Range(5, 30);
             animation.Play();
         }
     }
