@@ -81,14 +81,14 @@ protected override void Awake() {
 	public override void OnShow() {
         init();
         progressBar.calcProgress(Mimenia.SDK.Player.Current.Items.totalCount(),Mimenia.SDK.Player.Current.Items.Size);
-		text.text = Language.Get("increase_space") + " " + Mimenia.SDK.Player.Current.Items.NextSize;
+		text.text = Language.Get(locale_key) + " " + Mimenia.SDK.Player.Current.Items.NextSize;
 		var all = Mimenia.SDK.Player.Current.Items.UpgradePrice();
 		int i = 0;
 		foreach (var item in all) {
 
 
-			BuyItemPrefab go = items.getElement(i, true, true).GetComponent<BuyItemPrefab>();
-			go.Init(item, OnShow, storage, StatisticTag.SLOTBUY);
+			BuyItemPrefab buyItem = items.getElement(i, true, true).GetComponent<BuyItemPrefab>();
+			buyItem.Init(item, OnShow, storage, StatisticTag.SLOTBUY);
 			i++;
 				}
 		
