@@ -86,8 +86,8 @@ public class UISowingInterface : SowOrHarwestInterface {
        
         for (int i = 0; i < recieptList.Count; i++) {
 
-            SpriteToggle sp = pagesIndicators.getElement(i, true, true).GetComponent<SpriteToggle>();
-            sp.active = (i == currentPageNumber);
+            SpriteToggle indicator = pagesIndicators.getElement(i, true, true).GetComponent<SpriteToggle>();
+            indicator.active = (i == currentPageNumber);
 
          
 
@@ -105,28 +105,28 @@ public class UISowingInterface : SowOrHarwestInterface {
         nextPageButton.transform.parent.gameObject.SetActive(true);
         int itCount = 0;
 
-        List<int> testList = new List<int>();
+        List<int> pageItems = new List<int>();
         foreach (var itemCraftData in _reciept) {
             
             if (itCount < itemOnPagesCount) {
 
                 itCount++;
 
-                testList.Add(itemCraftData.Item.id);
+                pageItems.Add(itemCraftData.Item.id);
 
 
             }
             else {
-                recieptList.Add( new List<int>(testList));
-                testList.Clear();
-                testList.Add(itemCraftData.Item.id);
+                recieptList.Add( new List<int>(pageItems));
+                pageItems.Clear();
+                pageItems.Add(itemCraftData.Item.id);
                 itCount = 1;
             }
 
         }
-        if (testList.Count > 0) {
-            recieptList.Add( new List<int>(testList));
-            testList.Clear();
+        if (pageItems.Count > 0) {
+            recieptList.Add( new List<int>(pageItems));
+            pageItems.Clear();
         }
         SetIndicatorsActive();
         ShowCurrentPageReciept();
